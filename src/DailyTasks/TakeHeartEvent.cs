@@ -1,0 +1,8 @@
+namespace DailyTasks
+{
+    //Событие - ивент
+    //игроком получено сердечко
+    public class TakeHeartEvent : TaskEventInfo
+    {
+    }
+}

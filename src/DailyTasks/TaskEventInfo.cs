@@ -1,0 +1,7 @@
+namespace DailyTasks
+{
+    //базовый класс события на которое стратегия реагирует
+    public class TaskEventInfo
+    {
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// None is 0, the default of an unset field.
+/// </summary>
+public enum GivenSubjectType
+{
+	None,
+	Live
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Adds nothing to its base type.
+/// </summary>
+public class PlayerCharacterImmortalBall : PlayerCharacterBallTypeBase
+{
+
+}

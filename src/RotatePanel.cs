@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing; behaviour comes from PanelCharacterBase.
+/// </summary>
+public class RotatePanel : PanelCharacterBase {
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using Assets.Game.Scripts.Services;
+using Assets.Game.Scripts.Services.Internal;
+using Assets.Game.Scripts.UI;
+using Assets.Game.Scripts.UI.PopUps;
+using CodeStage.AntiCheat.ObscuredTypes;
+using EvdeNex.CUIElements;
+using EvdeNex.NavigationController;
+using EvdeNex.NavigationController.Popup;
+using UnityEngine;
+
+/// <summary>
+/// Game over for the time-limit mode: the score reached is paid out as lives.
+/// </summary>
+public class TimeGameOverPopup : MenuPopUpBase
+{
+    #region Editor fields
+    [SerializeField] private CLabel _livesResultLabel;
+    #endregion
+
+    #region Super override
+    public override void StartingAppearingAction(bool isAnimated = true)
+    {
+        base.StartingAppearingAction(isAnimated);
+
+        _livesResultLabel.Text = GameSceneHandler.CurrentScore.ToString();
+        // Runs on every appearance, so showing this popup twice for one game adds the score to
+        // lives twice.
+        ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber += GameSceneHandler.CurrentScore;
+        ServicesLocator.AnalyticService.HeartNumberChanged(ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber, GameSceneHandler.CurrentScore);
+    }
+
+	public void OnHomeButtonPressed()
+    {
+        // Ignores presses while the popup is already closing, so the main menu is not opened
+        // twice.
+        if (IsDisappearing) return;
+
+        NavigationController.OpenPopUp(PopupType.MainMenu, new List<UnityEngine.Object>{GameSceneHandler}, showImmediately: true);
+    }
+    #endregion
+}
