@@ -1,7 +1,6 @@
 using Assets.Game.Scripts.Services;
 using SmartLocalization;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DailyTasks;
 /// <summary>

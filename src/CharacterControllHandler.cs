@@ -1,6 +1,5 @@
 using UnityEngine;
 using Assets.Game.Scripts.Services;
-using Assets.Game.Scripts.Services.Storage;
 using EvdeNex.CUIElements;
 using EvdeNex;
 using UnityEngine.EventSystems;
@@ -127,7 +126,7 @@ public class CharacterControllHandler : MonoBehaviour
 
     private void OnTouchedStarted()
     {
-        if (_gameDataContainer.ControlType == GameDataControlType.OnScreenTab)
+        if (_gameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
         {
             if (_characterMovementComponent.IsStarted)
             {

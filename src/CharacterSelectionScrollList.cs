@@ -54,8 +54,8 @@ public class CharacterSelectionScrollList : CScrollGrid
             // Cells before the selected index go left, the rest go right, the selected one
             // included. With index 2 of 5, cells 0–1 go left and cells 2–4 go right.
             _characterPrewievCells[i].Shif(i < _currecntSelectedElementIndex
-                ? CharacterPrewievElement.ShiftType.Left
-                : CharacterPrewievElement.ShiftType.Right);
+                ? CharacterPrewievElement.ShiftType.FromCenterToLeft
+                : CharacterPrewievElement.ShiftType.FromCenterToRight);
         }
     }
 
@@ -68,8 +68,8 @@ public class CharacterSelectionScrollList : CScrollGrid
         {
             // Uses the same split as HighlightSelected, but slides cells back toward the centre.
             _characterPrewievCells[i].Shif(i < _currecntSelectedElementIndex
-                ? CharacterPrewievElement.ShiftType.CenterLeft
-                : CharacterPrewievElement.ShiftType.CenterRight);
+                ? CharacterPrewievElement.ShiftType.FromLeftToCenter
+                : CharacterPrewievElement.ShiftType.FromRightToCenter);
         }
     }
 }

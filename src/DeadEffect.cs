@@ -1,4 +1,3 @@
-using Assets.Plugins.ValdariaUtils.SingletonMonobehaviour;
 using UnityEngine;
 using Assets.Game.Scripts.Services;
 
@@ -104,7 +103,7 @@ public class DeadEffect : FieldObjectEffectBase
         deadBall.DeadJoint.enableCollision = true;
         deadBall.rigidbody2D.AddForce(impulseForce, ForceMode2D.Impulse);
         
-        _character.MovingBall.Body.ActiveBallType.PlayAnimation("Death");
+        _character.MovingBall.Body.ActiveBallType.PlayAnimation("Death", false);
 
         // After the delay the joint stiffens from 0.8 to 1 and the surviving ball is aligned
         // again.

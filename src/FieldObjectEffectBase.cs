@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Assets.Game.Scripts.Services;
 using Assets.Plugins.ValdariaUtils;
-using Assets.Plugins.ValdariaUtils.SingletonMonobehaviour;
 
 /// <summary>
 /// Базовый тип объекта эффектов.

@@ -42,7 +42,7 @@ public class GameDebugMenu : DebugMenu<GameDebugMenu>
         var preloadedInstantites = new System.Collections.Generic.List<Object>();
         preloadedInstantites.Add(Object.FindObjectOfType<GameSceneHandler>());
 
-        NavigationController.LoadScene(SceneType.TimeGame, preloadedInstantites:preloadedInstantites);
+        NavigationController.LoadScene(SceneType.TimeGame, paramsObjects: preloadedInstantites);
     }
 
     private void OnSceneLoaded(BaseScene scene)

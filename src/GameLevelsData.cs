@@ -25,7 +25,7 @@ public class LevelsBlocksDataDescription
     }
 
     [XmlAttribute("Version")]
-    public float Version { get; private set; }
+    public float Version { get; set; }
 }
 
 public static class LevelBlocksDataHelper

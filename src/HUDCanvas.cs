@@ -147,7 +147,7 @@ public class HUDCanvas : CCanvas
 
         // Counts down on unscaled time, so the countdown keeps running while the game's time scale
         // is zero or slowed.
-        _timer.StartUnscaled(seconds: time, onTickTimerEvent: SetTimerLabelText);
+        _timer.StartUnscaled(time, SetTimerLabelText);
 
         // The pause button stays disabled until OnTimerElapsed re-enables it, so pausing cannot
         // interrupt the countdown.
@@ -167,7 +167,7 @@ public class HUDCanvas : CCanvas
         ResetTimer();
         gameObject.SetActive(false);
 		_gameSceneHandler.SetPauseState(true);
-        NavigationController.NavigationController.OpenPopUp(NavigationController.Popup.PopupType.Pause, new List<UnityEngine.Object> { _gameSceneHandler }, false, true);
+        EvdeNex.NavigationController.NavigationController.OpenPopUp(EvdeNex.NavigationController.Popup.PopupType.Pause, new List<UnityEngine.Object> { _gameSceneHandler }, false, true);
     }
 
     public virtual void WaitTouchToStart(Action touchedCallback, bool isActivateTutorial = false)

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Game.Scripts.Services;
-using Assets.Game.Scripts.Services.GameStorage.Configs;
 using UnityEngine;
 using Assets.Plugins.ValdariaUtils;
 
@@ -41,7 +40,7 @@ public class InfinitGameLevelPathHandler : LevelPathHandler
         // The tutorial flag follows the current control type, so switching controls can bring the
         // tutorial block back.
         var dataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>();
-        _isTutorialComplited = dataContainer.ControlType == ControlsType.TapOrTwo
+        _isTutorialComplited = dataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo
             ? dataContainer.IsTapOrTwoTutorialComplited
             : dataContainer.IsButtonsTutorialComplited;
         // Read before base.Init so that anything base.Init triggers already sees the session

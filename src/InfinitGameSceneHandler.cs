@@ -4,6 +4,7 @@ using Assets.Game.Scripts;
 using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
 using EvdeNex.NavigationController;
+using EvdeNex.NavigationController.Popup;
 using EvdeNex.NavigationController.Scene;
 using UnityEngine;
 
@@ -227,7 +228,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
                 // Allows the revive screen to be offered from the game-over popup.
                 CanReviveScreenShow = true;
 
-                NavigationController.OpenPopUp(Popup.PopupType.InfinitGameOver, args);
+                NavigationController.OpenPopUp(PopupType.InfinitGameOver, args);
                 break;
             case EffectType.Revert:
                 GameDataContainer.MadedReverceCount++;

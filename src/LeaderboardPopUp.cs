@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Game.Scripts.Extensions;
 using Assets.Game.Scripts.Services;
 using EvdeNex.NavigationController;
 using EvdeNex.NavigationController.Popup;

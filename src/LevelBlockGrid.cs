@@ -76,7 +76,7 @@ public class LevelBlockGrid : MonoBehaviour, ITickable
 
 		foreach (var panelCharacterHandler in panelCharacterHandlersList)
 		{
-			var newLevelBlockRect = _levelBlockRectPrefab.gameObject.InstantiateObjectByPrefab<LevelBlockRect>(false);
+			var newLevelBlockRect = CzUnityUtils.InstantiateObjectByPrefab<LevelBlockRect>(_levelBlockRectPrefab.gameObject, false);
 			newLevelBlockRect.Init(panelCharacterHandler, _levelBlock.PanelDistance);
 			newLevelBlockRect.transform.parent = transform;
 

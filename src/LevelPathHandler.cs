@@ -1,14 +1,10 @@
 using System;
+using System.Collections;
 using UnityEngine;
-using UnityEngine.AI;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Game.Scripts.Services.Storage;
 using Assets.Game.Scripts.Services;
 using System.Xml.Serialization;
-using Assets.Game.Scripts.Services.Analitics;
-using GoogleAnalyticsV4;
-using CI.QuickSave;
 using EvdeNex.CUIElements;
 using EvdeNex;
 
@@ -167,6 +163,19 @@ public class LevelPathHandler : MonoBehaviour, ITickable
         // Panels are only checked once Init has run, and construction starts in the forward
         // direction.
         _isBuildingPathStarted = _isDirrectConstructing = true;
+    }
+
+    /// <summary>
+    /// Loads the blocks of this handler's game type, sorts them by difficulty, then calls back.
+    /// </summary>
+    public virtual IEnumerator LoadingLevelBlocksDataAsync(Action callback = null)
+    {
+        _blocksList = LevelBlocksDataHelper.LoadBlocksData(_dataGameType, IsTestLevel);
+        _easyBlocks = _blocksList.FindAll(block => block.LevelDifficult == (int)LevelDificultType.Easy);
+        _normalBlocks = _blocksList.FindAll(block => block.LevelDifficult == (int)LevelDificultType.Normal);
+        _hardBlocks = _blocksList.FindAll(block => block.LevelDifficult == (int)LevelDificultType.Hard);
+        yield return null;
+        callback.SafeInvoke();
     }
 
     public void DestroyPath()

@@ -71,7 +71,7 @@ public class Movement : MonoBehaviour, ITickable
     
     // Only these two control variants chain steps automatically; other variants make one step per
     // input.
-    bool isInfinite = _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.GyroscopeOrLeftRightButtons || _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
+    bool isInfinite = _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwo || _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
     _isInfinite = isInfinite;
     IsStarted = true;
     // Subscribed on every start and removed in StopMovement, so starting twice without stopping
@@ -109,7 +109,7 @@ public class Movement : MonoBehaviour, ITickable
   {
     // Re-checks the variant on each step because StopMovement clears _isInfinite and the control
     // type can change mid-run.
-    bool isInfinite = _isInfinite && (_stepController.ControlVariation == PlayerCharacterStepController.StepVariation.GyroscopeOrLeftRightButtons || _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons);
+    bool isInfinite = _isInfinite && (_stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwo || _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons);
     MadeStepsCount++;
 
     if( isInfinite )

@@ -27,16 +27,12 @@ public class PanelInfo
         }
     }
 
-    [XmlArrayItem("GivenSubjectType")]
     public GivenSubjectType GivenSumbjectType { get; set; }
 
-    [XmlArrayItem("TutorialAreaType")]
 	public TutorialAreaType TutorialAreaType { get; set; }
 
-    [XmlArrayItem("PanelAngle")]
     public float PanelAngle { get; set; }
 
-    [XmlArrayItem("GlobalPosition")]
     public Vector2 GlobalPosition { get; set; }
 
     public PanelInfo()

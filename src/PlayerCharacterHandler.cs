@@ -12,7 +12,7 @@ using Assets.Game.Scripts.Characters.PlayerCharacter;
 /// Описывает поведение персонажа и его состояние
 /// </summary>
 [Serializable]
-public class PlayerCharacterHandler : StateMachineBehaviour, ITickable {
+public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehaviour, ITickable {
 	private const string PrefabPath = "Prefabs/Characters/PlayerCharacter/PlayerCharacter";
 
 	[SerializeField]

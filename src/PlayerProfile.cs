@@ -1,4 +1,3 @@
-using Assets.Game.Scripts.Services.FlippyFriends;
 
 /// <summary>
 /// Player save data; written out when the object is destroyed, so changes since the last save are

@@ -1,5 +1,4 @@
 using Assets.Game.Scripts.Scenes;
-using Assets.Plugins.ValdariaUtils.SingletonMonobehaviour;
 using UnityEngine;
 using Assets.Game.Scripts.Services;
 

@@ -78,7 +78,7 @@ public class ShareScreenPopup : BasePopup
         // so the popup is captured as shown.
         DelaysManager.Instance.ScheduleAction(() =>
         {
-            ServicesLocator.GeneralShareService.ShareTextAndUrlWithScreenshot(url:ServicesLocator.IapStoreService.ApplicationURI, action: OnShareComplitedAction);
+            ServicesLocator.GeneralShareService.ShareTextAndUrlWithScreenshot(_shareTextLabel.Text, ServicesLocator.IapStoreService.ApplicationURI, OnShareComplitedAction);
         }, 0.5f);
     }
 

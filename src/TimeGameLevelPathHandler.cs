@@ -1,9 +1,6 @@
 using UnityEngine;
-using Assets.Game.Scripts.Services.Storage;
 using Assets.Game.Scripts.Services;
 using System.Xml.Serialization;
-using Assets.Game.Scripts.Services.Analitics;
-using GoogleAnalyticsV4;
 
 public class TimeGameLevelPathHandler : LevelPathHandler
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Game.Scripts.Services;
-using Assets.Game.Scripts.Services.Internal;
 using Assets.Game.Scripts.UI;
 using Assets.Game.Scripts.UI.PopUps;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -37,7 +36,7 @@ public class TimeGameOverPopup : MenuPopUpBase
         // twice.
         if (IsDisappearing) return;
 
-        NavigationController.OpenPopUp(PopupType.MainMenu, new List<UnityEngine.Object>{GameSceneHandler}, showImmediately: true);
+        NavigationController.OpenPopUp(PopupType.MainMenu, new List<UnityEngine.Object>{GameSceneHandler}, isAnimated: false);
     }
     #endregion
 }

@@ -2,6 +2,7 @@ using Assets.Game.Scripts;
 using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
 using EvdeNex.NavigationController;
+using EvdeNex.NavigationController.Popup;
 using UnityEngine;
 using EvdeNex.NavigationController.Scene;
 using System.Collections.Generic;
@@ -124,7 +125,7 @@ public class TimeGameSceneHandler : GameSceneHandler
         IsLevelMovingStarted = _uiHUDCanvas.IsElementActive = false;
 
         var popupArgs = new List<UnityEngine.Object>() { this };
-        NavigationController.OpenPopUp(Popup.PopupType.TimeGameOver, popupArgs);
+        NavigationController.OpenPopUp(PopupType.TimeGameOver, popupArgs);
     }
 
     #endregion

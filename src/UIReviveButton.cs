@@ -26,11 +26,11 @@ using UnityEngine;
     private void SetIconText(int reviveLivesCount)
     {
         UIReviveButtonIcon.IconType type;
-        // Costs of 10 or more use the multi-heart icon, e.g. 9 gives single and 12 gives multi.
+        // Costs of 10 or more use the two-digit icon, e.g. 9 gives one digit and 12 two.
         int divider = reviveLivesCount / 10;
         type = divider < 1
-            ? UIReviveButtonIcon.IconType.SingleHearth
-            : UIReviveButtonIcon.IconType.MultiHearth;
+            ? UIReviveButtonIcon.IconType.OneDigit
+            : UIReviveButtonIcon.IconType.TwoDigit;
 
         foreach (var icon in _icons)
         {

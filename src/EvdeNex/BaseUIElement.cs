@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Assets.Plugins.ValdariaUtils;
-using Assets.Plugins.ValdariaUtils.Source;
 using EvdeNex.NavigationController.WaitingManager;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -6,7 +6,7 @@ namespace EvdeNex
 	/// <summary>
 	/// Combines waiting, life-cycle and state contracts; Children lists the elements it holds.
 	/// </summary>
-	public interface IUICompositionItem : WaitingManager.IWaitingItem, IUILifeCycle, IUIState
+	public interface IUICompositionItem : NavigationController.WaitingManager.IWaitingItem, IUILifeCycle, IUIState
 	{
 		List<BaseUIElement> Children { get; }
 	}

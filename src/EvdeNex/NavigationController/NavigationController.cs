@@ -5,7 +5,6 @@ using UnityEngine;
 using EvdeNex.NavigationController.Popup;
 using EvdeNex.NavigationController.Scene;
 using EvdeNex.NavigationController.WaitingManager;
-using Assets.Plugins.ValdariaUtils.Source;
 using SmartLocalization;
 
 namespace EvdeNex.NavigationController

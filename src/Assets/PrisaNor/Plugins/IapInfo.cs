@@ -1,6 +1,4 @@
 using CodeStage.AntiCheat.ObscuredTypes;
-using Brareren.Logging;
-using Brareren.Social;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;

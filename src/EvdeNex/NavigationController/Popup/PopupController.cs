@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Plugins.ValdariaUtils;
-using Assets.Plugins.ValdariaUtils.Source;
 using EvdeNex.CUIElements;
 using SmartLocalization;
 using UnityEngine;

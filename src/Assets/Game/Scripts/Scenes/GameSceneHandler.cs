@@ -8,13 +8,8 @@ using Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup;
 using DailyTasks;
 using EvdeNex.NavigationController;
 using EvdeNex.NavigationController.Scene;
-using EvdeNex.Triggers;
 using UnityEngine;
 using UnityEngine.EventSystems;
-
-using ControlPanels = Assets.Game.Scripts.UI.HUD.ControlPanels;
-
-using CharacterControllCallback = CharacterControllHandler.TouchControlDelegate;
 
 namespace Assets.Game.Scripts.Scenes
 {
@@ -122,7 +117,7 @@ namespace Assets.Game.Scripts.Scenes
                     return false;
                 }
 
-                return GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == (int)LevelDifficultType.Equal;
+                return GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == (int)LevelDificultType.Tutorial;
             }
         }
         
@@ -174,7 +169,7 @@ namespace Assets.Game.Scripts.Scenes
 			base.OnAppearedAction();
 
 			//NOTE: check for tap tutorial flag - this flag is controll type
-		    bool IsTutorialDone = (GameDataContainer.ControlType == CharacterControllHandler.TouchsControlType.Touch)
+		    bool IsTutorialDone = (GameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
 		                              ? GameDataContainer.IsTapOrTwoTutorialComplited
 		                              : GameDataContainer.IsButtonsTutorialComplited;
            
@@ -252,7 +247,7 @@ namespace Assets.Game.Scripts.Scenes
 			
 			if (menuPopup != null)
 			{
-				if (menuPopup.MenuState != MenuPopUpBase.MenuStateType.Basic)
+				if (menuPopup.MenuState != MenuPopUpBase.MenuStates.Clear)
 				{
 					menuPopup.ClearCurrentState();
 					return;
@@ -502,8 +497,8 @@ namespace Assets.Game.Scripts.Scenes
 			}
 			
 			OnDirrectionChanged(PlayerCharacterHandler.MovementHandler.Direction);
-			// Tutorial blocks use the TapTutorial control type, all others use Tap.
-			CharacterControllHandler.TouchsControlType touchCotrollType = IsTutorialActive ? CharacterControllHandler.TouchsControlType.TapTutorial : CharacterControllHandler.TouchsControlType.Tap;
+			// Tutorial blocks start locked (the step tutorials loosen it), all others take free taps.
+			CharacterControllHandler.TouchsControlType touchCotrollType = IsTutorialActive ? CharacterControllHandler.TouchsControlType.Lock : CharacterControllHandler.TouchsControlType.Full;
 			_characterControllHandler.Init(PlayerCharacterHandler, touchCotrollType);
 			CurrentScore = 0;
 			EffectsPool.IsEffectsActive = true;
@@ -561,14 +556,13 @@ namespace Assets.Game.Scripts.Scenes
 
 		protected virtual void OnBlockDeactivated(LevelBlock levelBlock)
 		{
-			// Equal-difficulty blocks are the tutorial blocks, by the same test as
-			// IsTutorialActive. Leaving the first one marks the tutorial for the current control
-			// type complete and removes the listener.
-			if (levelBlock.LevelDifficult == (int)LevelDifficultType.Equal)
+			// Tutorial blocks, by the same test as IsTutorialActive. Leaving the first one marks the
+			// tutorial for the current control type complete and removes the listener.
+			if (levelBlock.LevelDifficult == (int)LevelDificultType.Tutorial)
 			{
 				_gameFieldHandler.LevelPathHandler.EventBlockDeactivated -= OnBlockDeactivated;
 			    
-                if (GameDataContainer.ControlType == CharacterControllHandler.TouchsControlType.Touch)
+                if (GameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
                 {
                     GameDataContainer.IsTapOrTwoTutorialComplited = true;
                     ServicesLocator.AnalyticService.TutorialCompleted("touch");
@@ -583,7 +577,7 @@ namespace Assets.Game.Scripts.Scenes
 
 		protected virtual void OnPanelActivated(PanelCharacterHandler panel)
 		{
-			if (panel.PanelInfo.GivenSumbjectType != PanelObjectiveType.None)
+			if (panel.PanelInfo.GivenSumbjectType != GivenSubjectType.None)
 			{
                 panel.Body.ActivategivenObject(panel.PanelInfo.GivenSumbjectType);
 			}

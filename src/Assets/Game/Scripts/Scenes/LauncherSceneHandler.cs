@@ -7,8 +7,7 @@ using Assets.Game.Scripts.Services;
 using Assets.Game.Scripts.Services.Audio;
 using Assets.Game.Scripts.Services.IAPsStore;
 using EvdeNex.NavigationController;
-using Assets.Game.Scripts.Services.CheatDetector;
-using Assets.Game.Scripts.Services.FacebookService;
+using EvdeNex.NavigationController.Popup;
 using EvdeNex.NavigationController.Scene;
 using Object = UnityEngine.Object;
 
@@ -58,17 +57,17 @@ namespace Assets.Game.Scripts.Scenes
             // This is subscribed before loading so the handler sees the first game scene load; it
             // removes itself when it runs.
             NavigationController.EventSceneLoaded += OnGameSceneLoaded;
-            NavigationController.LoadScene(Scene.SceneType.InfinitGame);
+            NavigationController.LoadScene(SceneType.InfinitGame);
         }
 
         private static void InitServices()
         {
             // PlayerPrefs has no "firstLogin" key on a fresh install, so the default of 1 marks
-            // the first launch. On that launch, authentication is silent and purchases are
-            // restored.
+            // the first launch. On that launch, authentication is forced (a remembered decline is
+            // ignored) and purchases are restored.
             bool isClean = PlayerPrefs.GetInt("firstLogin", 1) == 1;
             ServicesLocator.AchivementService.Init();
-            ServicesLocator.SocialService.Authenticate(silent: isClean);
+            ServicesLocator.SocialService.Authenticate(force: isClean);
             // The achievement service is given the social service only after authentication has
             // been requested.
             ServicesLocator.AchivementService.Service = ServicesLocator.SocialService;
@@ -84,7 +83,7 @@ namespace Assets.Game.Scripts.Scenes
                 // the first launch.
                 PlayerPrefs.SetInt("firstLogin", 0);
                 PlayerPrefs.Save();
-                ServicesLocator.IapStoreService.RestorePurchases();
+                ServicesLocator.IapStoreService.RestorePurchases(null);
             }
         }
 
@@ -98,7 +97,7 @@ namespace Assets.Game.Scripts.Scenes
             if (gameHandler != null && gameHandler.GameFieldHandler.LevelPathHandler.IsTestLevel == false)
             {
                 var popupArgs = new List<Object> { gameHandler };
-                NavigationController.OpenPopUp(Popup.PopupType.MainMenu, popupArgs);
+                NavigationController.OpenPopUp(PopupType.MainMenu, popupArgs);
                 InitSounds();
                 // Music starts on the next tick, after the main menu popup has opened.
                 SingletonGameObject<DelaysManager>.Instance.NextTickAction(gameHandler.StartPlayingMusic);

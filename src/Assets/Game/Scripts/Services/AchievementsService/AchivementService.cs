@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Game.GlobalData;
 
 namespace Assets.Game.Scripts.Services.AchievementsService
 {

@@ -145,7 +145,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       }, 0.5f);
     }
 
-    protected virtual void OnCloseBeforeInfinitGameAction(BaseUIElement popUp)
+    protected virtual void OnCloseBeforeInfinitGameAction(EvdeNex.BaseUIElement popUp)
     {
       NavigationController.EventSceneLoaded += OnGameSceneLoaded;
       NavigationController.LoadScene(SceneType.InfinitGame);
@@ -213,7 +213,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       else
       {
         Debug.Log("CharacterSelectionPopup: OnPurchasedComplitedCallback" + iap.PurchasedProductGameId + " " + (object) result);
-        if (result == PurchaseResultType.PurchaseSuccess || result == PurchaseResultType.PurchaseRestored)
+        if (result == PurchaseResultType.PurchaseSuccessfull || result == PurchaseResultType.PurchaseRestored)
         {
           _storeInfoLabel.gameObject.SetActive(false);
           _characterDescriptionLabel.gameObject.SetActive(false);

@@ -4,7 +4,6 @@ using System.Linq;
 using Assets.PrisaNor.Plugins;
 using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
-using Assets.Game.Scripts.Services.IapStore;
 using EvdeNex;
 using EvdeNex.CUIElements;
 using EvdeNex.NavigationController;
@@ -444,7 +443,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 			ServicesLocator.GeneralShareService.EventShareComplited -= OnShareComplited;
 			switch (result)
 			{
-				case ShareResultType.Success:
+				case ShareResultType.Successfull:
 					// Shares through the Other activity type leave the share panel open.
 					if (activityType != ShateActivityType.Other)
 					{

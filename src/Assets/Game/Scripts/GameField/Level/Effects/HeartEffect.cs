@@ -1,4 +1,3 @@
-using Assets.Game.Scripts.Hero;
 using Assets.Game.Scripts.Services;
 
 namespace Assets.Game.Scripts.GameField.Level.Effects

@@ -1,6 +1,5 @@
 using System;
 using Assets.PrisaNor.Plugins;
-using Assets.Game.Scripts.Extensions;
 using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
 using CodeStage.AntiCheat.ObscuredTypes;

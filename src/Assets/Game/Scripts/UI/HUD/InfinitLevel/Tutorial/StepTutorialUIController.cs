@@ -21,7 +21,7 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
         {
             var currentControlType = controlType;
 			
-			var result = currentControlType == PlayerCharacterStepController.StepVariation.TapOrSwipe;
+			var result = currentControlType == PlayerCharacterStepController.StepVariation.TapOrTwo;
             if (result)
             {
                 InputHandler.EventScreenTouchedEnded += OnScreenTouched;

@@ -1,0 +1,31 @@
+// Stands in for Unity's platform enums (RuntimePlatform, SystemLanguage) with the values the stand-ins use, the
+// Unity 5 UnityEngine.Profiler (no memory is measured: every size is 0) and the UnityEngine.AI namespace (the game only
+// imports it). Leaves out everything else in them.
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        Android
+    }
+
+    public enum SystemLanguage
+    {
+        English
+    }
+
+    public static class Profiler
+    {
+        public static int GetRuntimeMemorySize(Object o)
+        {
+            return 0;
+        }
+    }
+}
+
+namespace UnityEngine.AI
+{
+    // Only here so that `using UnityEngine.AI;` compiles.
+    internal static class NamespaceMarker
+    {
+    }
+}
