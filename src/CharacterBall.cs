@@ -121,7 +121,7 @@ public class CharacterBall : MonoBehaviour
             {
                 _alignPoint = value;
                 // Null turns off all five aligning and balance springs, and any other value turns
-                // them on. This throws before Start has created the joints.
+                // them on.
                 this.LeftAligningJoint.enabled = this.CenterAligningJoint.enabled = this.RightAligningJoint.enabled =
                     this.LeftBalanceAngleJoint.enabled =
                         RightBalanceAngleJoint.enabled = _alignPoint != null;
@@ -160,7 +160,7 @@ public class CharacterBall : MonoBehaviour
             }
         }
 
-	    public void Start()
+	    public void Awake()
 	    {
 	        LeftAligningJoint = gameObject.AddComponent<SpringJoint2D>();
 	        RightAligningJoint = gameObject.AddComponent<SpringJoint2D>();

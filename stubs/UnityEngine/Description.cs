@@ -148,15 +148,16 @@ namespace UnityEngine
             {
                 foreach (Component component in go._components.Where(c => c.GetType().Assembly != typeof(Component).Assembly).ToList())
                 {
-                    FillDefaults(component, go, 0);
+                    FillDefaults(component, go, 0, _fields.FirstOrDefault(pair => pair.Key == (object)component).Value);
                 }
             }
         }
 
-        // Empty lists, new [Serializable] instances and placeholder children for engine components left out.
-        private static void FillDefaults(object target, GameObject owner, int depth)
+        // Empty lists, new [Serializable] instances and placeholder children for engine components left out
+        // (a field the description names, even as null, is left as it says).
+        private static void FillDefaults(object target, GameObject owner, int depth, JObject named = null)
         {
-            foreach (FieldInfo field in Cloner.SerializedFields(target.GetType()))
+            foreach (FieldInfo field in Cloner.SerializedFields(target.GetType()).Where(f => named?[f.Name] == null || named[f.Name].Type != JTokenType.Null))
             {
                 Type type = field.FieldType;
                 object value = field.GetValue(target);
