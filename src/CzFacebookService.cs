@@ -450,8 +450,6 @@ public class CzFacebookService : IFacebookService
             // through RefreshScore.
             if(_user.Score < playerGameSessions.InfiniteLevelBestScore)
             {
-                _user.Score = playerGameSessions.InfiniteLevelBestScore; 
-
                 RefreshScore(playerGameSessions.InfiniteLevelBestScore);
 
                 FacebookPerson friend = _friendsScores != null ? _friendsScores.Find( f => f.ID == _user.ID ) : null;

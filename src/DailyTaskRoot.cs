@@ -11,7 +11,7 @@ public class DailyTaskRoot : MonoBehaviour {
 	
 	private void OnApplicationFocus(bool paused)
     {
-        if (paused)
+        if (!paused)
         {
             OnApplicationQuit();
         }

@@ -140,7 +140,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
         var profileContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
 
         //если набрали перебили рекорд, то убираем звезду с панели рекорда
-        if (collidedPanel.PanelInfo.Number >= profileContainer.InfiniteLevelBestScore && _recordPanel != null)
+        if (collidedPanel.PanelInfo.Number - _startPanelsOffset >= profileContainer.InfiniteLevelBestScore && _recordPanel != null)
         {
             _recordPanel.Body.RecordStar.HideWithEffects();
         }

@@ -185,19 +185,12 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
 	}
 
     public void ApplyEffects(PanelCharacterHandler panel, List<FieldObjectEffectBase> effects) {
-        // AntiTurns applies every effect without asking hero.NeedEffect.
-        if (_characterType == PlayerCharacterType.AntiTurns) {
-            effects.ForEach(effect => {
+        foreach (FieldObjectEffectBase effect in effects) {
+            if (hero.NeedEffect(panel, effect, this)) {
                 effect.Apply(panel, this, OnApplyigEffectComplited);
-            });
-        } else {
-            foreach (FieldObjectEffectBase effect in effects) {
-                if (hero.NeedEffect(panel, effect, this)) {
-                    effect.Apply(panel, this, OnApplyigEffectComplited);
-                } else {
-                    // Each rejected effect marks the panel Touched again.
-                    panel.ChangePanelState(PanelState.Touched);
-                }
+            } else {
+                // Each rejected effect marks the panel Touched again.
+                panel.ChangePanelState(PanelState.Touched);
             }
         }
     }

@@ -219,10 +219,9 @@ public abstract class StorageBase
             list.Add(vValie);
         }
 
-        // On failure the caller gets the defaultList instance itself, not a copy.
         if (!vIsSucces)
         {
-            list = defaultList;
+            list = new List<T>(defaultList);
         }
 
         return vIsSucces;

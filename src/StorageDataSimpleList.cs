@@ -11,9 +11,8 @@ public class StorageDataSimpleList<T> : StorageDataVariableBase
 
     public StorageDataSimpleList(string name, List<T> defaultList) : base(name)
     {
-        // Value and default start as one list object, so in-place changes to Value also show after
-        // a reset.
-        _value = _defaultValue = defaultList;
+        _defaultValue = defaultList;
+        ResetToDefault();
     }
 
     public override void SaveToStorage(StorageBase storage)
@@ -30,7 +29,9 @@ public class StorageDataSimpleList<T> : StorageDataVariableBase
 
     public override void ResetToDefault()
     {
-        _value = _defaultValue;
+        // A copy, so in-place changes to Value leave the default as it is; the base constructor
+        // calls this before _defaultValue is set.
+        _value = _defaultValue != null ? new List<T>(_defaultValue) : null;
     }
 
     public List<T> Value

@@ -10,10 +10,11 @@ public class TimeGameLevelPathHandler : LevelPathHandler
         base.GetGameBlock();
 
         // Steps through the block list in order and then repeats the last block.
+        var block = _blocksList[_testBlockIndex];
         if (_testBlockIndex < _blocksList.Count - 1 && _blocksList.Count != 1)
             _testBlockIndex++;
 
-        return _blocksList[_testBlockIndex];
+        return block;
     }
 
     public override bool IsTestLevel

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
 using Assets.Game.Scripts.UI;
 using Assets.Game.Scripts.UI.PopUps;
@@ -18,14 +19,17 @@ public class TimeGameOverPopup : MenuPopUpBase
     [SerializeField] private CLabel _livesResultLabel;
     #endregion
 
+    private GameSceneHandler _paidGame;
+
     #region Super override
     public override void StartingAppearingAction(bool isAnimated = true)
     {
         base.StartingAppearingAction(isAnimated);
 
         _livesResultLabel.Text = GameSceneHandler.CurrentScore.ToString();
-        // Runs on every appearance, so showing this popup twice for one game adds the score to
-        // lives twice.
+        // A game pays its score once, not again when the popup comes back from one opened on top.
+        if (_paidGame == GameSceneHandler) return;
+        _paidGame = GameSceneHandler;
         ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber += GameSceneHandler.CurrentScore;
         ServicesLocator.AnalyticService.HeartNumberChanged(ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber, GameSceneHandler.CurrentScore);
     }

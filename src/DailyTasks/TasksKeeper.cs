@@ -176,6 +176,8 @@ namespace DailyTasks
             nextDate = nextDate.AddMinutes(DailyTasksManager.NextTimePeriod);
             //подсчет времени след смены задачи
             ObscuredPrefs.SetString(GetNameTimeByTypeTask(typeTask), nextDate.ToString());
+            ObscuredPrefs.SetInt(GetStateStrategyByTypeTask(typeTask), loadedStrategy.StateId);
+            ObscuredPrefs.SetInt(GetCountDoneByTypeTask(typeTask), loadedStrategy.CurrentCount);
             // Flushes now so the new pick and deadline survive a crash before SaveTasks runs.
             ObscuredPrefs.Save();
         }

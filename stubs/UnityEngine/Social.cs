@@ -1,7 +1,8 @@
 // Stands in for Unity's social API (UnityEngine.Social, UnityEngine.SocialPlatforms and its Impl and GameCenter
 // parts) in the Unity 5 form. The default platform, Local, is a plain sign-in stand-in: authentication fails until a
-// caller's own Local.SignIn(id, userName); once signed in it keeps the scores and achievement progress it is given and
-// answers them back. Leaves out friends, user images, leaderboard filters and any native UI.
+// caller's own Local.SignIn(id, userName), optionally with a score the user already has on every leaderboard; once signed
+// in it keeps the scores and achievement progress it is given and answers them back. The achievements and leaderboard
+// views only print. Leaves out friends, user images, leaderboard filters and any native UI.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,15 +101,19 @@ namespace UnityEngine.SocialPlatforms
     public class Local : ISocialPlatform
     {
         private static UserProfile _signInUser;
+        private static long? _signInUserScore;
 
         private readonly LocalUser _localUser = new LocalUser();
-        private readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
+        // The account's progress, kept by the platform across platform objects (a new start answers it back).
+        private static readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
         private readonly List<Score> _scores = new List<Score>();
 
-        // Lets the next Authenticate succeed as this user; a null id makes it fail again.
-        public static void SignIn(string id, string userName)
+        // Lets the next Authenticate succeed as this user, who has leaderboardScore on every board until one is reported
+        // (no score when null); a null id makes it fail again.
+        public static void SignIn(string id, string userName, long? leaderboardScore = null)
         {
             _signInUser = id == null ? null : new UserProfile(userName, id);
+            _signInUserScore = leaderboardScore;
         }
 
         public ILocalUser localUser { get { return _localUser; } }
@@ -162,17 +167,19 @@ namespace UnityEngine.SocialPlatforms
 
         public void LoadScores(string leaderboardID, Action<IScore[]> callback)
         {
-            Call(callback, _scores.Where(s => s.leaderboardID == leaderboardID).Cast<IScore>().ToArray());
+            Call(callback, BoardScores(leaderboardID));
         }
 
         public ILeaderboard CreateLeaderboard() { return new Leaderboard(); }
 
         public void ShowAchievementsUI()
         {
+            Debug.Log("Social: the achievements view (stand-in: no native UI)");
         }
 
         public void ShowLeaderboardUI()
         {
+            Debug.Log("Social: the leaderboard view (stand-in: no native UI)");
         }
 
         public void LoadFriends(ILocalUser user, Action<bool> callback)
@@ -185,12 +192,22 @@ namespace UnityEngine.SocialPlatforms
             var leaderboard = board as Leaderboard;
             if (leaderboard != null && _localUser.authenticated)
             {
-                leaderboard.SetScores(_scores.Where(s => s.leaderboardID == board.id).Cast<IScore>().ToArray());
+                leaderboard.SetScores(BoardScores(board.id));
             }
             Call(callback, leaderboard != null && _localUser.authenticated);
         }
 
         public bool GetLoading(ILeaderboard board) { return false; }
+
+        // The board's scores, with the signed-in user's score from SignIn while the user has reported none there.
+        private IScore[] BoardScores(string board)
+        {
+            if (_signInUserScore.HasValue && _localUser.authenticated && !_scores.Any(s => s.leaderboardID == board && s.userID == _localUser.id))
+            {
+                _scores.Add(new Score(board, _signInUserScore.Value, _localUser.id));
+            }
+            return _scores.Where(s => s.leaderboardID == board).Cast<IScore>().ToArray();
+        }
 
         private static void Call<T>(Action<T> callback, T value)
         {

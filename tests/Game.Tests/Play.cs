@@ -32,12 +32,13 @@ namespace Game.Tests
             return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"))).FullName;
         }
 
-        /// <summary>Boots from the Launcher scene and runs until the main menu is open.</summary>
+        /// <summary>Boots from the Launcher scene and runs until the main menu is open and its buttons have started.</summary>
         public static void Boot(string dataFolder = null)
         {
             Engine.Init(Path.Combine(Root, "src", "Assets"), dataFolder ?? NewDataFolder(), Path.Combine(Root, "stubs", "Scenes"));
             Engine.LoadScene("Launcher");
             Until(() => IsOpen(PopupType.MainMenu), "the main menu");
+            Frame();
         }
 
         public static bool IsOpen(PopupType type)

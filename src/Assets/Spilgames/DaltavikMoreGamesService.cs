@@ -45,7 +45,15 @@ namespace Assets.Spilgames
             Daltavik.Instance.OnAdNotAvailable -= InstanceOnOnAdNotAvailable;
             // The screen is shown only after the SDK reports it available, and unavailability
             // raises Error instead.
+            Daltavik.Instance.OnAdFinished += InstanceOnOnAdFinished;
+            MoreAppsOpened.SafeInvoke();
             Daltavik.Instance.PlayMoreApps();
+        }
+
+        private void InstanceOnOnAdFinished(DaltavikAdFinishedResponse response)
+        {
+            Daltavik.Instance.OnAdFinished -= InstanceOnOnAdFinished;
+            MoreAppsClosed.SafeInvoke();
         }
     }
 }

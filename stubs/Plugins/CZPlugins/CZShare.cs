@@ -1,6 +1,7 @@
 // Stands in for the maker's native share sheet plugin (CZPlugins): CZShare's Share* calls print what would be shared,
 // and on the next frame CZShareMonoBehaviour reports that the share view closed with nothing shared
-// (EventGeneralShareViewWasHided). The activity events are never raised. Leaves out the native share sheets.
+// (EventGeneralShareViewWasHided). Only a test's own call, SetNextShareCompleted, makes the next share complete through
+// an activity instead (EventActivityWasCompleted). The declined event is never raised. Leaves out the native share sheets.
 using System;
 using UnityEngine;
 
@@ -8,6 +9,16 @@ namespace CZPlugins
 {
     public static class CZShare
     {
+        private static string _nextCompletedActivity;
+
+        /// <summary>
+        /// For tests only: the next share completes through this activity (e.g. "com.facebook.katana"); null: none does.
+        /// </summary>
+        public static void SetNextShareCompleted(string activity)
+        {
+            _nextCompletedActivity = activity;
+        }
+
         public static void ShareImage(byte[] image) { Show("an image of " + Length(image) + " bytes"); }
         public static void ShareText(string text) { Show("\"" + text + "\""); }
         public static void ShareUrl(string url) { Show(url); }
@@ -24,6 +35,14 @@ namespace CZPlugins
 
         private static void Show(string content)
         {
+            string activity = _nextCompletedActivity;
+            _nextCompletedActivity = null;
+            if (activity != null)
+            {
+                Debug.Log("CZShare: share sheet with " + content + " (test: shared through " + activity + ")");
+                PluginCallbacks.NextFrame(() => CZShareMonoBehaviour.RaiseActivityCompleted(activity));
+                return;
+            }
             Debug.Log("CZShare: share sheet with " + content + " (stand-in: closed, nothing shared)");
             PluginCallbacks.NextFrame(CZShareMonoBehaviour.RaiseViewHidden);
         }
@@ -32,8 +51,8 @@ namespace CZPlugins
     public static class CZShareMonoBehaviour
     {
         public static event Action EventGeneralShareViewWasHided;
-#pragma warning disable CS0067 // never raised: nothing is shared
         public static event Action<string> EventActivityWasCompleted;
+#pragma warning disable CS0067 // never raised: nothing is declined
         public static event Action<string> EventActivityWasDeclined;
 #pragma warning restore CS0067
 
@@ -42,6 +61,14 @@ namespace CZPlugins
             if (EventGeneralShareViewWasHided != null)
             {
                 EventGeneralShareViewWasHided();
+            }
+        }
+
+        internal static void RaiseActivityCompleted(string activity)
+        {
+            if (EventActivityWasCompleted != null)
+            {
+                EventActivityWasCompleted(activity);
             }
         }
     }

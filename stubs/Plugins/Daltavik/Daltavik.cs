@@ -1,8 +1,9 @@
 // Stands in for the Daltavik SDK (DaltavikGames.Unity, .Implementations, .Utils): the Daltavik component with its ad
 // events and Send* analytics calls. Analytics calls print the event (Debug.Log). Ads answer on the next frame that no
 // ad is available, unless a test has called SetNextVideoRewarded(true): then the video is available and, when played,
-// starts and finishes with a reward on the next frame. More apps has nothing to show. No user id. Leaves out the
-// SDK's other ad types, configuration and networking.
+// starts and finishes with a reward on the next frame. More apps has nothing to show, unless a test has called
+// SetNextMoreAppsShown(true): then the overlay is available and, when played, starts and is closed on the next frame. No
+// user id. Leaves out the SDK's other ad types, configuration and networking.
 using System;
 using DaltavikGames.Unity.Implementations;
 using DaltavikGames.Unity.Utils;
@@ -32,6 +33,7 @@ namespace DaltavikGames.Unity
     {
         private static Daltavik _instance;
         private static bool _isNextVideoRewarded;
+        private static bool _isNextMoreAppsShown;
 
         public event Action OnAdStarted;
         public event Action<DaltavikAdFinishedResponse> OnAdFinished;
@@ -61,6 +63,14 @@ namespace DaltavikGames.Unity
         public static void SetNextVideoRewarded(bool isRewarded)
         {
             _isNextVideoRewarded = isRewarded;
+        }
+
+        /// <summary>
+        /// For tests only: makes the next more-apps overlay available and shown (true), or nothing to show as usual (false).
+        /// </summary>
+        public static void SetNextMoreAppsShown(bool isShown)
+        {
+            _isNextMoreAppsShown = isShown;
         }
 
         private void Awake()
@@ -99,12 +109,21 @@ namespace DaltavikGames.Unity
         public void RequestMoreApps()
         {
             Print("requestMoreApps");
-            PluginCallbacks.NextFrame(() => OnAdNotAvailable?.Invoke(enumAdType.MoreApps));
+            bool isAvailable = _isNextMoreAppsShown;
+            PluginCallbacks.NextFrame(() => (isAvailable ? OnAdAvailable : OnAdNotAvailable)?.Invoke(enumAdType.MoreApps));
         }
 
         public void PlayMoreApps()
         {
-            Debug.LogWarning("Daltavik: no more apps to show");
+            if (!_isNextMoreAppsShown)
+            {
+                Debug.LogWarning("Daltavik: no more apps to show");
+                return;
+            }
+            _isNextMoreAppsShown = false;
+            Print("playMoreApps (test: shown, then closed)");
+            OnAdStarted?.Invoke();
+            PluginCallbacks.NextFrame(() => OnAdFinished?.Invoke(new DaltavikAdFinishedResponse { reason = "close" }));
         }
 
         public void SendCustomEvent(string eventName) { Print(eventName); }

@@ -2,11 +2,13 @@
 // Init succeeds; nobody is logged in; a login ends cancelled; Graph calls end with an error; share and app requests
 // end cancelled. Only a test's own call, SetSignedInUser, sets a signed-in user (with every permission) and friends
 // with scores; then logins succeed and the Graph paths CzFacebookService asks (/me, /<id>, /<id>/picture,
-// /<app id> or /app with scores, /me/friends, /me/scores GET and POST) are answered from that data in the Graph's
-// dictionary shapes. Leaves out everything else in the SDK (FB.Mobile, app links, app events, canvas).
+// /<app id> or /app with scores, best first up to a scores.limit(N), /me/friends, /me/scores GET and POST) are answered
+// from that data in the Graph's dictionary shapes. Leaves out everything else in the SDK (FB.Mobile, app links, app
+// events, canvas).
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using UnityEngine;
 
@@ -131,7 +133,9 @@ namespace Facebook.Unity
             }
             if ((isApp && (edge == "" || edge == "scores")) || (person != null && edge == "scores"))
             {
-                List<object> scores = Everyone().OrderByDescending(p => p.Score).Select(ScoreEntry).ToList<object>();
+                Match limit = Regex.Match(query + (formData != null && formData.ContainsKey("fields") ? formData["fields"] : ""), @"scores\.limit\((\d+)\)");
+                int count = limit.Success ? int.Parse(limit.Groups[1].Value) : int.MaxValue;
+                List<object> scores = Everyone().OrderByDescending(p => p.Score).Take(count).Select(ScoreEntry).ToList<object>();
                 return Result(edge == "" ? new Dictionary<string, object> { { "id", AppId }, { "scores", Data(scores) } } : Data(scores));
             }
             if (person != null && edge == "friends")

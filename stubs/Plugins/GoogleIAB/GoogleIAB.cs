@@ -1,8 +1,8 @@
 // Stands in for Prime31's Google IAB plugin (namespace Prime31): GoogleIAB calls and GoogleIABManager events, answered
-// on the next frame. Billing is supported, the inventory holds no purchase (each asked SKU is offered at price 0),
-// a purchase ends unpaid (purchaseFailedEvent, response 1 = user canceled) unless a test has called
-// SetNextPurchaseSucceeds(true) before it; consuming succeeds. Leaves out signature checks, subscriptions and
-// the vendor's other calls.
+// on the next frame. Billing is supported, the inventory holds no purchase unless a test has called
+// AddOwnedProduct (each asked SKU is offered at price 0), a purchase ends unpaid (purchaseFailedEvent, response
+// 6 = error) unless a test has called SetNextPurchaseSucceeds(true) before it; consuming succeeds. Leaves out
+// signature checks, subscriptions and the vendor's other calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,7 +56,8 @@ namespace Prime31
 
     public static class GoogleIAB
     {
-        private const int UserCanceledResponse = 1;
+        private const int ErrorResponse = 6;
+        private static readonly List<string> _ownedProducts = new List<string>();
         private static bool _isNextPurchaseSucceeding;
         private static int _ordersCount;
 
@@ -66,6 +67,14 @@ namespace Prime31
         public static void SetNextPurchaseSucceeds(bool isSucceeding)
         {
             _isNextPurchaseSucceeding = isSucceeding;
+        }
+
+        /// <summary>
+        /// For tests only: puts a product the player owns into the inventory that the next queryInventory reports.
+        /// </summary>
+        public static void AddOwnedProduct(string sku)
+        {
+            _ownedProducts.Add(sku);
         }
 
         public static void init(string publicKey)
@@ -84,7 +93,8 @@ namespace Prime31
             {
                 productId = sku, title = sku, price = "0.00", priceCurrencyCode = "USD", priceAmountMicros = 0
             }).ToList();
-            PluginCallbacks.NextFrame(() => GoogleIABManager.RaiseInventory(new List<GooglePurchase>(), skuInfos));
+            List<GooglePurchase> purchases = _ownedProducts.Select(MakePurchase).ToList();
+            PluginCallbacks.NextFrame(() => GoogleIABManager.RaiseInventory(purchases, skuInfos));
         }
 
         public static void purchaseProduct(string sku)
@@ -99,7 +109,7 @@ namespace Prime31
             }
             else
             {
-                PluginCallbacks.NextFrame(() => GoogleIABManager.RaisePurchaseFailed("Purchase canceled: nothing was paid", UserCanceledResponse));
+                PluginCallbacks.NextFrame(() => GoogleIABManager.RaisePurchaseFailed("Purchase failed: nothing was paid", ErrorResponse));
             }
         }
 

@@ -104,9 +104,6 @@ namespace Assets.PrisaNor.Plugins
         {
             Debug.Log("IapStoreBase.ConnectToStore");
 
-            // While init is still running the call is queued, yet execution continues below, so a
-            // connection attempt can start before support is known and the queued call later runs
-            // a second time.
             if (!IsCanMakePaiments)
             {
                 if (IsIniting)
@@ -115,6 +112,7 @@ namespace Assets.PrisaNor.Plugins
                     {
                         ConnectToStore(callback);
                     });
+                    return;
                 }
                 else
                 {
@@ -152,6 +150,13 @@ namespace Assets.PrisaNor.Plugins
             // Only one purchase callback is held, so a purchase started while another is pending
             // takes over its result.
             _onPurchaseComplitedCallback = callback;
+            // Built from config, without price, until the store result replaces it through
+            // SetCurrentStoreIapInfo.
+            CurrentStoreIapInfo = new StoreIapInfo
+            {
+                StoreId = iapInfo.StoreId,
+                IapType = iapInfo.IapType
+            };
             if (!IsStoreConnected)
             {
                 Debug.Log("IapStoreBase.Purchase: Store haven't been connected");
@@ -170,13 +175,6 @@ namespace Assets.PrisaNor.Plugins
                 });
                 return;
             }
-            // Built from config, without price, until the store result replaces it through
-            // SetCurrentStoreIapInfo.
-            CurrentStoreIapInfo = new StoreIapInfo
-            {
-                StoreId = iapInfo.StoreId,
-                IapType = iapInfo.IapType
-            };
             StartPurchasing(iapInfo.StoreId);
         }
 
@@ -221,8 +219,6 @@ namespace Assets.PrisaNor.Plugins
         protected void ExecutePurchaseComplitedCallback(PurchaseResultType result, string message)
         {
             Debug.Log("IapStoreBase.ExecutePurchaseComplitedCallback " + result + " " + message);
-            // Passes whatever CurrentStoreIapInfo holds at that moment; before any purchase or
-            // restore it can be null.
             _onPurchaseComplitedCallback.SafeInvoke(CurrentStoreIapInfo, result, message);
         }
 
@@ -237,9 +233,7 @@ namespace Assets.PrisaNor.Plugins
                     return;
                 }
             }
-            // When the id is not among the available products, the current record is renamed in
-            // place; if no record exists yet this throws.
-            CurrentStoreIapInfo.StoreId = storeId;
+            CurrentStoreIapInfo = new StoreIapInfo { StoreId = storeId };
             Debug.LogError(storeId + " not found in AvaliableIapInfosList");
         }
 

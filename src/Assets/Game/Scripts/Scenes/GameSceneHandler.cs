@@ -356,6 +356,7 @@ namespace Assets.Game.Scripts.Scenes
 			}
 			
 			_isLevelCompleted = true;
+			IsLevelMovingStarted = false;
 		}
 
 		public void SetPauseState(bool isPause)

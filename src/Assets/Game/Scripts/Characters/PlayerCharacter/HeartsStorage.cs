@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Game.Scripts.Services;
+using DailyTasks;
 
 namespace Assets.Game.Scripts.Characters.PlayerCharacter
 {
@@ -31,6 +32,7 @@ namespace Assets.Game.Scripts.Characters.PlayerCharacter
      
       _dataContainer.LivesNumber++;
       ServicesLocator.AnalyticService.HeartNumberChanged(_dataContainer.LivesNumber, 1);
+      DailyTasksManager.Instance.Observer.OnEvent(new TakeHeartEvent());
 
       if (UpdateGatheredOnLevelEvent != null)
       {

@@ -117,10 +117,7 @@ namespace Assets.Game.Scripts.Services.AchievementsService
                 ServicesLocator.AnalyticService.MilestoneAchieved(achievement.Info.AnalyticsId);
             }
 
-            if (Service == null)
-                return;
-
-            if (Service.Achievements.Any(x => x == achievement.Info.SocialId))
+            if (Service != null && Service.Achievements.Any(x => x == achievement.Info.SocialId))
             {
                 UnityEngine.Debug.Log($"AchivementService: Service.ReportProgress {achievement.Info.SocialId}");
                 Service.ReportProgress(achievement.Info.SocialId, 100d);

@@ -122,11 +122,12 @@ namespace Assets.Game.Scripts.UI.PopUps
         }
 
         /// <summary>
-        /// On first start only the HUD is shown; later starts use the base behaviour.
+        /// On first start, over the scene the launcher loaded, only the HUD is shown; later starts,
+        /// and any after another scene was loaded, use the base behaviour.
         /// </summary>
         protected override void OnCloseBeforeInfinitGameAction(BaseUIElement popUp)
         {
-            if (_isFirstStart)
+            if (_isFirstStart && GameSceneHandler.RoundsNumberInSession == 1)
             {
                 _isFirstStart = false;
                 GameSceneHandler.HudCanvas.gameObject.SetActive(true);

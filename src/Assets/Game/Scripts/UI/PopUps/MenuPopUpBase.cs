@@ -233,7 +233,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
 		public virtual void OnCharacterSelectionButtonsClicked()
 		{
-			NavigationController.OpenPopUp(PopupType.CharacterSelection, new List<UnityEngine.Object> { GameSceneHandler });
+			NavigationController.OpenPopUp(PopupType.CharacterSelection, new List<UnityEngine.Object> { GameSceneHandler }, true);
 		}
 
 		private void OnGameCenterButtonClicked()
@@ -323,7 +323,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 				return;
 			}
 
-			NavigationController.OpenPopUp(PopupType.Scoreboard);
+			NavigationController.OpenPopUp(PopupType.Scoreboard, null, true);
 		}
 
 		public virtual void OnShareButtonClicked()
@@ -345,7 +345,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 				DontAvaliableAction();
 				return;
 			}
-			NavigationController.OpenPopUp(PopupType.ShareScreen, new List<UnityEngine.Object> { GameSceneHandler });
+			NavigationController.OpenPopUp(PopupType.ShareScreen, new List<UnityEngine.Object> { GameSceneHandler }, true);
 		}
 
 		/// <summary>

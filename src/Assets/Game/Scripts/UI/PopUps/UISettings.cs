@@ -122,7 +122,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
         public void OnChangeControlButton()
         {
-            NavigationController.OpenPopUp(PopupType.ControlSettings);
+            NavigationController.OpenPopUp(PopupType.ControlSettings, null, true);
         }
 
         public CToggleButton SoundButton

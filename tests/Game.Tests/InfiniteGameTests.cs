@@ -1,0 +1,285 @@
+using System.Linq;
+using Assets.Game.Scripts.Services;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    using Assert = Xunit.Assert;
+
+    public class InfiniteGameTests
+    {
+        private static GameSessionDataContainer Session
+        {
+            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
+        }
+
+        private static GameDataContainer Data
+        {
+            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
+        }
+
+        [Fact]
+        public void ARoundScoresTheFurthestPanelFromTheStartAndStreamsThePath()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            var hud = (InfinitGameHUDCanvas)Round.Scene.HudCanvas;
+            var prestart = hud.GetComponentsInChildren<ControlTutorial>(true).First(t => t.ControlType == Data.ControlType)
+                .GetComponentsInChildren<Transform>(true).First(t => t.name == "Prestart");
+            Assert.NotEqual(3, Round.Path.CurrentLevelBlock.LevelDifficult);
+            Play.Frame();
+            Assert.True(prestart.gameObject.activeInHierarchy);
+
+            Round.Start();
+            Assert.False(prestart.gameObject.activeSelf);
+            int start = Round.From.PanelInfo.Number;
+            var landed = Round.StepOnto(PanelType.Usual);
+            int before = Round.Path.PathPanels.Count;
+            for (int i = 0; i < 6; i++)
+            {
+                landed = Round.StepOnto(PanelType.Usual);
+            }
+
+            Assert.Equal(landed.PanelInfo.Number - start - 1, Round.Scene.CurrentScore);
+            Assert.Equal(Round.Scene.CurrentScore.ToString(), hud.StepsCountLabel.Text);
+            Assert.Equal(7, (int)Data.MadedStepsCount);
+            Assert.True(Round.Path.PathPanels.Count > before);
+            Assert.Null(Round.Path.GetActivePanelByNumber(start));
+        }
+
+        [Fact]
+        public void TapsChooseTheStepLengthUpToTheLimit()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            var step = Round.Character.MovementHandler.StepController;
+
+            Round.Touch();
+            Round.Touch();
+            Assert.Equal(2, step.StepMultiplier);
+            for (int i = 0; i < 4; i++)
+            {
+                Round.Touch();
+            }
+            Assert.Equal(6, step.StepMultiplier);
+            int from = Round.From.PanelInfo.Number;
+            Assert.Equal(from + 4, Round.Step(0).PanelInfo.Number);
+        }
+
+        [Fact]
+        public void StepButtonsChooseOneOrTwoInTheButtonMode()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Data.ControlType = PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
+            Round.PastTutorial();
+            Round.Start();
+            var step = Round.Character.MovementHandler.StepController;
+
+            Round.Touch();
+            Assert.Equal(0, step.StepMultiplier);
+            StepButton("OnceStepButton").onClick.Invoke();
+            Assert.Equal(1, step.StepMultiplier);
+            StepButton("DoubleStepButton").onClick.Invoke();
+            Assert.Equal(2, step.StepMultiplier);
+        }
+
+        [Fact]
+        public void ANewPlayerPassesTheTutorialBlockWithItsStepTutorials()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Assert.Equal(3, Round.Path.CurrentLevelBlock.LevelDifficult);
+
+            Round.Start();
+            Assert.False(Data.IsTapOrTwoTutorialComplited);
+            // Taps are locked: one panel a step, until the step tutorials allow one tap, then two.
+            Round.Step(1);
+            Assert.Equal(2, Round.Step(1).PanelInfo.Number);
+            Round.CloseStepTutorial("OnceStep", 1);
+            Assert.Equal(4, Round.Step(1).PanelInfo.Number);
+            Assert.Equal(6, Round.Step(1).PanelInfo.Number);
+            Round.CloseStepTutorial("DoubleStep", 2);
+            Assert.Equal(8, Round.Step(1).PanelInfo.Number);
+
+            Round.Step(0);
+            Play.Until(() => Round.Path.CurrentLevelBlock.LevelDifficult != 3, "the block after the tutorial");
+            Assert.True(Data.IsTapOrTwoTutorialComplited);
+        }
+
+        [Fact]
+        public void RotateTurnsTheCameraAndRevertFlipsTheDirection()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            var character = Round.Character;
+
+            Round.StepOnto(PanelType.Rotate);
+            Assert.Equal(1, (int)Data.MadedRotateCount);
+            Play.Until(() => Mathf.Abs(Mathf.DeltaAngle(Round.Scene.CameraMovementController.Camera.transform.localEulerAngles.z, 90f)) < 5f, "the camera turned");
+
+            Round.StepOnto(PanelType.Revert);
+            Play.Until(() => character.MovementHandler.Direction == Movement.DirectionType.Revert && character.CharacterState == PlayerCharacterState.Move, "the reverted step");
+            Assert.Equal(1, (int)Data.MadedReverceCount);
+            int from = Round.From.PanelInfo.Number;
+            Assert.Equal(from - 1, Round.Step(0).PanelInfo.Number);
+        }
+
+        [Fact]
+        public void ImmortalityMakesTheBallImmortal()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+
+            Round.StepOnto(PanelType.Immortality);
+            Play.Until(() => Round.Character.JoggingBall.IsImmortal, "an immortal ball");
+        }
+
+        [Fact]
+        public void HeartGrowerGrowsAHeartPanelAfterMoreThanFortySwaps()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("heart_grower_character");
+            Round.Start();
+
+            PanelCharacterHandler landed = null;
+            // One swap a landing: the 41st landing is the first after more than 40 swaps.
+            for (int i = 0; i < 40; i++)
+            {
+                landed = Round.StepOnto(PanelType.Usual);
+                Assert.Equal(PanelType.Usual, landed.PanelType);
+            }
+            landed = Round.StepOnto(PanelType.Usual);
+            Assert.Equal(PanelType.Heart, landed.PanelType);
+        }
+
+        [Fact]
+        public void TheHeartEaterTakesAHeartAtOnceAndAnOctopusTakesTheLevelsHeartsBack()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("heart_eater_character");
+            Round.Start();
+            int lives = Session.LivesNumber;
+
+            Round.StepOnto(PanelType.Heart);
+            Assert.Equal(1, (int)Round.Character.HeartsStorage.GatheredOnLevel);
+            Assert.Equal(lives + 1, (int)Session.LivesNumber);
+
+            Round.StepOnto(PanelType.Octopus);
+            Assert.Equal(0, (int)Round.Character.HeartsStorage.GatheredOnLevel);
+            Assert.Equal(lives, (int)Session.LivesNumber);
+        }
+
+        [Fact]
+        public void AntiTurnsIgnoresRotatePanels()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("anti_turns_character");
+            Round.Start();
+
+            Round.StepOnto(PanelType.Rotate);
+            Play.For(0.5f);
+
+            Assert.Equal(0, (int)Data.MadedRotateCount);
+            Assert.True(Mathf.Abs(Mathf.DeltaAngle(Round.Scene.CameraMovementController.Camera.transform.localEulerAngles.z, 0f)) < 1f);
+        }
+
+        [Fact]
+        public void ArmorBrothersSurviveTheFirstDeadPanel()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("armor_brothers_character");
+            Round.Start();
+            var armored = Round.Character.MovingBall;
+
+            // The armored ball lands on the Dead panel (the balls take turns), once the camera can follow there.
+            int dead;
+            while ((dead = ReachIndex(PanelType.Dead)) < 0 || Round.Character.MovingBall != armored
+                || Round.Path.GetActivePanelByNumber(Round.From.PanelInfo.Number + dead + 5) == null)
+            {
+                Round.StepOnto(PanelType.Usual);
+            }
+            Round.Step(dead);
+            Play.For(1.2f);
+            Assert.Equal(PlayerCharacterState.Move, Round.Character.CharacterState);
+
+            Round.StepOnto(PanelType.Dead);
+            Play.Until(() => Play.IsOpen(EvdeNex.NavigationController.Popup.PopupType.InfinitGameOver), "the game over");
+        }
+
+        [Fact]
+        public void TheShamansButtonMakesThemSurviveADeadPanel()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("shaman_character");
+            Round.Start();
+            var shamanButton = Object.FindObjectOfType<ShamanButton>();
+            Assert.True(shamanButton.gameObject.activeInHierarchy);
+
+            shamanButton.GetComponent<Button>().onClick.Invoke();
+            Round.StepOnto(PanelType.Dead);
+            Play.For(1.2f);
+            Assert.Equal(PlayerCharacterState.Move, Round.Character.CharacterState);
+        }
+
+        [Fact]
+        public void TheRecordStarStaysUntilTheRecordIsBeaten()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            // The best score's panel counts from the start panel 0: panel best + 1; it is Usual, and so is the one before.
+            int best = Enumerable.Range(8, 3).First(n => Round.Path.PathPanels[n].Type == PanelType.Usual && Round.Path.PathPanels[n + 1].Type == PanelType.Usual);
+            Session.InfiniteLevelBestScore = best;
+            Round.Start();
+
+            while (Round.From.PanelInfo.Number < best)
+            {
+                int next = Enumerable.Range(1, 4).Select(i => Round.From.PanelInfo.Number + i)
+                    .First(n => n == best || Round.Path.PathPanels[n].Type == PanelType.Usual && n < best);
+                Round.Step(next - Round.From.PanelInfo.Number - 1);
+            }
+            var star = Round.Path.GetActivePanelByNumber(best + 1).Body.RecordStar;
+            Assert.True(star.IsActivated);
+
+            Round.Step(0);
+            Assert.False(star.IsActivated);
+        }
+
+        /// <summary>Taps needed to reach a panel of the type ahead, or -1.</summary>
+        private static int ReachIndex(PanelType type)
+        {
+            var step = Round.Character.MovementHandler.StepController;
+            return Enumerable.Range(1, step.MaxDistanceMultiplier).Select(i => Round.Path.GetActivePanelByNumber(Round.From.PanelInfo.Number + i))
+                .ToList().FindIndex(p => p != null && p.PanelType == type);
+        }
+
+        /// <summary>The profile's current character (opened) for a round past the tutorial.</summary>
+        private static void UseCharacter(string id)
+        {
+            Session.OpenedCharactersIDsList.Add(id);
+            Session.CurrentCharacterId = id;
+            Round.PastTutorial();
+        }
+
+        private static Button StepButton(string name)
+        {
+            return Round.Scene.HudCanvas.GetComponentsInChildren<Button>(true).First(b => b.gameObject.name == name);
+        }
+    }
+}
