@@ -206,11 +206,13 @@ namespace Game.Tests
             Round.Start();
             var armored = Round.Character.MovingBall;
 
-            // The armored ball lands on the Dead panel (the balls take turns), once the camera can follow there.
+            // The armored ball lands on the Dead panel (the balls take turns), past the first step that the camera
+            // does not follow.
+            Round.StepOnto(PanelType.Usual);
             int dead;
-            while ((dead = ReachIndex(PanelType.Dead)) < 0 || Round.Character.MovingBall != armored
-                || Round.Path.GetActivePanelByNumber(Round.From.PanelInfo.Number + dead + 5) == null)
+            for (int n = 0; (dead = ReachIndex(PanelType.Dead)) < 0 || Round.Character.MovingBall != armored; n++)
             {
+                Assert.True(n < 40);
                 Round.StepOnto(PanelType.Usual);
             }
             Round.Step(dead);

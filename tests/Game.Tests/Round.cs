@@ -104,18 +104,18 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Steps over Usual panels until a panel of the type is in reach, then lands on it. Each step goes to a panel
-        /// whose own reach is already in range, so that the camera can follow (the furthest such Usual panel, else the
-        /// nearest Usual panel).
+        /// Steps over Usual panels (the furthest in reach) until a panel of the type is in reach, then lands on it. The
+        /// camera does not follow the first step: that one goes only to a panel whose own reach is already in range.
         /// </summary>
         public static PanelCharacterHandler StepOnto(PanelType type)
         {
             var step = Character.MovementHandler.StepController;
-            for (int n = 0; n < 40; n++)
+            for (int n = 0; n < 100; n++)
             {
                 int from = From.PanelInfo.Number, direction = (int)step.StepDirection, max = step.MaxDistanceMultiplier;
                 var reach = Enumerable.Range(1, max).Select(i => Path.GetActivePanelByNumber(from + direction * i)).ToList();
-                Predicate<PanelCharacterHandler> followed = p => Path.GetActivePanelByNumber(p.PanelInfo.Number + direction * max) != null;
+                Predicate<PanelCharacterHandler> followed = p => _repulsionPanel != null
+                    || Path.GetActivePanelByNumber(p.PanelInfo.Number + direction * max) != null;
                 int found = reach.FindIndex(p => p != null && p.PanelType == type);
                 int near = reach.FindIndex(p => p != null && p.PanelType == PanelType.Usual);
                 if (found >= 0 && (followed(reach[found]) || near < 0 || near >= found))
@@ -125,7 +125,7 @@ namespace Game.Tests
                 int far = reach.FindLastIndex(p => p != null && p.PanelType == PanelType.Usual && followed(p));
                 Step(far >= 0 ? far : near);
             }
-            throw new TimeoutException("No " + type + " panel in 40 steps");
+            throw new TimeoutException("No " + type + " panel in 100 steps");
         }
 
         /// <summary>The panel the next step starts from.</summary>
