@@ -108,8 +108,16 @@ namespace Game.Tests
             Round.CloseStepTutorial("DoubleStep", 2);
             Assert.Equal(8, Round.Step(1).PanelInfo.Number);
 
+            Assert.Equal(10, Round.Step(1).PanelInfo.Number);
+            Round.CloseStepTutorial("StepOnHeart", 1);
+            Assert.Equal(11, Round.Step(0).PanelInfo.Number);
             Round.Step(0);
-            Play.Until(() => Round.Path.CurrentLevelBlock.LevelDifficult != 3, "the block after the tutorial");
+            Round.Step(0);
+            Round.CloseStepTutorial("GatherHeart", 1);
+            while (Round.Path.CurrentLevelBlock.LevelDifficult == 3)
+            {
+                Round.Step(0);
+            }
             Assert.True(Data.IsTapOrTwoTutorialComplited);
         }
 
