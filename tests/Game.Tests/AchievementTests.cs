@@ -23,22 +23,12 @@ namespace Game.Tests
         private const string RevivesId = "YOUR_ACHIEVEMENT_ID_3";
         private const string ReversesId = "YOUR_ACHIEVEMENT_ID_4";
 
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
-        private static GameDataContainer Data
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
-        }
-
         [Fact]
         public void StepsAndReversesAt100PercentOpenTheirAchievementsTellThePlatformAndUnlockTheCharacters()
         {
             if (Isolated.Enter()) return;
             Local.SignIn("player", "Player");
-            var folder = Saved(() =>
+            var folder = Play.Saved(() =>
             {
                 ObscuredPrefs.SetBool("PlayerProfile_GameDataContainer__isTapOrTwoTutorialComplited_key", true);
                 ObscuredPrefs.SetInt("PlayerProfile_GameDataContainer__madedStepsCount_key", 499);
@@ -48,20 +38,20 @@ namespace Game.Tests
             Play.Boot(folder);
             Round.Start();
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 Round.Step(0);
-                Assert.Equal(new[] { "armor_brothers_character" }, Session.OpenedAchievements.ConvertAll(id => (string)id));
+                Assert.Equal(new[] { "armor_brothers_character" }, Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
                 Round.StepOnto(PanelType.Revert);
-                Play.Until(() => Session.OpenedAchievements.Count == 2, "the reverses achievement");
+                Play.Until(() => Play.Session.OpenedAchievements.Count == 2, "the reverses achievement");
             });
 
-            Assert.Equal(new[] { "armor_brothers_character", "heart_grower_character" }, Session.OpenedAchievements.ConvertAll(id => (string)id));
+            Assert.Equal(new[] { "armor_brothers_character", "heart_grower_character" }, Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
             Assert.Contains("milestoneAchieved achievement_steps", output);
             Assert.Contains("milestoneAchieved achievement_reverses", output);
             Assert.Equal(new Dictionary<string, double> { { StepsId, 100 }, { ReversesId, 100 } }, PlatformProgress());
             Assert.Equal(new[] { "default_boys_character", "armor_brothers_character", "heart_grower_character" },
-                Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+                Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
         }
 
         // The progress another device reported is restored silently (no milestone), and character selection
@@ -76,23 +66,23 @@ namespace Game.Tests
             account.ReportProgress(StepsId, 50, null);
             account.ReportProgress(RevivesId, 100, null);
 
-            var output = Output(() => Play.Boot());
+            var output = Play.Output(() => Play.Boot());
 
-            Assert.Equal(250, (int)Data.MadedStepsCount);
-            Assert.Equal(10, (int)Data.MadedReviveCount);
-            Assert.Equal(new[] { "heart_eater_character" }, Session.OpenedAchievements.ConvertAll(id => (string)id));
-            Assert.Contains("heart_eater_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Equal(250, (int)Play.Data.MadedStepsCount);
+            Assert.Equal(10, (int)Play.Data.MadedReviveCount);
+            Assert.Equal(new[] { "heart_eater_character" }, Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
+            Assert.Contains("heart_eater_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
             Assert.DoesNotContain("milestoneAchieved", output);
 
             Play.Frame();
             Click(NavigationController.CurrentPopup, "CharacterSelectionButton");
             Play.Until(() => Play.IsOpen(PopupType.CharacterSelection), "the character selection");
             var popup = NavigationController.CurrentPopup;
-            Browse(popup, 1);
+            Play.Browse(popup, 1);
             Assert.Equal("Make 500 steps to unlock\n50% done", Label(popup, "DescriptionLabel").Text);
-            Browse(popup, 3);
+            Play.Browse(popup, 3);
             Assert.False(Label(popup, "DescriptionLabel").gameObject.activeSelf);
-            Browse(popup, 5);
+            Play.Browse(popup, 5);
             Assert.Equal("Complete 10 daily tasks to unlock\n0% done", Label(popup, "DescriptionLabel").Text);
         }
 
@@ -121,41 +111,7 @@ namespace Game.Tests
             return root.GetComponentsInChildren<CLabel>(true).First(l => l.gameObject.name == name);
         }
 
-        // A drag of the character list that ends over the cell at the index, until the list has snapped.
-        private static void Browse(Component popup, int index)
-        {
-            var list = popup.GetComponentInChildren<CharacterSelectionScrollList>();
-            list.OnBeginDrag(new PointerEventData(EventSystem.current));
-            list.ScrollRect.horizontalNormalizedPosition = (index + 0.2f) / 6f;
-            list.OnEndDrag(new PointerEventData(EventSystem.current));
-            Play.For(1.1f);
-        }
 
-        private static string Output(Action action)
-        {
-            var old = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return output.ToString();
-        }
-
-        // A data folder holding the saved keys the body writes, for the next Play.Boot.
-        private static string Saved(Action write)
-        {
-            var folder = Play.NewDataFolder();
-            Engine.Init(Path.Combine(Play.Root, "src", "Assets"), folder, Path.Combine(Play.Root, "stubs", "Scenes"));
-            write();
-            PlayerPrefs.Save();
-            return folder;
-        }
 
         #endregion
     }

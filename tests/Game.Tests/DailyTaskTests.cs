@@ -19,18 +19,12 @@ namespace Game.Tests
     {
         private const string Easy = DailyTasksManager.TASK_EASY_TYPE;
         private const string Hard = DailyTasksManager.TASK_HARD_TYPE;
-        private const string FolderKey = "DailyTaskTests.folder";
-
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
 
         [Fact]
         public void AFinishedTaskShowsItsPopupCountsForTheAchievementAndIsClaimedInThePanel()
         {
             if (Isolated.Enter()) return;
-            Play.Boot(Saved(() =>
+            Play.Boot(Play.Saved(() =>
             {
                 SaveTask(Easy, 0, count: 299);
                 SaveTask(Hard, 3);
@@ -44,7 +38,7 @@ namespace Game.Tests
             Assert.True(done.gameObject.activeInHierarchy);
             Assert.Equal(new[] { "Make 300 steps: 300/300", "2" }, done.GetComponentsInChildren<Text>(true).Select(t => t.text));
             Assert.Equal(10, (int)ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>().MadedDailyCount);
-            Assert.Contains("shaman_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Contains("shaman_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
 
             Click(Round.Scene.HudCanvas, "PauseButton");
             Play.Until(() => DailyTasksManager.Instance.IsOpenedAllTasks, "the tasks panel in the pause");
@@ -53,7 +47,7 @@ namespace Game.Tests
             Assert.False(TaskButton("TaskHard").interactable);
             TaskButton("TaskEasy").onClick.Invoke();
 
-            Assert.Equal(5, (int)Session.LivesNumber);
+            Assert.Equal(5, (int)Play.Session.LivesNumber);
             Assert.Equal(TaskStrategy.StateTask.RewardTaked, Info(Easy).state);
             Assert.False(TaskButton("TaskEasy").interactable);
             Assert.Matches(@"^Next task in 00:59:\d\d$", Text(Panel, "TaskEasy", "TaskWait"));
@@ -62,14 +56,14 @@ namespace Game.Tests
         [Fact]
         public void TasksAreRolledAtAFreshStartSavedAndRestoredAtTheNextStart()
         {
-            AppDomain.CurrentDomain.SetData(FolderKey, Play.NewDataFolder());
+            Play.SharedDataFolder = Play.NewDataFolder();
             Isolated.Enter(nameof(FirstStart));
             Isolated.Enter(nameof(NextStart));
         }
 
         private static void FirstStart()
         {
-            Play.Boot((string)AppDomain.CurrentDomain.GetData(FolderKey));
+            Play.Boot(Play.SharedDataFolder);
             foreach (var type in new[] { Easy, Hard })
             {
                 Assert.Equal(TaskStrategy.StateTask.Executing, Info(type).state);
@@ -85,7 +79,7 @@ namespace Game.Tests
 
         private static void NextStart()
         {
-            Play.Boot((string)AppDomain.CurrentDomain.GetData(FolderKey));
+            Play.Boot(Play.SharedDataFolder);
             foreach (var type in new[] { Easy, Hard })
             {
                 Assert.Equal(AppDomain.CurrentDomain.GetData(type), Info(type).instance.GetType().Name + " " + ObscuredPrefs.GetString(type + "_TIME"));
@@ -98,7 +92,7 @@ namespace Game.Tests
         public void AnUnfinishedOrClaimedTaskRenewsAfterItsSixHoursAsANewTaskWithItsOwnSavedState()
         {
             if (Isolated.Enter()) return;
-            Play.Boot(Saved(() =>
+            Play.Boot(Play.Saved(() =>
             {
                 SaveTask(Easy, 0, count: 250, hoursLeft: -1);
                 SaveTask(Hard, 1, TaskStrategy.StateTask.RewardTaked, 3, -1);
@@ -121,7 +115,7 @@ namespace Game.Tests
         public void AFinishedTaskPastItsDeadlineRenewsWhenClaimedAndNeverAsThePreviousOne()
         {
             if (Isolated.Enter()) return;
-            Play.Boot(Saved(() =>
+            Play.Boot(Play.Saved(() =>
             {
                 SaveTask(Easy, 2, TaskStrategy.StateTask.Done, 3, -1);
                 SaveTask(Hard, 0, count: 7);
@@ -137,7 +131,7 @@ namespace Game.Tests
             UnityEngine.Random.InitState(seed);
             TaskButton("TaskEasy").onClick.Invoke();
 
-            Assert.Equal(5, (int)Session.LivesNumber);
+            Assert.Equal(5, (int)Play.Session.LivesNumber);
             Assert.NotEqual(2, ObscuredPrefs.GetInt(Easy + "_STRATEGY"));
             Assert.Equal(TaskStrategy.StateTask.Executing, Info(Easy).state);
             Assert.InRange(Deadline(Easy), DateTime.Now.AddHours(6).AddMinutes(-1), DateTime.Now.AddHours(6));
@@ -151,7 +145,7 @@ namespace Game.Tests
         public void StepsAndRoundsAdvanceTheTasksWhichAreSavedWhenFocusIsLost()
         {
             if (Isolated.Enter()) return;
-            Play.Boot(Saved(() =>
+            Play.Boot(Play.Saved(() =>
             {
                 SaveTask(Easy, 0, count: 10);
                 SaveTask(Hard, 2, count: 3);
@@ -173,7 +167,7 @@ namespace Game.Tests
         public void AHeartTakenAndAReviveAdvanceTheirTasks()
         {
             if (Isolated.Enter()) return;
-            var folder = Saved(() =>
+            var folder = Play.Saved(() =>
             {
                 SaveTask(Easy, 2, count: 2);
                 SaveTask(Hard, 3);
@@ -185,7 +179,7 @@ namespace Game.Tests
             Round.Start();
             Assert.Equal(TaskStrategy.StateTask.Executing, Info(Hard).state);
             Round.StepOnto(PanelType.Heart);
-            Assert.Equal(4, (int)Session.LivesNumber);
+            Assert.Equal(4, (int)Play.Session.LivesNumber);
             Assert.Equal(TaskStrategy.StateTask.Done, Info(Hard).state);
 
             Round.StepOnto(PanelType.Dead);
@@ -201,7 +195,7 @@ namespace Game.Tests
         public void TheHeartButtonShowsAClaimWaitingThePanelAndTheCountdownToTheNextTask()
         {
             if (Isolated.Enter()) return;
-            Play.Boot(Saved(() =>
+            Play.Boot(Play.Saved(() =>
             {
                 SaveTask(Easy, 1, TaskStrategy.StateTask.Done, hoursLeft: 2);
                 SaveTask(Hard, 1, TaskStrategy.StateTask.RewardTaked);
@@ -274,15 +268,6 @@ namespace Game.Tests
             Play.Until(() => DailyTasksManager.Instance.IsOpenedAllTasks, "the tasks panel");
         }
 
-        // A data folder holding the saved keys the body writes, for the next Play.Boot.
-        private static string Saved(Action write)
-        {
-            var folder = Play.NewDataFolder();
-            Engine.Init(Path.Combine(Play.Root, "src", "Assets"), folder, Path.Combine(Play.Root, "stubs", "Scenes"));
-            write();
-            PlayerPrefs.Save();
-            return folder;
-        }
 
         // A saved task of the type: its strategy id, state, count and deadline.
         private static void SaveTask(string type, int id, TaskStrategy.StateTask state = TaskStrategy.StateTask.Executing, int count = 0, double hoursLeft = 1)

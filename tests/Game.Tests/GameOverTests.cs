@@ -17,23 +17,13 @@ namespace Game.Tests
 
     public class GameOverTests
     {
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
-        private static GameDataContainer Data
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
-        }
-
         [Fact]
         public void ADeadPanelEndsTheRoundAndAPaidReviveStandsTheCharacterUpAgain()
         {
             if (Isolated.Enter()) return;
             Play.Boot();
             Round.PastTutorial();
-            Session.InfiniteLevelBestScore = 100;
+            Play.Session.InfiniteLevelBestScore = 100;
             Round.Start();
             Round.StepOnto(PanelType.Usual);
             Round.StepOnto(PanelType.Usual);
@@ -43,14 +33,14 @@ namespace Game.Tests
             Assert.True(score > 0);
             Assert.Equal(score.ToString(), Label(popup, "ScoreLabel").Text);
             Assert.EndsWith(" 100", Label(popup, "BestScoreLabel").Text);
-            Assert.Equal(100, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(100, (int)Play.Session.InfiniteLevelBestScore);
             Assert.True(Child(popup, "ReviveButton").activeInHierarchy);
 
             var states = new List<PlayerCharacterState>();
             Round.Character.EventStateChanged += states.Add;
             Click(popup, "ReviveButton");
             Play.Until(() => NavigationController.CurrentPopup == null && Round.Scene.HudCanvas.gameObject.activeInHierarchy, "the HUD again");
-            Assert.Equal(2, (int)Session.LivesNumber);
+            Assert.Equal(2, (int)Play.Session.LivesNumber);
             Assert.Equal(1, Round.Scene.DeathCount);
             Assert.Equal(PlayerCharacterState.Stay, Round.Character.CharacterState);
             Assert.Contains(PlayerCharacterState.Revive, states);
@@ -85,13 +75,13 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             Play.Boot();
-            Session.LivesNumber = 10;
+            Play.Session.LivesNumber = 10;
             Round.PastTutorial();
             Round.Start();
             Round.Scene.DeathCount = 3;
 
             Click(Die(), "ReviveButton");
-            Assert.Equal(2, (int)Session.LivesNumber);
+            Assert.Equal(2, (int)Play.Session.LivesNumber);
             Assert.Equal(4, Round.Scene.DeathCount);
             Assert.Equal(16, Round.Scene.RevivingNumberLives);
             Round.Scene.DeathCount = 7;
@@ -120,8 +110,8 @@ namespace Game.Tests
             Assert.True(Round.Scene.IsTutorialActive);
             Assert.False(Child(popup, "ReviveButton").activeInHierarchy);
 
-            Data.IsTapOrTwoTutorialComplited = true;
-            Session.LivesNumber = 0;
+            Play.Data.IsTapOrTwoTutorialComplited = true;
+            Play.Session.LivesNumber = 0;
             Click(popup, "ReplayButton");
             Round.Start();
             popup = Die();
@@ -144,14 +134,14 @@ namespace Game.Tests
             var popup = Die();
             // A new best is saved (SocialTests shows it reported to the leaderboard).
             Assert.True(scene.CurrentScore > 0);
-            Assert.Equal(scene.CurrentScore, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(scene.CurrentScore, (int)Play.Session.InfiniteLevelBestScore);
 
             Click(popup, "CancelButton");
             Assert.False(popup.ReviveDialog.IsOpen);
             Click(popup, "ReplayButton");
             Play.Until(() => Round.Scene != null && Round.Scene != scene && Round.Scene.PlayerCharacterHandler != null, "the infinite game again");
             Assert.IsType<InfinitGameSceneHandler>(Round.Scene);
-            Assert.Equal(3, (int)Session.LivesNumber);
+            Assert.Equal(3, (int)Play.Session.LivesNumber);
 
             Round.Start();
             Assert.Equal(0, Round.Scene.DeathCount);
@@ -162,14 +152,14 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             Play.Boot();
-            Data.MadedReviveCount = 9;
+            Play.Data.MadedReviveCount = 9;
             Round.PastTutorial();
             Round.Start();
             Click(Die(), "ReviveButton");
 
-            Assert.Equal(10, (int)Data.MadedReviveCount);
-            Assert.Contains(Session.OpenedAchievements, id => id == "heart_eater_character");
-            Assert.Contains(Session.OpenedCharactersIDsList, id => id == "heart_eater_character");
+            Assert.Equal(10, (int)Play.Data.MadedReviveCount);
+            Assert.Contains(Play.Session.OpenedAchievements, id => id == "heart_eater_character");
+            Assert.Contains(Play.Session.OpenedCharactersIDsList, id => id == "heart_eater_character");
         }
 
         /// <summary>Lands on a Dead panel (or as told) and waits for the game-over popup.</summary>

@@ -11,16 +11,6 @@ namespace Game.Tests
 
     public class InfiniteGameTests
     {
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
-        private static GameDataContainer Data
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
-        }
-
         [Fact]
         public void ARoundScoresTheFurthestPanelFromTheStartAndStreamsThePath()
         {
@@ -28,7 +18,7 @@ namespace Game.Tests
             Play.Boot();
             Round.PastTutorial();
             var hud = (InfinitGameHUDCanvas)Round.Scene.HudCanvas;
-            var prestart = hud.GetComponentsInChildren<ControlTutorial>(true).First(t => t.ControlType == Data.ControlType)
+            var prestart = hud.GetComponentsInChildren<ControlTutorial>(true).First(t => t.ControlType == Play.Data.ControlType)
                 .GetComponentsInChildren<Transform>(true).First(t => t.name == "Prestart");
             Assert.NotEqual(3, Round.Path.CurrentLevelBlock.LevelDifficult);
             Play.Frame();
@@ -46,7 +36,7 @@ namespace Game.Tests
 
             Assert.Equal(landed.PanelInfo.Number - start - 1, Round.Scene.CurrentScore);
             Assert.Equal(Round.Scene.CurrentScore.ToString(), hud.StepsCountLabel.Text);
-            Assert.Equal(7, (int)Data.MadedStepsCount);
+            Assert.Equal(7, (int)Play.Data.MadedStepsCount);
             Assert.True(Round.Path.PathPanels.Count > before);
             Assert.Null(Round.Path.GetActivePanelByNumber(start));
         }
@@ -77,7 +67,7 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             Play.Boot();
-            Data.ControlType = PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
+            Play.Data.ControlType = PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
             Round.PastTutorial();
             Round.Start();
             var step = Round.Character.MovementHandler.StepController;
@@ -98,7 +88,7 @@ namespace Game.Tests
             Assert.Equal(3, Round.Path.CurrentLevelBlock.LevelDifficult);
 
             Round.Start();
-            Assert.False(Data.IsTapOrTwoTutorialComplited);
+            Assert.False(Play.Data.IsTapOrTwoTutorialComplited);
             // Taps are locked: one panel a step, until the step tutorials allow one tap, then two.
             Round.Step(1);
             Assert.Equal(2, Round.Step(1).PanelInfo.Number);
@@ -118,7 +108,7 @@ namespace Game.Tests
             {
                 Round.Step(0);
             }
-            Assert.True(Data.IsTapOrTwoTutorialComplited);
+            Assert.True(Play.Data.IsTapOrTwoTutorialComplited);
         }
 
         [Fact]
@@ -131,12 +121,12 @@ namespace Game.Tests
             var character = Round.Character;
 
             Round.StepOnto(PanelType.Rotate);
-            Assert.Equal(1, (int)Data.MadedRotateCount);
+            Assert.Equal(1, (int)Play.Data.MadedRotateCount);
             Play.Until(() => Mathf.Abs(Mathf.DeltaAngle(Round.Scene.CameraMovementController.Camera.transform.localEulerAngles.z, 90f)) < 5f, "the camera turned");
 
             Round.StepOnto(PanelType.Revert);
             Play.Until(() => character.MovementHandler.Direction == Movement.DirectionType.Revert && character.CharacterState == PlayerCharacterState.Move, "the reverted step");
-            Assert.Equal(1, (int)Data.MadedReverceCount);
+            Assert.Equal(1, (int)Play.Data.MadedReverceCount);
             int from = Round.From.PanelInfo.Number;
             Assert.Equal(from - 1, Round.Step(0).PanelInfo.Number);
         }
@@ -179,15 +169,15 @@ namespace Game.Tests
             Play.Boot();
             UseCharacter("heart_eater_character");
             Round.Start();
-            int lives = Session.LivesNumber;
+            int lives = Play.Session.LivesNumber;
 
             Round.StepOnto(PanelType.Heart);
             Assert.Equal(1, (int)Round.Character.HeartsStorage.GatheredOnLevel);
-            Assert.Equal(lives + 1, (int)Session.LivesNumber);
+            Assert.Equal(lives + 1, (int)Play.Session.LivesNumber);
 
             Round.StepOnto(PanelType.Octopus);
             Assert.Equal(0, (int)Round.Character.HeartsStorage.GatheredOnLevel);
-            Assert.Equal(lives, (int)Session.LivesNumber);
+            Assert.Equal(lives, (int)Play.Session.LivesNumber);
         }
 
         [Fact]
@@ -201,7 +191,7 @@ namespace Game.Tests
             Round.StepOnto(PanelType.Rotate);
             Play.For(0.5f);
 
-            Assert.Equal(0, (int)Data.MadedRotateCount);
+            Assert.Equal(0, (int)Play.Data.MadedRotateCount);
             Assert.True(Mathf.Abs(Mathf.DeltaAngle(Round.Scene.CameraMovementController.Camera.transform.localEulerAngles.z, 0f)) < 1f);
         }
 
@@ -255,7 +245,7 @@ namespace Game.Tests
             Round.PastTutorial();
             // The best score's panel counts from the start panel 0: panel best + 1; it is Usual, and so is the one before.
             int best = Enumerable.Range(8, 3).First(n => Round.Path.PathPanels[n].Type == PanelType.Usual && Round.Path.PathPanels[n + 1].Type == PanelType.Usual);
-            Session.InfiniteLevelBestScore = best;
+            Play.Session.InfiniteLevelBestScore = best;
             Round.Start();
 
             while (Round.From.PanelInfo.Number < best)
@@ -282,8 +272,8 @@ namespace Game.Tests
         /// <summary>The profile's current character (opened) for a round past the tutorial.</summary>
         private static void UseCharacter(string id)
         {
-            Session.OpenedCharactersIDsList.Add(id);
-            Session.CurrentCharacterId = id;
+            Play.Session.OpenedCharactersIDsList.Add(id);
+            Play.Session.CurrentCharacterId = id;
             Round.PastTutorial();
         }
 

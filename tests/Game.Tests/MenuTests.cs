@@ -25,16 +25,6 @@ namespace Game.Tests
             get { return (MainMenuPopUp)NavigationController.CurrentPopup; }
         }
 
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
-        private static GameDataContainer Data
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
-        }
-
         [Fact]
         public void MainMenuOpensOnePanelAtATimeShowsTheLivesAndPlays()
         {
@@ -64,7 +54,7 @@ namespace Game.Tests
             Toggle(menu, "TasksButton", MenuStates.Clear);
             Assert.False(DailyTasksManager.Instance.IsOpenedAllTasks);
 
-            Session.LivesNumber = 12;
+            Play.Session.LivesNumber = 12;
             Assert.Equal("12", Label(menu, "LivesLabel").Text);
 
             var scene = Round.Scene;
@@ -84,7 +74,7 @@ namespace Game.Tests
             Assert.Equal("2 / 6", Label(popup, "CountLabel").Text);
             Assert.True(Shown(popup, "PlayButton"));
 
-            Browse(popup, 2);
+            Play.Browse(popup, 2);
             Assert.Equal("Anti-Turns", Label(popup, "NameLabel").Text);
             Assert.Equal("Rotating panels don't turn their world.", Label(popup, "SpecLabel").Text);
             Assert.Equal("Turn the world 50 times to unlock\n0% done", Label(popup, "DescriptionLabel").Text);
@@ -92,7 +82,7 @@ namespace Game.Tests
             Assert.Equal("0.00", popup.GetComponentsInChildren<CButton>(true).First(b => b.gameObject.name == "BuyButton").Text);
             Assert.False(Shown(popup, "PlayButton"));
 
-            Browse(popup, 1);
+            Play.Browse(popup, 1);
             Assert.Equal("Armor Brothers", Label(popup, "NameLabel").Text);
             Assert.True(Shown(popup, "PlayButton"));
             Assert.False(Shown(popup, "BuyButton") || Shown(popup, "DescriptionLabel"));
@@ -101,7 +91,7 @@ namespace Game.Tests
             Click(popup, "PlayButton");
             Play.Until(() => Round.Scene != null && Round.Scene != old && Round.Scene.PlayerCharacterHandler != null
                 && Round.Scene.HudCanvas.gameObject.activeInHierarchy && NavigationController.CurrentPopup == null, "the infinite game again");
-            Assert.Equal("armor_brothers_character", (string)Session.CurrentCharacterId);
+            Assert.Equal("armor_brothers_character", (string)Play.Session.CurrentCharacterId);
             Assert.Equal("armor_brothers_character", Round.Character.CharacterId);
         }
 
@@ -150,7 +140,7 @@ namespace Game.Tests
             Assert.False(byTap.Interactable);
 
             Click(popup, "ControlByButtonsButton");
-            Play.Until(() => Data.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons, "the control type");
+            Play.Until(() => Play.Data.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons, "the control type");
             Assert.True(byTap.Interactable);
 
             Round.PastTutorial();
@@ -176,13 +166,13 @@ namespace Game.Tests
 
             Click(menu, "SoundButton");
             Click(menu, "MusicButton");
-            Play.Until(() => Data.IsSoundMuted && Data.IsMusicMuted, "the mute flags");
+            Play.Until(() => Play.Data.IsSoundMuted && Play.Data.IsMusicMuted, "the mute flags");
             Assert.Equal(0f, Volume("GameSounds"));
             Assert.Equal(0f, Volume("GameMusic"));
 
             Click(menu, "SoundButton");
             Click(menu, "MusicButton");
-            Play.Until(() => !Data.IsSoundMuted && !Data.IsMusicMuted, "the mute flags off");
+            Play.Until(() => !Play.Data.IsSoundMuted && !Play.Data.IsMusicMuted, "the mute flags off");
             Assert.Equal(1f, Volume("GameSounds"));
             Assert.Equal((float)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().MenuMusicVolume, Volume("GameMusic"));
         }
@@ -262,12 +252,12 @@ namespace Game.Tests
             Assert.Equal(1, scene.CurrentScore);
             Engine.Frame(scene.EndGameTimer.Tick() + 0.1f);
             Play.Until(() => Play.IsOpen(PopupType.TimeGameOver), "the timed game over");
-            Assert.Equal(4, (int)Session.LivesNumber);
+            Assert.Equal(4, (int)Play.Session.LivesNumber);
 
             var popup = Open("CharacterSelectionButton", PopupType.CharacterSelection);
             Click(popup, "BackButton");
             Play.Until(() => Play.IsOpen(PopupType.TimeGameOver), "the timed game over again");
-            Assert.Equal(4, (int)Session.LivesNumber);
+            Assert.Equal(4, (int)Play.Session.LivesNumber);
 
             Open("HomeButton", PopupType.MainMenu);
             Click(Menu, "PlayButton");
@@ -320,15 +310,6 @@ namespace Game.Tests
             Play.Until(() => menu.MenuState == state && toggle.Interactable, state + " by " + button);
         }
 
-        // A drag of the character list that ends over the cell at the index; returns once the list has snapped.
-        private static void Browse(Component popup, int index)
-        {
-            var list = popup.GetComponentInChildren<CharacterSelectionScrollList>();
-            list.OnBeginDrag(new PointerEventData(EventSystem.current));
-            list.ScrollRect.horizontalNormalizedPosition = (index + 0.2f) / 6f;
-            list.OnEndDrag(new PointerEventData(EventSystem.current));
-            Play.For(1.1f);
-        }
 
         #endregion
     }

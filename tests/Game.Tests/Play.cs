@@ -3,9 +3,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using Assets.Game.Scripts.Services;
 using EvdeNex.NavigationController;
 using EvdeNex.NavigationController.Popup;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Game.Tests
 {
@@ -16,6 +18,27 @@ namespace Game.Tests
     public static class Play
     {
         private const float FrameSeconds = 1f / 60f;
+        private const string SharedDataFolderKey = "Game.Tests.SharedDataFolder";
+
+        public static GameSessionDataContainer Session
+        {
+            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
+        }
+
+        public static GameDataContainer Data
+        {
+            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
+        }
+
+        /// <summary>
+        /// The data folder that the starts of one test share when it runs the app more than once
+        /// (each start in its own <see cref="Isolated"/> context); kept in the process, across contexts.
+        /// </summary>
+        public static string SharedDataFolder
+        {
+            get { return (string)AppDomain.CurrentDomain.GetData(SharedDataFolderKey); }
+            set { AppDomain.CurrentDomain.SetData(SharedDataFolderKey, value); }
+        }
 
         public static string Root
         {
@@ -33,18 +56,55 @@ namespace Game.Tests
         }
 
         /// <summary>Boots from the Launcher scene and runs until the main menu is open and its buttons have started.</summary>
-        public static void Boot(string dataFolder = null)
+        public static void Boot(string dataFolder = null, string scenesFolder = null)
         {
-            Engine.Init(Path.Combine(Root, "src", "Assets"), dataFolder ?? NewDataFolder(), Path.Combine(Root, "stubs", "Scenes"));
+            Engine.Init(Path.Combine(Root, "src", "Assets"), dataFolder ?? NewDataFolder(), scenesFolder ?? Path.Combine(Root, "stubs", "Scenes"));
             Engine.LoadScene("Launcher");
             Until(() => IsOpen(PopupType.MainMenu), "the main menu");
             Frame();
+        }
+
+        /// <summary>A data folder holding the saved keys that the action writes, for the next Boot.</summary>
+        public static string Saved(Action write)
+        {
+            var folder = NewDataFolder();
+            Engine.Init(Path.Combine(Root, "src", "Assets"), folder, Path.Combine(Root, "stubs", "Scenes"));
+            write();
+            PlayerPrefs.Save();
+            return folder;
+        }
+
+        /// <summary>A drag of the character selection list that ends over the cell at the index, until the list has snapped.</summary>
+        public static void Browse(Component popup, int index)
+        {
+            var list = popup.GetComponentInChildren<CharacterSelectionScrollList>();
+            list.OnBeginDrag(new PointerEventData(EventSystem.current));
+            list.ScrollRect.horizontalNormalizedPosition = (index + 0.2f) / 6f;
+            list.OnEndDrag(new PointerEventData(EventSystem.current));
+            For(1.1f);
         }
 
         public static bool IsOpen(PopupType type)
         {
             var popup = NavigationController.CurrentPopup;
             return popup != null && popup.PopupType == type && popup.gameObject.activeInHierarchy;
+        }
+
+        /// <summary>What the action prints (the game's log lines).</summary>
+        public static string Output(Action action)
+        {
+            var old = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+            return output.ToString();
         }
 
         public static void For(float seconds)

@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Runtime.Loader;
 using Assets.Game.Scripts.Services;
 using CodeStage.AntiCheat.ObscuredTypes;
 using EvdeNex.NavigationController;
@@ -19,65 +16,55 @@ namespace Game.Tests
         private const string LivesKey = "PlayerProfile_GameSessionDataContainer__livesNumber_key";
         private static readonly DateTime ShareDate = new DateTime(2020, 5, 6, 7, 8, 9);
 
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
-        private static GameDataContainer Data
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
-        }
-
         [Fact]
         public void ProfileIsKeptBetweenRuns()
         {
-            var folder = Play.NewDataFolder();
-            RunFresh(nameof(FirstRun), folder);
-            RunFresh(nameof(NextRun), folder);
+            Play.SharedDataFolder = Play.NewDataFolder();
+            Isolated.Enter(nameof(FirstRun));
+            Isolated.Enter(nameof(NextRun));
         }
 
-        public static void FirstRun(string folder)
+        private static void FirstRun()
         {
-            Assert.Contains("It's first login", Output(() => Play.Boot(folder)));
+            Assert.Contains("It's first login", Play.Output(() => Play.Boot(Play.SharedDataFolder)));
             Assert.Equal(0, PlayerPrefs.GetInt("firstLogin", 1));
 
-            Session.LivesNumber = 17;
-            Session.InfiniteLevelBestScore = 42;
+            Play.Session.LivesNumber = 17;
+            Play.Session.InfiniteLevelBestScore = 42;
             ServicesLocator.AchivementService.OpenAchievementByCharacterId("shaman_character");
-            Session.CurrentCharacterId = "shaman_character";
-            Data.IsSoundMuted = true;
-            Data.IsMusicMuted = true;
-            Data.ControlType = PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
-            Data.IsButtonsTutorialComplited = true;
-            Data.IsTapOrTwoTutorialComplited = true;
-            Data.LastRewardShareDate = ShareDate;
-            Data.MadedStepsCount = 11;
-            Data.MadedReverceCount = 12;
-            Data.MadedRotateCount = 13;
-            Data.MadedReviveCount = 4;
-            Data.MadedDailyCount = 5;
+            Play.Session.CurrentCharacterId = "shaman_character";
+            Play.Data.IsSoundMuted = true;
+            Play.Data.IsMusicMuted = true;
+            Play.Data.ControlType = PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
+            Play.Data.IsButtonsTutorialComplited = true;
+            Play.Data.IsTapOrTwoTutorialComplited = true;
+            Play.Data.LastRewardShareDate = ShareDate;
+            Play.Data.MadedStepsCount = 11;
+            Play.Data.MadedReverceCount = 12;
+            Play.Data.MadedRotateCount = 13;
+            Play.Data.MadedReviveCount = 4;
+            Play.Data.MadedDailyCount = 5;
             Engine.Shutdown();
         }
 
-        public static void NextRun(string folder)
+        private static void NextRun()
         {
-            var output = Output(() => Play.Boot(folder));
+            var output = Play.Output(() => Play.Boot(Play.SharedDataFolder));
             Assert.DoesNotContain("It's first login", output);
             Assert.DoesNotContain("Haven't been loaded player profile", output);
 
-            Assert.Equal(17, (int)Session.LivesNumber);
-            Assert.Equal(42, (int)Session.InfiniteLevelBestScore);
-            Assert.Equal("shaman_character", (string)Session.CurrentCharacterId);
-            Assert.Equal(new[] { "default_boys_character", "shaman_character" }, Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
-            Assert.Equal(new[] { "shaman_character" }, Session.OpenedAchievements.ConvertAll(id => (string)id));
-            Assert.True(Data.IsSoundMuted);
-            Assert.True(Data.IsMusicMuted);
-            Assert.Equal(PlayerCharacterStepController.StepVariation.TapOrTwoByButtons, Data.ControlType);
-            Assert.True(Data.IsButtonsTutorialComplited && Data.IsTapOrTwoTutorialComplited);
-            Assert.Equal(ShareDate, Data.LastRewardShareDate);
-            Assert.Equal(new[] { 11, 12, 13, 4, 5 }, new[] { (int)Data.MadedStepsCount, (int)Data.MadedReverceCount,
-                (int)Data.MadedRotateCount, (int)Data.MadedReviveCount, (int)Data.MadedDailyCount });
+            Assert.Equal(17, (int)Play.Session.LivesNumber);
+            Assert.Equal(42, (int)Play.Session.InfiniteLevelBestScore);
+            Assert.Equal("shaman_character", (string)Play.Session.CurrentCharacterId);
+            Assert.Equal(new[] { "default_boys_character", "shaman_character" }, Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Equal(new[] { "shaman_character" }, Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
+            Assert.True(Play.Data.IsSoundMuted);
+            Assert.True(Play.Data.IsMusicMuted);
+            Assert.Equal(PlayerCharacterStepController.StepVariation.TapOrTwoByButtons, Play.Data.ControlType);
+            Assert.True(Play.Data.IsButtonsTutorialComplited && Play.Data.IsTapOrTwoTutorialComplited);
+            Assert.Equal(ShareDate, Play.Data.LastRewardShareDate);
+            Assert.Equal(new[] { 11, 12, 13, 4, 5 }, new[] { (int)Play.Data.MadedStepsCount, (int)Play.Data.MadedReverceCount,
+                (int)Play.Data.MadedRotateCount, (int)Play.Data.MadedReviveCount, (int)Play.Data.MadedDailyCount });
         }
 
         [Fact]
@@ -86,7 +73,7 @@ namespace Game.Tests
             if (Isolated.Enter()) return;
             Play.Boot();
 
-            Session.LivesNumber = 9;
+            Play.Session.LivesNumber = 9;
             Assert.NotEqual(9, ObscuredPrefs.GetInt(LivesKey));
             Engine.Broadcast("OnApplicationPause", true);
 
@@ -113,22 +100,22 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             BootWithDebugMenu();
-            Session.LivesNumber = 9;
+            Play.Session.LivesNumber = 9;
             ServicesLocator.AchivementService.OpenAchievementByCharacterId("shaman_character");
-            Assert.Contains("shaman_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Contains("shaman_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
             Engine.Broadcast("OnApplicationPause", true);
             Assert.True(ObscuredPrefs.HasKey(LivesKey));
 
             Assert.True(SingletonGameObject<GameDebugMenu>.Instance.Invoke("Clear user profile"));
 
             Assert.False(ObscuredPrefs.HasKey(LivesKey));
-            Assert.Equal(3, (int)Session.LivesNumber);
-            Assert.Equal(new[] { "default_boys_character" }, Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
-            Assert.Empty(Session.OpenedAchievements);
+            Assert.Equal(3, (int)Play.Session.LivesNumber);
+            Assert.Equal(new[] { "default_boys_character" }, Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Empty(Play.Session.OpenedAchievements);
 
             ServicesLocator.AchivementService.OpenAchievementByCharacterId("shaman_character");
             SingletonGameObject<GameDebugMenu>.Instance.Invoke("Clear user profile");
-            Assert.Equal(new[] { "default_boys_character" }, Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Equal(new[] { "default_boys_character" }, Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
         }
 
         #region Helpers
@@ -143,64 +130,8 @@ namespace Game.Tests
                 File.WriteAllText(Path.Combine(scenes, Path.GetFileName(file)),
                     File.ReadAllText(file).Replace("\"_debugMenu\": false", "\"_debugMenu\": true"));
             }
-            Engine.Init(Path.Combine(Play.Root, "src", "Assets"), folder, scenes);
-            Engine.LoadScene("Launcher");
+            Play.Boot(folder, scenes);
             Assert.True(SingletonGameObject<GameDebugMenu>.IsInitialized);
-            Play.Until(() => Play.IsOpen(PopupType.MainMenu), "the main menu");
-        }
-
-        private static string Output(Action action)
-        {
-            var old = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return output.ToString();
-        }
-
-        // Runs a public static body of this class with the data folder in a fresh copy of the game, as Isolated
-        // does for a test: one start of the app per call.
-        private static void RunFresh(string body, string folder)
-        {
-            var own = typeof(ProfileTests).Assembly;
-            var context = new FreshContext(Path.GetDirectoryName(own.Location));
-            try
-            {
-                var type = context.LoadFromAssemblyPath(own.Location).GetType(typeof(ProfileTests).FullName);
-                type.GetMethod(body).Invoke(null, new object[] { folder });
-            }
-            catch (TargetInvocationException e)
-            {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-            }
-            finally
-            {
-                context.Unload();
-            }
-        }
-
-        private sealed class FreshContext : AssemblyLoadContext
-        {
-            private readonly string _folder;
-
-            public FreshContext(string folder) : base(isCollectible: true)
-            {
-                _folder = folder;
-            }
-
-            protected override Assembly Load(AssemblyName name)
-            {
-                return Array.IndexOf(new[] { "Game", "UnityEngine", "Plugins", "Game.Tests" }, name.Name) >= 0
-                    ? LoadFromAssemblyPath(Path.Combine(_folder, name.Name + ".dll"))
-                    : null;
-            }
         }
 
         #endregion

@@ -24,11 +24,6 @@ namespace Game.Tests
     {
         private const string LivesKey = "PlayerProfile_GameSessionDataContainer__livesNumber_key";
 
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
         [Fact]
         public void BoughtLivesPackAddsItsLivesAndIsSaved()
         {
@@ -43,7 +38,7 @@ namespace Game.Tests
 
             GoogleIAB.SetNextPurchaseSucceeds(true);
             buy.onClick.Invoke();
-            Play.Until(() => (int)Session.LivesNumber == 13, "the pack's 10 lives");
+            Play.Until(() => (int)Play.Session.LivesNumber == 13, "the pack's 10 lives");
 
             Assert.True(offWhileRunning);
             Assert.True(ads.interactable && buy.gameObject.activeInHierarchy && play.interactable);
@@ -63,7 +58,7 @@ namespace Game.Tests
             ButtonNamed(menu, "BuyButton").onClick.Invoke();
             Play.Until(() => failed, "the purchase to fail");
 
-            Assert.Equal(3, (int)Session.LivesNumber);
+            Assert.Equal(3, (int)Play.Session.LivesNumber);
             Assert.Equal("Can't connect to the store. Please try again later.", Label(menu, "ConnectingLabel"));
             Assert.True(ButtonNamed(menu, "ShowAdsButton").interactable && ButtonNamed(menu, "PlayButton").interactable);
         }
@@ -88,14 +83,14 @@ namespace Game.Tests
 
             buy.onClick.Invoke();
             Play.Until(() => buy.gameObject.activeInHierarchy && ButtonNamed(popup, "BackButton").interactable, "the unpaid purchase to end");
-            Assert.DoesNotContain("armor_brothers_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.DoesNotContain("armor_brothers_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
 
             GoogleIAB.SetNextPurchaseSucceeds(true);
             buy.onClick.Invoke();
             var play = ButtonNamed(popup, "PlayButton");
             Play.Until(() => play.gameObject.activeInHierarchy, "the play button");
-            Assert.Contains("armor_brothers_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
-            Assert.Contains("armor_brothers_character", Session.OpenedAchievements.ConvertAll(id => (string)id));
+            Assert.Contains("armor_brothers_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Contains("armor_brothers_character", Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
 
             var oldScene = Round.Scene;
             play.onClick.Invoke();
@@ -110,8 +105,8 @@ namespace Game.Tests
             if (Isolated.Enter()) return;
             GoogleIAB.AddOwnedProduct("shaman_character");
             Play.Boot();
-            Play.Until(() => Session.OpenedCharactersIDsList.Any(id => id == "shaman_character"), "the restored character");
-            Assert.Contains("shaman_character", Session.OpenedAchievements.ConvertAll(id => (string)id));
+            Play.Until(() => Play.Session.OpenedCharactersIDsList.Any(id => id == "shaman_character"), "the restored character");
+            Assert.Contains("shaman_character", Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
         }
 
         [Fact]
@@ -129,13 +124,13 @@ namespace Game.Tests
             ButtonNamed(menu, "SettingsButton").onClick.Invoke();
             var restore = ButtonNamed(menu, "RestoreButton");
             Play.Until(() => restore.gameObject.activeInHierarchy, "the settings panel");
-            Assert.DoesNotContain("shaman_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.DoesNotContain("shaman_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
 
             restore.onClick.Invoke();
             Play.Until(() => Play.IsOpen(PopupType.OneButtonSimple), "the result popup");
             Assert.Equal("Your purchases have been restored.", Label(NavigationController.CurrentPopup, "Label"));
-            Assert.Contains("shaman_character", Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
-            Assert.Contains("shaman_character", Session.OpenedAchievements.ConvertAll(id => (string)id));
+            Assert.Contains("shaman_character", Play.Session.OpenedCharactersIDsList.ConvertAll(id => (string)id));
+            Assert.Contains("shaman_character", Play.Session.OpenedAchievements.ConvertAll(id => (string)id));
             Assert.True(ServicesLocator.IapStoreService.IsIAPAvaliable("shaman_character"));
         }
 
@@ -156,7 +151,7 @@ namespace Game.Tests
 
             Daltavik.SetNextVideoRewarded(true);
             ButtonNamed(menu, "ShowAdsButton").onClick.Invoke();
-            Play.Until(() => (int)Session.LivesNumber == 5, "the 2 lives of the video");
+            Play.Until(() => (int)Play.Session.LivesNumber == 5, "the 2 lives of the video");
             // Time for a back key's toggle animation to close the shop panel.
             Play.For(1f);
 
@@ -178,7 +173,7 @@ namespace Game.Tests
             Play.Until(() => answered, "the ads service's answer");
 
             Assert.Equal("No video is available right now.", Label(menu, "AdsInformationLabel"));
-            Assert.Equal(3, (int)Session.LivesNumber);
+            Assert.Equal(3, (int)Play.Session.LivesNumber);
         }
 
         [Fact]

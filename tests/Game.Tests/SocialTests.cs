@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.Game.Scripts.Scenes;
@@ -26,17 +25,6 @@ namespace Game.Tests
     {
         // The game's leaderboard id (SocialLoader).
         private const string Board = "YOUR_LEADERBOARD_ID";
-        private const string DataFolderKey = "SocialTests.DataFolder";
-
-        private static GameSessionDataContainer Session
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>(); }
-        }
-
-        private static GameDataContainer Data
-        {
-            get { return ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>(); }
-        }
 
         private static MainMenuPopUp Menu
         {
@@ -51,7 +39,7 @@ namespace Game.Tests
             if (Isolated.Enter()) return;
             Play.Boot();
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 OpenGameServiceView();
                 Press(Menu, "AchievementsButton");
@@ -72,9 +60,9 @@ namespace Game.Tests
             Play.Boot();
 
             Assert.True(ServicesLocator.SocialService.IsAuthenticated);
-            Assert.Equal(150, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(150, (int)Play.Session.InfiniteLevelBestScore);
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 OpenGameServiceView();
                 Press(Menu, "AchievementsButton");
@@ -89,10 +77,10 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             Play.Boot();
-            Session.InfiniteLevelBestScore = 120;
+            Play.Session.InfiniteLevelBestScore = 120;
             Local.SignIn("player", "Player", 40);
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 OpenGameServiceView();
                 Press(Menu, "LeaderboardButton");
@@ -100,7 +88,7 @@ namespace Game.Tests
 
             Assert.True(ServicesLocator.SocialService.IsAuthenticated);
             Assert.Contains("Social: the leaderboard view", output);
-            Assert.Equal(120, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(120, (int)Play.Session.InfiniteLevelBestScore);
             Assert.Equal(120, PlayerScoreOnTheBoard());
         }
 
@@ -117,8 +105,8 @@ namespace Game.Tests
             Round.StepOnto(PanelType.Dead);
 
             Play.Until(() => Play.IsOpen(PopupType.InfinitGameOver), "the game over");
-            Assert.True(Session.InfiniteLevelBestScore > 0);
-            Assert.Equal((int)Session.InfiniteLevelBestScore, PlayerScoreOnTheBoard());
+            Assert.True(Play.Session.InfiniteLevelBestScore > 0);
+            Assert.Equal((int)Play.Session.InfiniteLevelBestScore, PlayerScoreOnTheBoard());
         }
 
         #endregion
@@ -133,7 +121,7 @@ namespace Game.Tests
             var panel = Menu.GetComponentInChildren<UIFacebookPanel>(true);
             Assert.Equal("Log in with Facebook to compete with your friends!", PanelText(panel, "_suggText"));
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 Press(panel, "SuggestionView");
                 Play.For(0.2f);
@@ -158,7 +146,7 @@ namespace Game.Tests
             Play.Until(() => service.User != null && service.FriendsScores != null, "the profile and the friends' scores");
 
             Assert.Equal("Ann Player", service.User.FullName);
-            Assert.Equal(55, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(55, (int)Play.Session.InfiniteLevelBestScore);
             var panel = Menu.GetComponentInChildren<UIFacebookPanel>(true);
             Assert.True(Child(panel, "CompetitionView").activeSelf);
             Assert.Equal("Friend6 Smith", PanelText(panel, "_userName"));
@@ -174,7 +162,7 @@ namespace Game.Tests
             Assert.False(rows[0].Clickable);
             Assert.True(rows[8].Clickable);
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 rows[8].GetComponent<Button>().onClick.Invoke();
                 Press(board, "InviteButton");
@@ -217,13 +205,13 @@ namespace Game.Tests
             FB.SetSignedInUser(me, Person("f1", "Bob Friend", 80));
             FB.LogOut();
             Play.Boot();
-            Session.InfiniteLevelBestScore = 120;
+            Play.Session.InfiniteLevelBestScore = 120;
 
             Press(Menu.GetComponentInChildren<UIFacebookPanel>(true), "SuggestionView");
 
             Play.Until(() => me.Score == 120, "the better best posted to Facebook", 3f);
             Assert.Equal(120, ServicesLocator.FacebookService.User.Score);
-            Assert.Equal(120, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(120, (int)Play.Session.InfiniteLevelBestScore);
         }
 
         #endregion
@@ -235,10 +223,10 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             Play.Boot();
-            Session.InfiniteLevelBestScore = 42;
-            int lives = Session.LivesNumber;
+            Play.Session.InfiniteLevelBestScore = 42;
+            int lives = Play.Session.LivesNumber;
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 Press(Menu, "ShareButton");
                 Play.Until(() => Play.IsOpen(PopupType.ShareScreen), "the share screen");
@@ -248,7 +236,7 @@ namespace Game.Tests
 
             Assert.Contains("CZShare: share sheet with \"My best score is 42 steps! Can you beat it?\"", output);
             Assert.Contains("nothing shared", output);
-            Assert.Equal(lives, (int)Session.LivesNumber);
+            Assert.Equal(lives, (int)Play.Session.LivesNumber);
             Assert.DoesNotContain("SocialShare", output);
         }
 
@@ -263,18 +251,18 @@ namespace Game.Tests
             Play.Until(() => Play.IsOpen(PopupType.InfinitGameOver), "the game over");
             // A new best: the game over offers the reward share.
             Assert.True(GameSceneHandler.IsRewardedShare);
-            int lives = Session.LivesNumber;
+            int lives = Play.Session.LivesNumber;
 
             Share(null);
-            Assert.Equal(lives, (int)Session.LivesNumber);
+            Assert.Equal(lives, (int)Play.Session.LivesNumber);
 
-            var output = Output(() => Share("com.facebook.katana"));
-            Assert.Equal(lives + 2, (int)Session.LivesNumber);
-            Assert.True((DateTime.UtcNow - Data.LastRewardShareDate).TotalMinutes < 1);
+            var output = Play.Output(() => Share("com.facebook.katana"));
+            Assert.Equal(lives + 2, (int)Play.Session.LivesNumber);
+            Assert.True((DateTime.UtcNow - Play.Data.LastRewardShareDate).TotalMinutes < 1);
             Assert.Contains("Daltavik: event SocialShare", output);
 
             Share("com.twitter.android");
-            Assert.Equal(lives + 2, (int)Session.LivesNumber);
+            Assert.Equal(lives + 2, (int)Play.Session.LivesNumber);
         }
 
         [Fact]
@@ -283,12 +271,12 @@ namespace Game.Tests
             if (Isolated.Enter()) return;
             Play.Boot();
             Assert.False(GameSceneHandler.IsRewardedShare);
-            int lives = Session.LivesNumber;
+            int lives = Play.Session.LivesNumber;
 
-            var output = Output(() => Share("com.facebook.katana"));
+            var output = Play.Output(() => Share("com.facebook.katana"));
 
             Assert.Contains("shared through com.facebook.katana", output);
-            Assert.Equal(lives, (int)Session.LivesNumber);
+            Assert.Equal(lives, (int)Play.Session.LivesNumber);
         }
 
         [Fact]
@@ -314,7 +302,7 @@ namespace Game.Tests
             if (Isolated.Enter()) return;
             Play.Boot();
 
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 Press(Menu, "MoreGamesButton");
                 Play.For(0.2f);
@@ -346,12 +334,12 @@ namespace Game.Tests
         public void EveryAnalyticsEventReachesBothProviders()
         {
             if (Isolated.Enter()) return;
-            var boot = Output(() => Play.Boot());
+            var boot = Play.Output(() => Play.Boot());
             Assert.Contains("Daltavik: event ApplicationStarted", boot);
             Assert.Contains("GoogleAnalyticsV4: event ApplicationState Started", boot);
 
             var analytics = ServicesLocator.AnalyticService;
-            var output = Output(() =>
+            var output = Play.Output(() =>
             {
                 analytics.IapPurchased("lives_pack_10", "t1", DateTime.UtcNow, 0.99, "USD");
                 analytics.IapRestored("shaman_character", "t0", DateTime.UtcNow);
@@ -382,7 +370,7 @@ namespace Game.Tests
         [Fact]
         public void CheatFlagIsSavedAndTurnsOffTheSocialFeatures()
         {
-            AppDomain.CurrentDomain.SetData(DataFolderKey, Play.NewDataFolder());
+            Play.SharedDataFolder = Play.NewDataFolder();
             Isolated.Enter(nameof(CheaterIsFlagged));
             Isolated.Enter(nameof(CheaterStartsAgain));
         }
@@ -390,13 +378,13 @@ namespace Game.Tests
         private static void CheaterIsFlagged()
         {
             Local.SignIn("player", "Player");
-            Play.Boot((string)AppDomain.CurrentDomain.GetData(DataFolderKey));
+            Play.Boot(Play.SharedDataFolder);
             Assert.True(ServicesLocator.SocialService.IsAuthenticated);
 
             TamperLivesDecoy();
-            Assert.Equal(3, (int)Session.LivesNumber);
+            Assert.Equal(3, (int)Play.Session.LivesNumber);
 
-            Assert.True(Data.IsCheater);
+            Assert.True(Play.Data.IsCheater);
             Play.Frame();
             Press(Menu, "GameCenterButton");
             Play.Until(() => Play.IsOpen(PopupType.OneButtonSimple), "the not-available message");
@@ -407,11 +395,11 @@ namespace Game.Tests
         private static void CheaterStartsAgain()
         {
             Local.SignIn("player", "Player", 300);
-            Play.Boot((string)AppDomain.CurrentDomain.GetData(DataFolderKey));
+            Play.Boot(Play.SharedDataFolder);
 
-            Assert.True(Data.IsCheater);
+            Assert.True(Play.Data.IsCheater);
             Assert.False(ServicesLocator.SocialService.IsAuthenticated);
-            Assert.Equal(0, (int)Session.InfiniteLevelBestScore);
+            Assert.Equal(0, (int)Play.Session.InfiniteLevelBestScore);
 
             Press(Menu, "ShareButton");
             Play.Until(() => Play.IsOpen(PopupType.OneButtonSimple), "the not-available message");
@@ -481,27 +469,11 @@ namespace Game.Tests
         private static void TamperLivesDecoy()
         {
             const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
-            object variable = typeof(GameSessionDataContainer).GetField("_livesNumber", Private).GetValue(Session);
+            object variable = typeof(GameSessionDataContainer).GetField("_livesNumber", Private).GetValue(Play.Session);
             FieldInfo valueField = variable.GetType().GetField("_value", Private);
             object lives = valueField.GetValue(variable);
             typeof(ObscuredInt).GetField("_decoy", Private).SetValue(lives, 99);
             valueField.SetValue(variable, lives);
-        }
-
-        private static string Output(Action action)
-        {
-            var old = Console.Out;
-            var output = new StringWriter();
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
-            return output.ToString();
         }
 
         #endregion
