@@ -52,6 +52,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheReviveIsStillOfferedWhenTheGameOverComesBackFromCharacterSelection()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            var popup = Die();
+            Click(popup, "CharacterSelectionButton");
+            Play.Until(() => Play.IsOpen(PopupType.CharacterSelection), "the character selection");
+            Play.Frame();
+            Click(NavigationController.CurrentPopup, "BackButton");
+            Play.Until(() => Play.IsOpen(PopupType.InfinitGameOver), "the game over again");
+            Play.Frame();
+
+            Assert.True(Child(popup, "ReviveButton").activeInHierarchy && popup.ReviveDialog.IsOpen);
+            Click(popup, "ReviveButton");
+            Play.Until(() => NavigationController.CurrentPopup == null && Round.Character.CharacterState == PlayerCharacterState.Stay, "the revived character");
+        }
+
+        [Fact]
         public void TheReviveImmunityEndsWhenItsTimerRunsOutAfterTheNextStart()
         {
             if (Isolated.Enter()) return;

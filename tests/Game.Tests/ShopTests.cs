@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
 using Assets.Game.Scripts.UI.PopUps;
 using Assets.PrisaNor.Plugins;
@@ -135,6 +136,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RestoreFromThePauseSettingsReturnsToThePauseAndTheRoundResumes()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.Start();
+            ButtonNamed(Round.Scene.HudCanvas, "PauseButton").onClick.Invoke();
+            Play.Until(() => Play.IsOpen(PopupType.Pause), "the pause");
+            Play.Frame();
+
+            ButtonNamed(NavigationController.CurrentPopup, "RestoreButton").onClick.Invoke();
+            Play.Until(() => Play.IsOpen(PopupType.OneButtonSimple), "the result popup");
+            ButtonNamed(NavigationController.CurrentPopup, "Button").onClick.Invoke();
+            Play.Until(() => Play.IsOpen(PopupType.Pause), "the pause again");
+            Play.Frame();
+            ButtonNamed(NavigationController.CurrentPopup, "ResumeButton").onClick.Invoke();
+            Play.Until(() => !GameSceneHandler.IsPaused && Time.timeScale == 1f, "the round to resume", 8f);
+        }
+
+        [Fact]
         public void RewardedVideoAddsItsLivesWhileBackAndPlayAreOff()
         {
             if (Isolated.Enter()) return;
@@ -174,6 +194,31 @@ namespace Game.Tests
 
             Assert.Equal("No video is available right now.", Label(menu, "AdsInformationLabel"));
             Assert.Equal(3, (int)Play.Session.LivesNumber);
+        }
+
+        [Fact]
+        public void AVideoAtTheGameOverAfterNoVideoInTheMenusShopPaysOnce()
+        {
+            if (Isolated.Enter()) return;
+            var menu = OpenShop();
+            bool answered = false;
+            ServicesLocator.AdsService.OnError += () => answered = true;
+            ButtonNamed(menu, "ShowAdsButton").onClick.Invoke();
+            Play.Until(() => answered, "no video");
+            Round.PastTutorial();
+            Round.Start();
+            Round.StepOnto(PanelType.Dead);
+            Play.Until(() => Play.IsOpen(PopupType.InfinitGameOver), "the game over");
+            Play.Frame();
+            var gameOver = NavigationController.CurrentPopup;
+            ButtonNamed(gameOver, "ShopButton").onClick.Invoke();
+            Play.Until(() => ButtonNamed(gameOver, "ShowAdsButton").gameObject.activeInHierarchy, "the game over's shop");
+
+            Daltavik.SetNextVideoRewarded(true);
+            ButtonNamed(gameOver, "ShowAdsButton").onClick.Invoke();
+            Play.Until(() => (int)Play.Session.LivesNumber >= 5, "the 2 lives of the video");
+            Play.For(0.5f);
+            Assert.Equal(5, (int)Play.Session.LivesNumber);
         }
 
         [Fact]

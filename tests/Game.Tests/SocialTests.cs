@@ -50,6 +50,8 @@ namespace Game.Tests
             Assert.False(ServicesLocator.SocialService.IsAuthenticated);
             Assert.Equal("Can't connect to the game service.", Message());
             Assert.DoesNotContain("Social: the achievements view", output);
+            Press(NavigationController.CurrentPopup, "Button");
+            Play.Until(() => Play.IsOpen(PopupType.MainMenu), "the main menu again");
         }
 
         [Fact]
@@ -290,6 +292,8 @@ namespace Game.Tests
 
             Play.Until(() => Play.IsOpen(PopupType.OneButtonSimple), "the error message");
             Assert.Equal("No internet connection.", Message());
+            Press(NavigationController.CurrentPopup, "Button");
+            Play.Until(() => Play.IsOpen(PopupType.MainMenu), "the main menu again");
         }
 
         #endregion

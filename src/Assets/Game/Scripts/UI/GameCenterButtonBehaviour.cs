@@ -91,15 +91,15 @@ namespace Assets.Game.Scripts.UI
             }
             else
             {
-                // On failure the user sees the connection error popup, and the button it shows
-                // only closes that popup.
-                NavigationController.OpenOneButtonSimplePopUp(LocalizedText.SocialServiceConnectErrorId, () => NavigationController.CloseCurrentPopUp());
+                // On failure the user sees the connection error popup; its button closes it and
+                // brings back the popup beneath.
+                NavigationController.OpenOneButtonSimplePopUp(LocalizedText.SocialServiceConnectErrorId, () => NavigationController.CloseCurrentPopUp(), true);
             }
         }
 
         private static void DontAvaliableAction()
         {
-            NavigationController.OpenOneButtonSimplePopUp(LocalizedText.NotAvailableId, () => NavigationController.CloseCurrentPopUp());
+            NavigationController.OpenOneButtonSimplePopUp(LocalizedText.NotAvailableId, () => NavigationController.CloseCurrentPopUp(), true);
         }
     }
 }

@@ -336,7 +336,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 			if (Application.internetReachability == NetworkReachability.NotReachable)
 			{
 				NavigationController.OpenOneButtonSimplePopUp(LocalizedText.InternetConnectionErrorId,
-					() => NavigationController.CloseCurrentPopUp());
+					() => NavigationController.CloseCurrentPopUp(), true);
 				return;
 			}
 
@@ -409,7 +409,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 			else
 			{
 				NavigationController.OpenOneButtonSimplePopUp(LocalizedText.SocialServiceConnectErrorId,
-					() => NavigationController.CloseCurrentPopUp());
+					() => NavigationController.CloseCurrentPopUp(), true);
 			}
 		}
 
@@ -460,7 +460,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 				return;
 			}
 
-			NavigationController.OpenOneButtonSimplePopUp(LocalizedText.NotAvailableId, () => NavigationController.CloseCurrentPopUp());
+			NavigationController.OpenOneButtonSimplePopUp(LocalizedText.NotAvailableId, () => NavigationController.CloseCurrentPopUp(), true);
 		}
 
 		protected bool IsSessionActive { get; set; }

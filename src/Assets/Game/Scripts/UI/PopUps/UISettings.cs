@@ -95,7 +95,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
             // A failed restore reuses the social connect error text.
             NavigationController.OpenOneButtonSimplePopUp(success ? LocalizedText.PurchasesRestored : LocalizedText.SocialServiceConnectErrorId,
-                () => { NavigationController.CloseCurrentPopUp(); });
+                () => { NavigationController.CloseCurrentPopUp(); }, true);
         }
 
         private void OnSoundButton(CToggleButton button)

@@ -179,7 +179,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
         /// <summary>
         /// Closed and Error detach the three lifecycle handlers so later ads do not drive this
-        /// popup. Reward and dismiss handlers are detached in their own callbacks.
+        /// popup. Reward and dismiss handlers are detached in their own callbacks, and on Error.
         /// </summary>
         private void AdsServiceOnOnAdClosed()
         {
@@ -198,6 +198,8 @@ namespace Assets.Game.Scripts.UI.PopUps
             ServicesLocator.AdsService.OnAdClosed -= AdsServiceOnOnAdClosed;
             ServicesLocator.AdsService.OnAdOpened -= AdsServiceOnOnAdOpened;
             ServicesLocator.AdsService.OnError -= AdsServiceOnOnError;
+            ServicesLocator.AdsService.OnReward -= AdsServiceOnOnReward;
+            ServicesLocator.AdsService.OnDissmiss -= AdsServiceOnOnDissmiss;
             
             AdVideoState = AdVideoStateType.Error;
             

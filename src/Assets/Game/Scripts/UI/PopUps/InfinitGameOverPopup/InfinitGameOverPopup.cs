@@ -145,10 +145,6 @@ namespace Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup
                 }
             }
 
-            // Cleared after each appearance, so the revive screen shows once until the handler
-            // sets it again.
-            GameSceneHandler.CanReviveScreenShow = false;
-
             base.OnAppearedAction();
         }
 
