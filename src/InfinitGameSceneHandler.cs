@@ -143,6 +143,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
         if (collidedPanel.PanelInfo.Number - _startPanelsOffset >= profileContainer.InfiniteLevelBestScore && _recordPanel != null)
         {
             _recordPanel.Body.RecordStar.HideWithEffects();
+            _recordPanel = null;
         }
 
         //если ступили на обучающую панель, то показываем обучение

@@ -238,7 +238,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheRecordStarStaysUntilTheRecordIsBeaten()
+        public void TheRecordStarStaysUntilTheRecordIsBeatenThenHidesOnce()
         {
             if (Isolated.Enter()) return;
             Play.Boot();
@@ -259,6 +259,31 @@ namespace Game.Tests
 
             Round.Step(0);
             Assert.False(star.IsActivated);
+            // Its hide effect plays once (here it has ended), not again at each later step.
+            var effect = star.GetComponentInChildren<ParticleSystem>(true).gameObject;
+            Assert.True(effect.activeSelf);
+            effect.SetActive(false);
+            Round.StepOnto(PanelType.Usual);
+            Round.StepOnto(PanelType.Usual);
+            Assert.False(effect.activeSelf);
+        }
+
+        [Fact]
+        public void ARoundOpenedByTheSecondNormalBlockWalksOnFromItsStart()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            // The opening block is a normal one at random; normal_block_2 is the one with Immortality at panel 5.
+            for (int i = 0; i < 40 && Round.Path.PathPanels[5].Type != PanelType.Immortality; i++)
+            {
+                Round.PastTutorial();
+            }
+            Round.Start();
+
+            for (int n = 1; n <= 5; n++)
+            {
+                Assert.Equal(n, Round.Step(0).PanelInfo.Number);
+            }
         }
 
         /// <summary>Taps needed to reach a panel of the type ahead, or -1.</summary>
