@@ -70,7 +70,7 @@ namespace Game.Tests
             Play.Boot();
             ServicesLocator.AchivementService.OpenAchievementByCharacterId("armor_brothers_character");
             var popup = Open("CharacterSelectionButton", PopupType.CharacterSelection);
-            Assert.Equal("Hikers", Label(popup, "NameLabel").Text);
+            Assert.Equal("Boys", Label(popup, "NameLabel").Text);
             Assert.Equal("2 / 6", Label(popup, "CountLabel").Text);
             Assert.True(Shown(popup, "PlayButton"));
 
@@ -237,32 +237,6 @@ namespace Game.Tests
             Click(popup, "CloseButton");
             Play.Until(() => Play.IsOpen(PopupType.MainMenu), "the main menu after the control settings");
             Assert.Equal(MenuStates.Clear, Menu.MenuState);
-        }
-
-        [Fact]
-        public void TheTimedGameOverPaysItsScoreOnceAndPlayThenLoadsTheInfiniteGame()
-        {
-            if (Isolated.Enter()) return;
-            Play.Boot();
-            Click(Menu, "TimeGameButton");
-            Play.Until(() => Round.Scene is TimeGameSceneHandler && Round.Scene.HudCanvas.gameObject.activeInHierarchy, "the timed game");
-            Round.Start();
-            Round.Step(1);
-            var scene = (TimeGameSceneHandler)Round.Scene;
-            Assert.Equal(1, scene.CurrentScore);
-            Engine.Frame(scene.EndGameTimer.Tick() + 0.1f);
-            Play.Until(() => Play.IsOpen(PopupType.TimeGameOver), "the timed game over");
-            Assert.Equal(4, (int)Play.Session.LivesNumber);
-
-            var popup = Open("CharacterSelectionButton", PopupType.CharacterSelection);
-            Click(popup, "BackButton");
-            Play.Until(() => Play.IsOpen(PopupType.TimeGameOver), "the timed game over again");
-            Assert.Equal(4, (int)Play.Session.LivesNumber);
-
-            Open("HomeButton", PopupType.MainMenu);
-            Click(Menu, "PlayButton");
-            Play.Until(() => Round.Scene is InfinitGameSceneHandler && Round.Scene.HudCanvas.gameObject.activeInHierarchy
-                && NavigationController.CurrentPopup == null, "the infinite game");
         }
 
         #region Helpers

@@ -164,7 +164,10 @@ namespace Game.Tests
         public static void CloseStepTutorial(string hint, int releases)
         {
             Play.Until(() => Time.timeScale == 0f && Scene.HudCanvas.GetComponentsInChildren<Transform>().Any(t => t.name == hint), hint);
-            Play.For(0.9f);
+            // The tutorial listens 0.8 s after its hint shows, by a DelaysManager plan; one made after it runs after it.
+            bool listening = false;
+            DelaysManager.Instance.ScheduleAction(() => listening = true, 0.8f);
+            Play.Until(() => listening, "the " + hint + " tutorial to listen");
             for (int i = 0; i < releases; i++)
             {
                 Input.SetTouch(new Vector2(100f, 100f), TouchPhase.Ended);

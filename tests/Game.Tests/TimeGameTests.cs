@@ -29,7 +29,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TimedRoundFromTheMainMenuPaysItsLivesWhenTheClockRunsOut()
+        public void TimedRoundFromTheMainMenuPaysItsLivesOnceWhenTheClockRunsOutAndPlayThenLoadsTheInfiniteGame()
         {
             if (Isolated.Enter()) return;
             Play.Boot();
@@ -47,9 +47,21 @@ namespace Game.Tests
             Assert.Equal(4, Lives);
             Assert.False(Round.Character.MovementHandler.IsStarted);
 
+            Click("CharacterSelectionButton");
+            Play.Until(() => Play.IsOpen(PopupType.CharacterSelection), "the character selection");
+            Play.Frame();
+            Click("BackButton");
+            Play.Until(() => Play.IsOpen(PopupType.TimeGameOver), "the timed game over again");
+            Play.Frame();
+            Assert.Equal(4, Lives);
+
             Click("HomeButton");
             Play.Until(() => Play.IsOpen(PopupType.MainMenu), "the main menu");
+            Play.Frame();
             Assert.Equal(4, Lives);
+            Click("PlayButton");
+            Play.Until(() => Round.Scene is InfinitGameSceneHandler && Round.Scene.HudCanvas.gameObject.activeInHierarchy
+                && NavigationController.CurrentPopup == null, "the infinite game");
         }
 
         // Two panels a step: time_block_1 (lives at 2, 10; Time at 4), then time_block_2 from 12 (life at 16, Dead at 18).
