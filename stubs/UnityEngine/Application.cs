@@ -1,6 +1,6 @@
-// Stands in for Unity's Application and Time (and the UnityEngine.SceneManagement namespace, only
-// imported). Paths come from Engine.Init; the platform is an Android player (isEditor false); a scene
-// load unloads what is not DontDestroyOnLoad and loads stubs/Scenes/<name>.json on the next frame.
+// Stands in for Unity's Application and Time. Paths come from Engine.Init; the platform is an Android
+// player (isEditor false); a scene load unloads what is not DontDestroyOnLoad and loads
+// stubs/Scenes/<name>.json on the next frame.
 // Time advances with Engine.Frame; realtimeSinceStartup is the real clock.
 using System.Diagnostics;
 
@@ -96,13 +96,5 @@ namespace UnityEngine
         {
             _inFixedStep = value;
         }
-    }
-}
-
-namespace UnityEngine.SceneManagement
-{
-    // Only here so that `using UnityEngine.SceneManagement;` compiles: the game loads scenes through Application.
-    internal static class NamespaceMarker
-    {
     }
 }

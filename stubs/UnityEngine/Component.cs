@@ -1,7 +1,6 @@
 // Stands in for Unity's Component, Behaviour and MonoBehaviour: the owning object, GetComponent*
 // forwarding, enabled with OnEnable/OnDisable, coroutines. Messages (Awake, Start, Update...) are
 // sent by Engine. Leaves out Invoke, SendMessage and the deprecated shortcut properties.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -28,11 +27,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()

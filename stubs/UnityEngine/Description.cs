@@ -27,14 +27,14 @@
 // <value> =
 //   number | string | bool              // converted to the field type: enums by name (or number), types with an implicit
 //                                       //  conversion from a number, bool or string (ObscuredInt...) through it
-//   [ ... ]                             // List<T> or T[]; Vector2/Vector3/Vector4/Color/Rect may also be written [x, y, (z, w)]
+//   [ ... ]                             // List<T> or T[]; Vector2/Vector3/Color/Rect may also be written [x, y, (z, w)]
 //   {"ref": "<id>"}                     // the GameObject with that id, or the component with that id, or the first
 //                                       //  component of the field's type on the object with that id
 //   {"resource": "<path>"}              // Resources.Load: a prefab GameObject, the component of the field's type on a
 //                                       //  prefab's root, a TextAsset, a Sprite placeholder...
 //   { "<field>": <value>, ... }         // a plain [Serializable] class or struct, filled recursively
 //   null
-// A UnityEvent field (Button "onClick", Toggle "onValueChanged") takes [{"target": "<id>", "method": "Name", "arg": <value>}]:
+// A UnityEvent field (Button "onClick", Toggle "_onValueChanged") takes [{"target": "<id>", "method": "Name", "arg": <value>}]:
 //   target is an object id (the method is looked up on its components) or a component id; "arg" is optional, for a
 //   one-parameter method (a Toggle passes its bool when there is no arg).
 // After loading, as Unity's serializer does, on components that are not engine types: a serialized field (public or

@@ -107,11 +107,6 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static EventFunction<IPointerClickHandler> pointerClickHandler
-        {
-            get { return (handler, data) => handler.OnPointerClick(data as PointerEventData); }
-        }
-
         public static EventFunction<ISubmitHandler> submitHandler
         {
             get { return (handler, data) => handler.OnSubmit(data); }

@@ -1,6 +1,7 @@
-// Stands in for Unity's UnityEngine.Events: UnityEvent and UnityEvent<T> with runtime listeners (AddListener...) and
-// persistent calls (a target object and a method name, as a description's "onClick" gives them), which Instantiate copies
-// like any serialized field, so a cloned button calls the cloned target. Leaves out the other arities and the editor API.
+// Stands in for Unity's UnityEngine.Events: UnityEvent with runtime listeners (AddListener...), and UnityEvent and
+// UnityEvent<T> with persistent calls (a target object and a method name, as a description's "onClick" gives them), which
+// Instantiate copies like any serialized field, so a cloned button calls the cloned target. Leaves out UnityEvent<T>'s
+// runtime listeners, the other arities and the editor API.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -8,8 +9,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class PersistentCall
@@ -115,21 +114,9 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized] private List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-
-        public void AddListener(UnityAction<T0> call) { Listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Listeners.Remove(call); }
-        public void RemoveAllListeners() { Listeners.Clear(); }
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(arg0);
-            foreach (var listener in Listeners.ToArray())
-            {
-                listener(arg0);
-            }
         }
-
-        private List<UnityAction<T0>> Listeners { get { return _listeners ?? (_listeners = new List<UnityAction<T0>>()); } }
     }
 }

@@ -1,7 +1,7 @@
-// Stands in for Unity's Input: touches and keys that the host or a test sets for the next frame
-// (SetTouch/AddTouch, PressKey/ReleaseKey); Engine.Frame clears them at its end. Touches also drive
-// mouse button 0 (a Began touch is a button down, an Ended one a button up), as on a phone.
-// Leaves out axes, the accelerometer, held keys and the mouse position.
+// Stands in for Unity's Input: touches and key presses that the host or a test sets for the next frame
+// (SetTouch/AddTouch, PressKey); Engine.Frame clears them at its end. Touches also drive mouse button 0
+// (a Began touch is a button down, an Ended one a button up), as on a phone. No key is ever released
+// (GetKeyUp is false). Leaves out axes, the accelerometer, held keys and the mouse position.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         private static readonly List<Touch> _touches = new List<Touch>();
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> _keysUp = new HashSet<KeyCode>();
 
         public static bool multiTouchEnabled { get; set; }
 
@@ -55,7 +54,7 @@ namespace UnityEngine
 
         public static bool GetKeyUp(KeyCode key)
         {
-            return _keysUp.Contains(key);
+            return false;
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -87,16 +86,10 @@ namespace UnityEngine
             _keysDown.Add(key);
         }
 
-        public static void ReleaseKey(KeyCode key)
-        {
-            _keysUp.Add(key);
-        }
-
         internal static void EndFrame()
         {
             _touches.Clear();
             _keysDown.Clear();
-            _keysUp.Clear();
         }
 
         internal static void Reset()

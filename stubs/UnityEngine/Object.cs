@@ -1,6 +1,6 @@
 // Stands in for Unity's Object: Unity's null rule (a destroyed object == null, implicit bool), name,
 // Instantiate (clone with references into the copy remapped), Destroy at the end of the frame,
-// DestroyImmediate, DontDestroyOnLoad, FindObjectOfType(s). Leaves out hideFlags and the editor side.
+// DestroyImmediate, DontDestroyOnLoad, FindObjectOfType. Leaves out hideFlags and the editor side.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -127,11 +127,6 @@ namespace UnityEngine
         private static Object FindObjectOfType(Type type)
         {
             return FindObjectsOfType(type).FirstOrDefault();
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         }
 
         // Components (or GameObjects) of active objects in the world; prefab templates are not included.

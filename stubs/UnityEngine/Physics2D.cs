@@ -1,6 +1,7 @@
-// Stands in for Unity's 2D physics components: Rigidbody2D, the colliders, Collision2D and the joints keep the values
-// they are given. There is no simulation: nothing moves or collides by itself; an impulse or force only changes the
-// stored velocity, and position/rotation are the transform's. Collision and trigger messages come only from callers.
+// Stands in for Unity's 2D physics components: Rigidbody2D, CircleCollider2D, Collision2D and the joints keep the values
+// they are given (Collider2D and BoxCollider2D keep none). There is no simulation: nothing moves or collides by itself;
+// an impulse or force only changes the stored velocity, and position/rotation are the transform's. Collision and
+// trigger messages come only from callers.
 namespace UnityEngine
 {
     public enum ForceMode2D
@@ -69,24 +70,10 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        [SerializeField] private bool _isTrigger;
-
-        public bool isTrigger
-        {
-            get { return _isTrigger; }
-            set { _isTrigger = value; }
-        }
     }
 
     public class BoxCollider2D : Collider2D
     {
-        [SerializeField] private Vector2 _size = Vector2.one;
-
-        public Vector2 size
-        {
-            get { return _size; }
-            set { _size = value; }
-        }
     }
 
     public class CircleCollider2D : Collider2D
@@ -104,8 +91,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject { get; set; }
-        public Collider2D collider { get; set; }
-        public Rigidbody2D rigidbody { get; set; }
     }
 
     public class Joint2D : Behaviour

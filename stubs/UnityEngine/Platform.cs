@@ -1,6 +1,5 @@
-// Stands in for Unity's platform enums (RuntimePlatform, SystemLanguage) with the values the stand-ins use, the
-// Unity 5 UnityEngine.Profiler (no memory is measured: every size is 0) and the UnityEngine.AI namespace (the game only
-// imports it). Leaves out everything else in them.
+// Stands in for Unity's platform enums (RuntimePlatform, SystemLanguage) with the values the stand-ins use and the
+// Unity 5 UnityEngine.Profiler (no memory is measured: every size is 0). Leaves out everything else in them.
 namespace UnityEngine
 {
     public enum RuntimePlatform
@@ -19,13 +18,5 @@ namespace UnityEngine
         {
             return 0;
         }
-    }
-}
-
-namespace UnityEngine.AI
-{
-    // Only here so that `using UnityEngine.AI;` compiles.
-    internal static class NamespaceMarker
-    {
     }
 }

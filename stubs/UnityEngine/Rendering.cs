@@ -44,12 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public float orthographicSize
-        {
-            get { return _orthographicSize; }
-            set { _orthographicSize = value; }
-        }
-
         public Rect rect
         {
             get { return _rect; }
@@ -89,12 +83,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         [SerializeField] private bool _enabled = true;
-
-        public bool enabled
-        {
-            get { return _enabled; }
-            set { _enabled = value; }
-        }
 
         // Nothing is culled: an enabled renderer in an active object counts as seen.
         public bool isVisible

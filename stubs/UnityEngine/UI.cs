@@ -132,12 +132,6 @@ namespace UnityEngine.UI
         [SerializeField] private bool _isOn;
         [SerializeField] private ToggleEvent _onValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged
-        {
-            get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
-
         // Raises onValueChanged when the value changes.
         public bool isOn
         {

@@ -1,7 +1,8 @@
 // Stands in for Anti-Cheat Toolkit's obscured types (CodeStage.AntiCheat.ObscuredTypes): value types that keep their
 // value hidden (bit-rotated or xor-ed) next to a plain decoy copy; reading a value whose decoy was changed reports
 // tampering to ObscuredCheatingDetector. Only implicit conversions to and from the plain type (no other numeric
-// conversions), ++/-- on ObscuredInt, == with the plain type, ToString of the plain value. Not IConvertible, so
+// conversions), ++ on ObscuredInt, == on ObscuredInt and ObscuredString, also with the plain type (ObscuredFloat and
+// ObscuredBool compare as their plain value), ToString of the plain value. Not IConvertible, so
 // Convert.ChangeType(boxed, typeof(ObscuredX)) hands the box back. Leaves out crypto keys, randomisation and
 // the vendor's serialization.
 using System;
@@ -36,7 +37,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredInt(int value) { return new ObscuredInt(value); }
         public static implicit operator int(ObscuredInt value) { return value.Value; }
         public static ObscuredInt operator ++(ObscuredInt value) { return new ObscuredInt(value.Value + 1); }
-        public static ObscuredInt operator --(ObscuredInt value) { return new ObscuredInt(value.Value - 1); }
         public static bool operator ==(ObscuredInt a, ObscuredInt b) { return a.Value == b.Value; }
         public static bool operator !=(ObscuredInt a, ObscuredInt b) { return a.Value != b.Value; }
         public bool Equals(ObscuredInt other) { return Value == other.Value; }
@@ -69,8 +69,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float value) { return new ObscuredFloat(value); }
         public static implicit operator float(ObscuredFloat value) { return value.Value; }
-        public static bool operator ==(ObscuredFloat a, ObscuredFloat b) { return a.Value == b.Value; }
-        public static bool operator !=(ObscuredFloat a, ObscuredFloat b) { return a.Value != b.Value; }
         public bool Equals(ObscuredFloat other) { return Value.Equals(other.Value); }
         public override bool Equals(object obj) { return obj is ObscuredFloat && Equals((ObscuredFloat)obj); }
         public override int GetHashCode() { return Value.GetHashCode(); }
@@ -103,8 +101,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredBool(bool value) { return new ObscuredBool(value); }
         public static implicit operator bool(ObscuredBool value) { return value.Value; }
-        public static bool operator ==(ObscuredBool a, ObscuredBool b) { return a.Value == b.Value; }
-        public static bool operator !=(ObscuredBool a, ObscuredBool b) { return a.Value != b.Value; }
         public bool Equals(ObscuredBool other) { return Value == other.Value; }
         public override bool Equals(object obj) { return obj is ObscuredBool && Equals((ObscuredBool)obj); }
         public override int GetHashCode() { return Value.GetHashCode(); }
