@@ -34,9 +34,9 @@
 //                                       //  prefab's root, a TextAsset, a Sprite placeholder...
 //   { "<field>": <value>, ... }         // a plain [Serializable] class or struct, filled recursively
 //   null
-// A UnityEvent field (Button "onClick", Toggle "_onValueChanged") takes [{"target": "<id>", "method": "Name", "arg": <value>}]:
+// A UnityEvent field (Button "onClick") takes [{"target": "<id>", "method": "Name", "arg": <value>}]:
 //   target is an object id (the method is looked up on its components) or a component id; "arg" is optional, for a
-//   one-parameter method (a Toggle passes its bool when there is no arg).
+//   one-parameter method.
 // After loading, as Unity's serializer does, on components that are not engine types: a serialized field (public or
 // [SerializeField], not static/readonly/[NonSerialized]) of a List/array type that is null gets an empty one, of a
 // [Serializable] plain class gets a new instance; a null field of an engine component type (UnityEngine.*: Text,

@@ -1,7 +1,7 @@
-// Stands in for Unity's UnityEngine.Events: UnityEvent with runtime listeners (AddListener...), and UnityEvent and
-// UnityEvent<T> with persistent calls (a target object and a method name, as a description's "onClick" gives them), which
-// Instantiate copies like any serialized field, so a cloned button calls the cloned target. Leaves out UnityEvent<T>'s
-// runtime listeners, the other arities and the editor API.
+// Stands in for Unity's UnityEngine.Events: UnityEvent with runtime listeners (AddListener...) and persistent calls (a
+// target object and a method name, as a description's "onClick" gives them), which Instantiate copies like any
+// serialized field, so a cloned button calls the cloned target. Leaves out UnityEvent<T>, the other arities and the
+// editor API.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -15,9 +15,9 @@ namespace UnityEngine.Events
     {
         public Object target;       // a component, or a GameObject whose first component with the method is called
         public string methodName;
-        public object argument;     // for a one-parameter method; null passes the event's own argument
+        public object argument;     // for a one-parameter method
 
-        public void Invoke(object eventArgument)
+        public void Invoke()
         {
             if (target == null || string.IsNullOrEmpty(methodName))
             {
@@ -33,7 +33,7 @@ namespace UnityEngine.Events
                     continue;
                 }
                 var parameters = method.GetParameters();
-                var args = parameters.Length == 0 ? null : new[] { Convert(argument ?? eventArgument, parameters[0].ParameterType) };
+                var args = parameters.Length == 0 ? null : new[] { Convert(argument, parameters[0].ParameterType) };
                 method.Invoke(candidate, args);
                 return;
             }
@@ -81,11 +81,11 @@ namespace UnityEngine.Events
             _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         }
 
-        protected void InvokePersistent(object eventArgument)
+        protected void InvokePersistent()
         {
             foreach (var call in _persistentCalls.ToArray())
             {
-                call.Invoke(eventArgument);
+                call.Invoke();
             }
         }
     }
@@ -101,7 +101,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokePersistent(null);
+            InvokePersistent();
             foreach (var listener in Listeners.ToArray())
             {
                 listener();
@@ -109,14 +109,5 @@ namespace UnityEngine.Events
         }
 
         private List<UnityAction> Listeners { get { return _listeners ?? (_listeners = new List<UnityAction>()); } }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
-    {
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(arg0);
-        }
     }
 }

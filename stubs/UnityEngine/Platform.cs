@@ -1,12 +1,7 @@
-// Stands in for Unity's platform enums (RuntimePlatform, SystemLanguage) with the values the stand-ins use and the
+// Stands in for Unity's platform enum SystemLanguage with the values the stand-ins use and the
 // Unity 5 UnityEngine.Profiler (no memory is measured: every size is 0). Leaves out everything else in them.
 namespace UnityEngine
 {
-    public enum RuntimePlatform
-    {
-        Android
-    }
-
     public enum SystemLanguage
     {
         English

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.UI: the components keep the values they are given (text, colour, sprite, fill,
-// scroll position...) and buttons and toggles invoke their events on a click or a submit. Leaves out layout, drawing,
+// scroll position...) and buttons invoke their events on a click or a submit. Leaves out layout, drawing,
 // canvas updates, raycast filtering, transitions, navigation and the components the game does not use.
 using System;
 using UnityEngine.Events;
@@ -118,50 +118,6 @@ namespace UnityEngine.UI
             if (IsActive() && IsInteractable())
             {
                 _onClick.Invoke();
-            }
-        }
-    }
-
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
-    {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        [SerializeField] private bool _isOn;
-        [SerializeField] private ToggleEvent _onValueChanged = new ToggleEvent();
-
-        // Raises onValueChanged when the value changes.
-        public bool isOn
-        {
-            get { return _isOn; }
-            set
-            {
-                if (_isOn == value)
-                {
-                    return;
-                }
-                _isOn = value;
-                _onValueChanged.Invoke(value);
-            }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            Flip();
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Flip();
-        }
-
-        private void Flip()
-        {
-            if (IsActive() && IsInteractable())
-            {
-                isOn = !isOn;
             }
         }
     }
