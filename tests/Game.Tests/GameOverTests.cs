@@ -183,7 +183,7 @@ namespace Game.Tests
         }
 
         /// <summary>Lands on a Dead panel (or as told) and waits for the game-over popup.</summary>
-        private static InfinitGameOverPopup Die(System.Action landing = null)
+        internal static InfinitGameOverPopup Die(System.Action landing = null)
         {
             (landing ?? (() => Round.StepOnto(PanelType.Dead)))();
             Play.Until(() => Play.IsOpen(PopupType.InfinitGameOver), "the game over");

@@ -207,10 +207,7 @@ namespace Game.Tests
             Play.Until(() => answered, "no video");
             Round.PastTutorial();
             Round.Start();
-            Round.StepOnto(PanelType.Dead);
-            Play.Until(() => Play.IsOpen(PopupType.InfinitGameOver), "the game over");
-            Play.Frame();
-            var gameOver = NavigationController.CurrentPopup;
+            var gameOver = GameOverTests.Die();
             ButtonNamed(gameOver, "ShopButton").onClick.Invoke();
             Play.Until(() => ButtonNamed(gameOver, "ShowAdsButton").gameObject.activeInHierarchy, "the game over's shop");
 
