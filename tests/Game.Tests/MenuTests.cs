@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Linq;
 using Assets.Game.Scripts.Scenes;
 using Assets.Game.Scripts.Services;
+using Assets.Game.Scripts.UI;
 using Assets.Game.Scripts.UI.PopUps;
 using Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup;
 using DailyTasks;
@@ -93,6 +94,34 @@ namespace Game.Tests
                 && Round.Scene.HudCanvas.gameObject.activeInHierarchy && NavigationController.CurrentPopup == null, "the infinite game again");
             Assert.Equal("armor_brothers_character", (string)Play.Session.CurrentCharacterId);
             Assert.Equal("armor_brothers_character", Round.Character.CharacterId);
+        }
+
+        [Fact]
+        public void CharacterSelectionOpenedAgainHighlightsOnlyTheCurrentCharacter()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var popup = Open("CharacterSelectionButton", PopupType.CharacterSelection);
+            Play.Browse(popup, 2);
+            Click(popup, "BackButton");
+            Play.Until(() => Play.IsOpen(PopupType.MainMenu), "the main menu");
+            popup = Open("CharacterSelectionButton", PopupType.CharacterSelection);
+            var highlighted = popup.GetComponentsInChildren<CharacterPrewievElement>(true)
+                .Where(c => c.GetComponentsInChildren<Animator>(true).Any(a => a.GetBool("IsHighLighted"))).Select(c => c.CharacterId);
+            Assert.Equal(new[] { "default_boys_character" }, highlighted);
+        }
+
+        [Fact]
+        public void SimplePopupsCallTheirOpenedCallback()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            BasePopup one = null, two = null;
+            NavigationController.OpenOneButtonSimplePopUp("one", null, false, true, p => one = p);
+            Play.Until(() => one != null, "the one-button popup's callback");
+            NavigationController.OpenTwoButtonSimplePopUp("two", null, null, false, true, p => two = p);
+            Play.Until(() => two != null, "the two-button popup's callback");
+            Assert.True(Play.IsOpen(PopupType.TwoButtonSimple));
         }
 
         [Fact]

@@ -83,6 +83,12 @@ namespace EvdeNex.CUIElements
             // Resets the index before the next Init, since CurrentCell indexes _cells.
             _currecntSelectedElementIndex = 0;
             _isInited = false;
+            // A snap still waiting for the fling to slow down would index the cleared cells.
+            if (_curentCoroutine != null)
+            {
+                StopCoroutine(_curentCoroutine);
+                _curentCoroutine = null;
+            }
             _cells.Clear();
             // Destroying the content object also removes every cell created under it.
             Destroy(_contengGO);        
@@ -137,6 +143,9 @@ namespace EvdeNex.CUIElements
                 StopCoroutine(_curentCoroutine);
                 _curentCoroutine = null;
             }
+
+            // The item centred so far loses its highlight before the new one gets it.
+            ResetCell(CurrentCell, animated);
 
             var hidedElements = _elementsIds.Count - _elementsOnScreen + _paddingElements * 2;
             var percentPerElement = 1f / hidedElements;

@@ -42,7 +42,7 @@ namespace EvdeNex.NavigationController.Popup
             {
                 // Waits for the current popup to finish hiding, then calls itself again; by then
                 // CurrentView is null, so the second call opens.
-                HideCurrentPopUpIfActive(isNeedSaveCurrent, true, closedPopUp =>
+                HideCurrentPopUpIfActive(isNeedSaveCurrent, isAnimated, closedPopUp =>
                 {
                     OpenWithClosingCurrentIfActive(popUpType, paramsObjects, isNeedSaveCurrent, isAnimated);
                 });
@@ -62,6 +62,9 @@ namespace EvdeNex.NavigationController.Popup
                 CurrentView = GetPopUpFromHashByType(PopupType.OneButtonSimple);
                 var popup = CurrentView as OneButtonSimplePopUp;
                 popup.Init(text, buttonAction);
+                Action<BasePopup> appeared = null;
+                appeared = view => { EventUIElementAppeared -= appeared; openedCallback.SafeInvoke(view); };
+                EventUIElementAppeared += appeared;
                 Appear(isAnimated);
             });
         }
@@ -73,6 +76,9 @@ namespace EvdeNex.NavigationController.Popup
                 CurrentView = GetPopUpFromHashByType(PopupType.TwoButtonSimple);
                 var popup = CurrentView as TwoButtonSimplePopUp;
                 popup.Init(text, cancelButtonAction, confirmButtonAction);
+                Action<BasePopup> appeared = null;
+                appeared = view => { EventUIElementAppeared -= appeared; openedCallback.SafeInvoke(view); };
+                EventUIElementAppeared += appeared;
                 Appear(isAnimated);
             });
         }
