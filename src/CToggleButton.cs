@@ -64,9 +64,9 @@ public class CToggleButton : CButton
             return;
         }
 
-        // Checks the state on layer 0 each frame; either end state counts as finished.
-        if (_buttonAnimator.GetCurrentAnimatorStateInfo(0).IsName(_pressedAnimationStateName) ||
-            _buttonAnimator.GetCurrentAnimatorStateInfo(0).IsName(_normalAnimationStateName))
+        // Checks the state on layer 0 each frame; only the end state of the new value counts as
+        // finished.
+        if (_buttonAnimator.GetCurrentAnimatorStateInfo(0).IsName(_isPressed ? _pressedAnimationStateName : _normalAnimationStateName))
         {
             OnButtonPressedAction();
         }

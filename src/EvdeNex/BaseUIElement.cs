@@ -46,7 +46,8 @@ namespace EvdeNex
 
         public virtual void Init()
         {
-            // GetComponentsInChildren also returns this element itself.
+            // Only the nearest elements below this one; GetComponentsInChildren also returns this
+            // element itself and deeper elements, which their own parents init.
             _children = GetAllChildren();
 
             _children.ForEach(child => child.Init());
@@ -72,7 +73,7 @@ namespace EvdeNex
 
             _children.ForEach(child =>
             {
-                child.EventDisappeared += OnAnimationEndedAction;
+                child.EventAppeared += OnAnimationEndedAction;
                 child.StartingAppearingAction(isAnimated);
             });
 
@@ -87,7 +88,7 @@ namespace EvdeNex
 
             _children.ForEach(child =>
             {
-                child.EventAppeared += OnAnimationEndedAction;
+                child.EventDisappeared += OnAnimationEndedAction;
                 child.StartingDisappearingAction(isAnimated);
             });
 
@@ -113,6 +114,7 @@ namespace EvdeNex
         private void OnAnimationEndedAction(BaseUIElement uiElement)
         {
             uiElement.EventAppeared -= OnAnimationEndedAction;
+            uiElement.EventDisappeared -= OnAnimationEndedAction;
             _waitPlayingAnimationsCount--;
 
             if (_waitPlayingAnimationsCount == 0)
@@ -142,7 +144,7 @@ namespace EvdeNex
 
         private List<BaseUIElement> GetAllChildren()
         {
-            return GetComponentsInChildren<BaseUIElement>() == null ? new List<BaseUIElement>(GetComponentsInChildren<BaseUIElement>()) : new List<BaseUIElement>();
+            return GetComponentsInChildren<BaseUIElement>() != null ? new List<BaseUIElement>(GetComponentsInChildren<BaseUIElement>()).FindAll(child => child.gameObject != gameObject && child.transform.parent.GetComponentInParent<BaseUIElement>() == this) : new List<BaseUIElement>();
         }
 
         private List<BaseUIElement> FindChildrenByQuery(Func<BaseUIElement, bool> query)

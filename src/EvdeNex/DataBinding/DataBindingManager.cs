@@ -61,10 +61,8 @@ namespace EvdeNex.DataBinding
         // method handling OnPropertyChanged event
         private static void PropertyChangedHandler(IBindableObject sender, string propertyName, object value)
         {
-            // Only the first binding for this property name gets the value; further setters bound
-            // to the same property are not called by this handler.
-            var pair = _sourceDestinationPairs[sender].Find(p => p.SourcePropertyName == propertyName);
-            pair.SetDestinationValue(value);
+            // Every setter bound to this property name gets the value.
+            _sourceDestinationPairs[sender].FindAll(p => p.SourcePropertyName == propertyName).ForEach(pair => pair.SetDestinationValue(value));
         }
 
         // method that gets current value of source property
