@@ -10,7 +10,7 @@ public static class CzBinaryReaderExtensions
     {
         byte[] stringBytes = _this.ReadBytes(stringLenght);
         char[] charArray = new char[stringBytes.Length / 2];
-        System.Buffer.BlockCopy(stringBytes, 0, charArray, 0, stringBytes.Length);
+        System.Buffer.BlockCopy(stringBytes, 0, charArray, 0, charArray.Length * 2);
 
         return new string(charArray);
     }

@@ -4,10 +4,15 @@ public static class CzStreamExtensions
 {
   public static byte[] ReadBytes(this Stream _this)
   {
-    // The stream must support Length, and its whole length is read from the current position in
-    // one Read call.
-    byte[] members = new byte[_this.Length];
-    _this.Read(members, 0, (System.Convert.ToInt32(_this.Length)));
+    // The stream must support Length, and the rest of it is read from the current position, as many
+    // Read calls as it takes.
+    byte[] members = new byte[_this.Length - _this.Position];
+    int offset = 0;
+    int read;
+    while (offset < members.Length && (read = _this.Read(members, offset, members.Length - offset)) > 0)
+    {
+      offset += read;
+    }
     // The stream is closed here, so callers must not use it afterwards.
     _this.Close();
     return members;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Assets.Game.Scripts.Services;
 using Assets.Game.Scripts.Services.AchievementsService;
@@ -37,10 +38,10 @@ public class GameDataContainer : StorageDataContainerBase
         _shareRewardLivesNumber = new StorageDataSimpleVariable<ObscuredInt>(CzUtils.GetMemberName(() => _shareRewardLivesNumber), 2);
         AddVariable(_shareRewardLivesNumber);
 
-        // Stored as text via DateTime.ToString, so the default is the minimum date in the current
+        // Stored as text via DateTime.ToString, so the default is the minimum date in the invariant
         // culture's format.
         _lastShareResuldDate = new StorageDataSimpleVariable<ObscuredString>(CzUtils.GetMemberName(() => _lastShareResuldDate),
-            DateTime.MinValue.ToString());
+            DateTime.MinValue.ToString(CultureInfo.InvariantCulture));
         AddVariable(_lastShareResuldDate);
 
         _isCheater = new StorageDataSimpleVariable<ObscuredBool>(CzUtils.GetMemberName(() => _isCheater), false);
@@ -141,13 +142,13 @@ public class GameDataContainer : StorageDataContainerBase
     }
 
     /// <summary>
-    /// Parsed with Convert.ToDateTime in the current culture; a string written under another
-    /// culture's format can fail to parse and throw.
+    /// Written and parsed in the invariant culture, so a change of the device's culture does not
+    /// break the saved string.
     /// </summary>
     public DateTime LastRewardShareDate
     {
-        get { return Convert.ToDateTime(_lastShareResuldDate.Value); }
-        set { _lastShareResuldDate.Value = value.ToString(); }
+        get { return Convert.ToDateTime(_lastShareResuldDate.Value, CultureInfo.InvariantCulture); }
+        set { _lastShareResuldDate.Value = value.ToString(CultureInfo.InvariantCulture); }
     }
 
     //achivements

@@ -117,11 +117,11 @@ public abstract class StorageBase
             list.Add(vItem);
         }
 
-        // If the count or any single item fails, the whole defaultList is returned, not the items
-        // read so far.
+        // If the count or any single item fails, a copy of the whole defaultList is returned, not the
+        // items read so far.
         if (!vIsSuccess)
         {
-            list = defaultList;
+            list = new List<T>(defaultList);
         }
 
         return vIsSuccess;
@@ -239,9 +239,15 @@ public abstract class StorageBase
         List<TKey> keys = null;
         List<TValue> values = null;
 
-        // If either list fails, that list falls back to the default dictionary's keys or values.
+        // If either list fails, both fall back to the default dictionary's keys and values, so they
+        // stay paired.
         bool isSuccess = GetList(out keys, prefix + "_dks", defauDictionary.Keys.ToList());
         isSuccess &= GetList(out values, prefix + "_dvs", defauDictionary.Values.ToList());
+        if (!isSuccess)
+        {
+            keys = defauDictionary.Keys.ToList();
+            values = defauDictionary.Values.ToList();
+        }
 
         dictionary = new Dictionary<TKey, TValue>();
         for (int vI = 0; vI < keys.Count; vI++)

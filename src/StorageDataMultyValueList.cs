@@ -11,9 +11,10 @@ public class StorageDataMultyValueList<T> : StorageDataVariableBase where T : St
 
     public StorageDataMultyValueList(string name, List<T> defaultList) : base(name)
     {
-        // Value and the default start as the same list object, so in-place edits to Value are also
-        // seen after ResetToDefault.
-        _value = _defaultValue = defaultList;
+        // Value starts as a copy of the default, so in-place edits to Value leave the default as it
+        // was for ResetToDefault.
+        _defaultValue = defaultList;
+        ResetToDefault();
     }
 
     public override void SaveToStorage(StorageBase storage)
@@ -30,7 +31,7 @@ public class StorageDataMultyValueList<T> : StorageDataVariableBase where T : St
 
     public override void ResetToDefault()
     {
-        _value = _defaultValue;
+        _value = _defaultValue == null ? null : new List<T>(_defaultValue);
     }
 
     public List<T> Value

@@ -12,8 +12,9 @@ public class StorageDataSimpleDictionary<Tkey, TValue> : StorageDataVariableBase
     public StorageDataSimpleDictionary(string name, Dictionary<Tkey, TValue> defauldDictionary) : base(name)
     {
         // The base constructor runs ResetToDefault before this line, while _defaultValue is still
-        // null, so _value stays null until a load, a reset or a set.
+        // null, so the reset is run again once the default is set.
         _defaultValue = defauldDictionary;
+        ResetToDefault();
     }
 
     public override void SaveToStorage(StorageBase storage)
@@ -30,9 +31,9 @@ public class StorageDataSimpleDictionary<Tkey, TValue> : StorageDataVariableBase
 
     public override void ResetToDefault()
     {
-        // Assigns the default dictionary itself, so later edits through Value also change the
-        // default.
-        _value = _defaultValue;
+        // Assigns a copy of the default dictionary, so later edits through Value leave the default
+        // as it was.
+        _value = _defaultValue == null ? null : new Dictionary<Tkey, TValue>(_defaultValue);
     }
 
     public Dictionary<Tkey, TValue> Value

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using Assets.Game.Scripts.Services;
 using CodeStage.AntiCheat.ObscuredTypes;
@@ -65,6 +66,25 @@ namespace Game.Tests
             Assert.Equal(ShareDate, Play.Data.LastRewardShareDate);
             Assert.Equal(new[] { 11, 12, 13, 4, 5 }, new[] { (int)Play.Data.MadedStepsCount, (int)Play.Data.MadedReverceCount,
                 (int)Play.Data.MadedRotateCount, (int)Play.Data.MadedReviveCount, (int)Play.Data.MadedDailyCount });
+        }
+
+        [Fact]
+        public void TheShareDateReadsBackAfterTheDeviceCultureChanges()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            var data = new GameDataContainer();
+            data.Init("PlayerProfile");
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                data.LastRewardShareDate = new DateTime(2020, 5, 16, 17, 8, 9);
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(new DateTime(2020, 5, 16, 17, 8, 9), data.LastRewardShareDate);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

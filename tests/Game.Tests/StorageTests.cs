@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -27,6 +29,43 @@ namespace Game.Tests
             List<string> opened;
             Assert.True(read.GetList(out opened, "opened", new List<string>()));
             Assert.Equal(new[] { "a", "b" }, opened);
+        }
+
+        [Fact]
+        public void AShortReadOfAStringDropsItsOddByte()
+        {
+            Assert.Equal("a", new BinaryReader(new MemoryStream(new byte[] { 97, 0, 98 })).GetString(4));
+        }
+
+        [Fact]
+        public void ADictionaryMissingAValueFallsBackToTheDefaultPairs()
+        {
+            var storage = new BinaryStorage();
+            storage.SetDictionary(new Dictionary<string, int> { { "a", 1 }, { "b", 2 } }, "d");
+            storage.DeleteKey("d_dvs_l_1");
+            Dictionary<string, int> read;
+            Assert.False(storage.GetDictionary(out read, "d", new Dictionary<string, int> { { "x", 9 } }));
+            Assert.Equal(new Dictionary<string, int> { { "x", 9 } }, read);
+        }
+
+        [Fact]
+        public void EditsThroughValueLeaveTheDefaultsForTheNextReset()
+        {
+            var list = new StorageDataMultyValueList<LivesIAPInfo>("l", new List<LivesIAPInfo>());
+            list.Value.Add(new LivesIAPInfo());
+            list.ResetToDefault();
+            Assert.Empty(list.Value);
+            var dictionary = new StorageDataSimpleDictionary<string, int>("d", new Dictionary<string, int>());
+            dictionary.ResetToDefault();
+            dictionary.Value.Add("a", 1);
+            dictionary.ResetToDefault();
+            Assert.Empty(dictionary.Value);
+        }
+
+        [Fact]
+        public void HalfTheLengthOfASegmentIsItsMidpoint()
+        {
+            Assert.Equal(new Vector2(1f, 2f), CzMathUtils.GetSegmentPartPointByLenght(Vector2.zero, new Vector2(2f, 4f), 1f, 2f));
         }
     }
 }
