@@ -103,15 +103,15 @@ public static class CzMathUtils
     }
 
     /// <summary>
-    /// Splits the segment in ratio damping:1; a length of 1 out of 2 gives damping 0.5 and the
-    /// point one third from the first end.
+    /// Returns the point at segmentLenght from the first end, damping being its share of the full
+    /// length; a length of 1 out of 2 gives damping 0.5 and the midpoint.
     /// </summary>
     public static Vector2 GetSegmentPartPointByLenght(Vector2 segmentPoint1, Vector2 segmentPoint2, float segmentLenght, float fullSegmentLenght)
     {
         float damping = segmentLenght / fullSegmentLenght;
 
-        float x = (segmentPoint1.x + damping * segmentPoint2.x) / (1 + damping);
-        float y = (segmentPoint1.y + damping * segmentPoint2.y) / (1 + damping);
+        float x = segmentPoint1.x + damping * (segmentPoint2.x - segmentPoint1.x);
+        float y = segmentPoint1.y + damping * (segmentPoint2.y - segmentPoint1.y);
 
         return new Vector2(x, y);
     }

@@ -19,6 +19,7 @@ public class CzTimer
     private float _timerTimeSeconds;
     private float _startTimerTime;
     private float _startPauseTime;
+    private bool _isUnscaled;
     /// <summary>
     /// Tick returns -1 until the timer has been started once.
     /// </summary>
@@ -34,22 +35,24 @@ public class CzTimer
     {
         _timerTimeSeconds = timeSeconds;
         _startTimerTime = Time.time;
+        _isUnscaled = false;
         IsStarted = true;
     }
 
     public bool TriggerPauseState()
     {
         IsStarted = !IsStarted;
+        float time = _isUnscaled ? Time.realtimeSinceStartup : Time.time;
 
         if (IsStarted == true)
         {
             // Resuming shifts the start forward by the paused span, so paused time does not count
             // down.
-            _startTimerTime += Time.time - _startPauseTime;
+            _startTimerTime += time - _startPauseTime;
         }
         else
         {
-            _startPauseTime = Time.time;
+            _startPauseTime = time;
         }
 
         return IsStarted;
@@ -77,8 +80,10 @@ public class CzTimer
         IsStarted = true;
         _timerTimeSeconds = timeSeconds;
         _startTimerTime = Time.realtimeSinceStartup;
+        _isUnscaled = true;
 
-        while (IsStarted)
+        // A pause keeps the loop running on the last time left; it ends once the time has run out.
+        while (IsStarted || _currentTimerTime > 0f)
         {
             var currentTime = RealTimeTick();
             tickAction.SafeInvoke(currentTime);

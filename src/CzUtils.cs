@@ -49,9 +49,8 @@ public static class CzUtils
     {
         if (IsEnum<T>())
         {
-            // Returns an index from 0 to length-1, not an enum value; Random.value can reach 1,
-            // which gives length.
-            return (int)(UnityEngine.Random.value * GetEnumLength<T>());
+            // Returns an index from 0 to length-1, not an enum value; the upper bound is exclusive.
+            return UnityEngine.Random.Range(0, GetEnumLength<T>());
         }
 
         return -1;

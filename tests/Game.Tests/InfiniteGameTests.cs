@@ -286,6 +286,22 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AnUnscaledTimerPausedForAFrameStillElapses()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var timer = new CzTimer();
+            var elapsed = 0;
+            timer.EventTimerElapsed += () => elapsed++;
+            timer.StartUnscaled(0.2f, null);
+            timer.TriggerPauseState();
+            Play.Frame();
+            timer.TriggerPauseState();
+            Play.For(0.5f);
+            Assert.Equal(1, elapsed);
+        }
+
         /// <summary>Taps needed to reach a panel of the type ahead, or -1.</summary>
         private static int ReachIndex(PanelType type)
         {
