@@ -15,7 +15,7 @@ public static class CzNetworkUtils
   public static IEnumerator FetchImageAtUrl(string url, Action<Texture2D, string> callback)
   {
     // The coroutine waits on the request; the callback always runs once, with null and an empty
-    // string on error.
+    // string on error, and the request is disposed after it.
     WWW www = new WWW(url);
     yield return www;
 
@@ -28,6 +28,7 @@ public static class CzNetworkUtils
     {
       callback.SafeInvoke(www.texture, url);
     }
+    www.Dispose();
   }
 
   /// <summary>
@@ -61,5 +62,6 @@ public static class CzNetworkUtils
     }
 
     callback.SafeInvoke(ping.time != -1);
+    ping.DestroyPing();
   }
 }

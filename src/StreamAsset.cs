@@ -55,7 +55,7 @@ public abstract class StreamAsset<T> where T : UnityEngine.Object
     }
 
     Assert.Test(!IsLoading, string.Format("Resource '{0}' in loading progress", Name));
-    Assert.Test(ReferencesCount == 0, string.Format("Try unload resource '{0}' without references", Name));
+    Assert.Test(ReferencesCount == 0 || isForce, string.Format("Try unload resource '{0}' without references", Name));
 
     Unload();
     // A forced unload drops all references, so holders must not decrement afterwards.
@@ -195,6 +195,7 @@ public class StreamSprite : StreamAsset<Sprite>
     }
 
     OnImageLoaded(www.texture, _imageURL);
+    www.Dispose();
   }
   
   protected override IEnumerator LoadAsync()
@@ -212,6 +213,8 @@ public class StreamSprite : StreamAsset<Sprite>
       return;
     }
 
+    // The downloaded texture under the sprite goes with it.
+    GameObject.Destroy(_data.texture);
     GameObject.Destroy(_data);
     _data = _defaultImageSprite;
   }

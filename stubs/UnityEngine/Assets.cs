@@ -133,6 +133,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect { get; private set; } = new Rect(0f, 0f, 100f, 100f);
+        public Texture2D texture { get; private set; }
 
         public Bounds bounds
         {
@@ -141,7 +142,7 @@ namespace UnityEngine
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { rect = rect, name = "" };
+            return new Sprite { rect = rect, name = "", texture = texture };
         }
     }
 

@@ -23,6 +23,10 @@ namespace UnityEngine
         public string error { get { return "no network in the stand-in"; } }
         public Texture2D texture { get { return null; } }
 
+        public void Dispose()
+        {
+        }
+
         object IEnumerator.Current { get { return null; } }
         bool IEnumerator.MoveNext() { return false; }
         void IEnumerator.Reset() { }
@@ -36,5 +40,9 @@ namespace UnityEngine
 
         public bool isDone { get { return true; } }
         public int time { get { return -1; } }
+
+        public void DestroyPing()
+        {
+        }
     }
 }
