@@ -78,7 +78,7 @@ namespace EvdeNex.NavigationController
         }
 
         /// <summary>
-        /// These two dialog variants do not disable scene input and never call openedCallback.
+        /// These two dialog variants do not disable scene input.
         /// </summary>
         public static void OpenOneButtonSimplePopUp(string text, Action buttonAction, bool isNeedSaveCurrent = false, bool isAnimated = true, Action<BasePopup> openedCallback = null)
         {
