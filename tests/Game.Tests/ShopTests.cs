@@ -234,6 +234,23 @@ namespace Game.Tests
             Assert.Equal(1, calls);
         }
 
+        // The slip: a connect asked for while another was under way was dropped, never called back.
+        [Fact]
+        public void ConnectingTwiceCallsBothBack()
+        {
+            if (Isolated.Enter()) return;
+            var store = new LateBillingStore();
+            store.Init(new List<IapInfo>(), string.Empty, string.Empty);
+            store.AnswerBillingSupported();
+            var answers = new List<bool>();
+
+            store.ConnectToStore(answers.Add);
+            store.ConnectToStore(answers.Add);
+            store.AnswerInventory();
+
+            Assert.Equal(new[] { true, true }, answers);
+        }
+
         [Fact]
         public void PurchaseWithoutConnectionReportsTheProduct()
         {

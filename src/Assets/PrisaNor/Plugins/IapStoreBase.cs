@@ -127,13 +127,14 @@ namespace Assets.PrisaNor.Plugins
                 callback.SafeInvoke(true);
                 return;
             }
-            // A second caller during an ongoing connect is dropped and its callback is never
-            // invoked.
+            // A second caller during an ongoing connect is added to the held callback, so it gets
+            // the same result.
             if (IsConnecting)
             {
+                _onConnectingComplitedCallback += callback;
                 return;
             }
-            // Only one connect callback is held; it is cleared after it fires.
+            // The held connect callback is cleared after it fires.
             _onConnectingComplitedCallback = callback;
             IsConnecting = true;
             StartConnectingToStore();
