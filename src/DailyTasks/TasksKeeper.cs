@@ -61,8 +61,8 @@ namespace DailyTasks
         //метод возвращает основное ключ для задачи определенного типа
         private string GetNameTimeByTypeTask(string type)
         {
-            // Holds the expiry time as text, written with DateTime.ToString and read with
-            // DateTime.Parse under the current culture.
+            // Holds the expiry time as text, written in the round-trip format ("o"), which
+            // DateTime.Parse reads the same under any culture.
             return string.Format("{0}_TIME", type);
         }
 
@@ -175,7 +175,7 @@ namespace DailyTasks
             // Deadline is now plus 360 minutes, e.g. 12:00 gives 18:00.
             nextDate = nextDate.AddMinutes(DailyTasksManager.NextTimePeriod);
             //подсчет времени след смены задачи
-            ObscuredPrefs.SetString(GetNameTimeByTypeTask(typeTask), nextDate.ToString());
+            ObscuredPrefs.SetString(GetNameTimeByTypeTask(typeTask), nextDate.ToString("o"));
             ObscuredPrefs.SetInt(GetStateStrategyByTypeTask(typeTask), loadedStrategy.StateId);
             ObscuredPrefs.SetInt(GetCountDoneByTypeTask(typeTask), loadedStrategy.CurrentCount);
             // Flushes now so the new pick and deadline survive a crash before SaveTasks runs.

@@ -75,7 +75,9 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (KeyValuePair<string, JToken> pair in JObject.Parse(File.ReadAllText(FilePath)))
+            // Strings are read as written: a date-like one is not turned into a date.
+            var settings = new JsonSerializerSettings { DateParseHandling = DateParseHandling.None };
+            foreach (KeyValuePair<string, JToken> pair in JsonConvert.DeserializeObject<JObject>(File.ReadAllText(FilePath), settings))
             {
                 JToken token = pair.Value;
                 _values[pair.Key] = token.Type == JTokenType.Integer ? (object)token.Value<int>()

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Assets.DailyTasks.src.View;
@@ -61,6 +62,26 @@ namespace Game.Tests
             Isolated.Enter(nameof(NextStart));
         }
 
+        // The slip: the deadline was saved as text in the device's culture, so a change of region between two
+        // starts could not read it, or swapped its day and month.
+        [Fact]
+        public void TasksAreRestoredAfterTheRegionChangesBetweenStarts()
+        {
+            Play.SharedDataFolder = Play.NewDataFolder();
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+                Isolated.Enter(nameof(FirstStart));
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                Isolated.Enter(nameof(NextStart));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         private static void FirstStart()
         {
             Play.Boot(Play.SharedDataFolder);
@@ -84,6 +105,7 @@ namespace Game.Tests
             {
                 Assert.Equal(AppDomain.CurrentDomain.GetData(type), Info(type).instance.GetType().Name + " " + ObscuredPrefs.GetString(type + "_TIME"));
                 Assert.Equal(TaskStrategy.StateTask.Executing, Info(type).state);
+                Assert.InRange(Deadline(type), DateTime.Now, DateTime.Now.AddHours(6));
             }
         }
 
