@@ -65,6 +65,7 @@ namespace Assets.Game.Scripts.Services.Social
         {
             Debug.Log("SocialLoader: Authenticate");
 #if UNITY_WP && !UNITY_EDITOR
+            RunNextAction();
             return;
 #endif
             if (ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>().IsCheater)
@@ -97,6 +98,7 @@ namespace Assets.Game.Scripts.Services.Social
         {
             Debug.Log("SocialLoader: LoadLeaderboards");
 #if UNITY_WP && !UNITY_EDITOR
+            RunNextAction();
             return;
 #endif
             if (ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>().IsCheater)
@@ -134,6 +136,7 @@ namespace Assets.Game.Scripts.Services.Social
         {
             Debug.Log("SocialLoader: LoadAchievements");
 #if UNITY_WP && !UNITY_EDITOR
+            RunNextAction();
             return;
 #endif
             if (ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>().IsCheater)
