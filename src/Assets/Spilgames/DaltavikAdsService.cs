@@ -42,8 +42,8 @@ namespace Assets.Spilgames
         }
 
         /// <summary>
-        /// Each request adds both availability handlers, and whichever answer arrives first removes
-        /// both, so handlers don't pile up across requests.
+        /// Each request adds both availability handlers, and whichever video answer arrives first
+        /// removes both, so handlers don't pile up across requests.
         /// </summary>
         public void ShowVideo()
         {
@@ -56,6 +56,8 @@ namespace Assets.Spilgames
         private void OnAdNotAvailable(enumAdType adType)
         {
             Debug.Log("DaltavikAdsService.OnAdNotAvailable");
+            if (adType != enumAdType.RewardVideo)
+                return;
             Daltavik.Instance.OnAdAvailable -= OnAdAvailable;
             Daltavik.Instance.OnAdNotAvailable -= OnAdNotAvailable;
             OnError.SafeInvoke();
@@ -64,6 +66,8 @@ namespace Assets.Spilgames
         private void OnAdAvailable(enumAdType adType)
         {
             Debug.Log("DaltavikAdsService.OnAdAvailable - PlayVideo");
+            if (adType != enumAdType.RewardVideo)
+                return;
             Daltavik.Instance.OnAdAvailable -= OnAdAvailable;
             Daltavik.Instance.OnAdNotAvailable -= OnAdNotAvailable;
             Daltavik.Instance.PlayVideo();

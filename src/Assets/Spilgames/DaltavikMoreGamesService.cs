@@ -20,7 +20,7 @@ namespace Assets.Spilgames
 
         /// <summary>
         /// This listens on the same SDK availability events as DaltavikAdsService. Both handlers are
-        /// added per request, and whichever answer comes first removes both.
+        /// added per request, and whichever more apps answer comes first removes both.
         /// </summary>
         public void RequestMoreApps()
         {
@@ -33,6 +33,8 @@ namespace Assets.Spilgames
         private void InstanceOnOnAdNotAvailable(enumAdType adType)
         {
             Debug.Log("DaltavikMoreGamesService: InstanceOnOnAdNotAvailable");
+            if (adType != enumAdType.MoreApps)
+                return;
             Daltavik.Instance.OnAdAvailable -= InstanceOnOnAdAvailable;
             Daltavik.Instance.OnAdNotAvailable -= InstanceOnOnAdNotAvailable;
             Error.SafeInvoke();
@@ -41,6 +43,8 @@ namespace Assets.Spilgames
         private void InstanceOnOnAdAvailable(enumAdType adType)
         {
             Debug.Log("DaltavikMoreGamesService: InstanceOnOnAdAvailable");
+            if (adType != enumAdType.MoreApps)
+                return;
             Daltavik.Instance.OnAdAvailable -= InstanceOnOnAdAvailable;
             Daltavik.Instance.OnAdNotAvailable -= InstanceOnOnAdNotAvailable;
             // The screen is shown only after the SDK reports it available, and unavailability

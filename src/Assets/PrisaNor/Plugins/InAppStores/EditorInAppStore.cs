@@ -13,16 +13,15 @@ namespace Assets.PrisaNor.Plugins.InAppStores
         {
             base.StartInitStore(configIapInfosList);
 
-            // Init finishes synchronously here, so queued actions run immediately;
-            // IsCanMakePaiments is still false while they run.
+            // Init finishes synchronously here, so queued actions run immediately, with
+            // payments already on.
             IsIniting = false;
+            IsCanMakePaiments = true;
             foreach (var callback in OnInit)
             {
                 callback.SafeInvoke();
             }
             OnInit.Clear();
-
-            IsCanMakePaiments = true;
         }
 
         protected override void StartConnectingToStore()
