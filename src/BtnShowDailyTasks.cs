@@ -278,9 +278,9 @@ public class BtnShowDailyTasks : MonoBehaviour {
         iconImg.color = color;
     }
 
-    private void OnApplicationFocus(bool paused)
+    private void OnApplicationFocus(bool hasFocus)
     {
-        if (paused)
+        if (!hasFocus)
         {
             // Losing focus is handled like quitting, since the app may be killed in the
             // background.

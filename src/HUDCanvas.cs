@@ -301,8 +301,7 @@ public class HUDCanvas : CCanvas
     {
         for(int i = 0; i < _pointers.Count; i++)
         {
-            // Destroys the PanelPointer component, not its GameObject.
-            Destroy(_pointers[i]);
+            Destroy(_pointers[i].gameObject);
         }
         _pointers.Clear();
 	}

@@ -137,12 +137,12 @@ public class InfinitGameHUDCanvas : HUDCanvas
         _inscriptionLabel.gameObject.SetActive(true);
         _inscriptionLabel.Text = inscriptionText;
 
-        // Each call schedules its own hide, so an earlier call's hide can clear a newer message
-        // early.
+        // The hide is not repeated: a newer message restarts the pending hide's timer, so it
+        // shows for the full time.
         DelaysManager.Instance.ScheduleAction(() =>
             {
                 _inscriptionLabel.gameObject.SetActive(false);
-            }, IncriptionTime);
+            }, IncriptionTime, false);
     }
 
     public void ChangeScoresInfoState(bool isActive)

@@ -13,12 +13,17 @@ public abstract class UIBlurAnimation : UIAnimationBase
     public override void Reset(BaseUIElement uiElement)
     {
         // Existing components on the main camera are reused, and only missing ones are added.
-        _blurCameraComponent = Camera.main.GetComponent<BlurCamera>() ?? Camera.main.gameObject.AddComponent<BlurCamera>();
+        // Compared with ==, not ??, so the engine's null rule counts a missing component as missing.
+        _blurCameraComponent = Camera.main.GetComponent<BlurCamera>();
+        if (_blurCameraComponent == null)
+            _blurCameraComponent = Camera.main.gameObject.AddComponent<BlurCamera>();
         _blurCameraComponent.Init(_blurShader, _blurSize, _iteration);
         // The blur camera starts disabled; the animation component it is passed to drives it from
         // here on.
         _blurCameraComponent.enabled = false;
-        _blurAnimationComponent = Camera.main.GetComponent<BlurAnimation>() ?? Camera.main.gameObject.AddComponent<BlurAnimation>();
+        _blurAnimationComponent = Camera.main.GetComponent<BlurAnimation>();
+        if (_blurAnimationComponent == null)
+            _blurAnimationComponent = Camera.main.gameObject.AddComponent<BlurAnimation>();
         _blurAnimationComponent.Init(_blurCameraComponent, _time);
     }
 }

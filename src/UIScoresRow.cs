@@ -38,12 +38,13 @@ public class UIScoresRow : MonoBehaviour
         set
         {
             if (_textScore != null)
+            {
                 _textScore.text = value;
 
-            var number = 0;
-            // Numeric scores may grow to size 32 and text to 16; this line runs even when
-            // _textScore is null.
-            _textScore.resizeTextMaxSize = int.TryParse(value, out number) ? 32 : 16;
+                var number = 0;
+                // Numeric scores may grow to size 32 and text to 16.
+                _textScore.resizeTextMaxSize = int.TryParse(value, out number) ? 32 : 16;
+            }
         }
     }
 

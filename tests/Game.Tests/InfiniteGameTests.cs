@@ -42,6 +42,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClearedPanelPointersLeaveTheHud()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var hud = Round.Scene.HudCanvas;
+
+            hud.AddPanelPointer();
+            hud.ClearAllPointers();
+            Play.Frame();
+
+            Assert.DoesNotContain(hud.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("PanelPointer"));
+        }
+
+        [Fact]
         public void TapsChooseTheStepLengthUpToTheLimit()
         {
             if (Isolated.Enter()) return;

@@ -49,6 +49,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BuyButtonIsHiddenAtTheTapSoItCannotBuyTwice()
+        {
+            if (Isolated.Enter()) return;
+            var buy = ButtonNamed(OpenShop(), "BuyButton");
+
+            buy.onClick.Invoke();
+
+            Assert.False(buy.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
         public void UnpaidLivesPackShowsTheFailureAndAddsNoLife()
         {
             if (Isolated.Enter()) return;

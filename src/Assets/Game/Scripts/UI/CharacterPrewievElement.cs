@@ -17,7 +17,7 @@ namespace Assets.Game.Scripts.UI
         [SerializeField] private Image _fowardImage;
         [SerializeField] private Image _backImage;
         [SerializeField] private Animator _elementAnimator;
-        [SerializeField] private Color _deactivateColor = new Color(12, 14, 19);
+        [SerializeField] private Color _deactivateColor = new Color(12f / 255f, 14f / 255f, 19f / 255f);
 
         [SerializeField] private Image _background;
         [SerializeField] private GameObject _dropsContainer;

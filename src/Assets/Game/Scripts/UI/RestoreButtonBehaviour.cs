@@ -6,8 +6,8 @@ namespace Assets.Game.Scripts.UI
 {
   public class RestoreButtonBehaviour : MonoBehaviour
   {
-    public Color ActiveColor = new Color(58, 255, 239);
-    public Color DisabledColor = new Color(29, 127, 119);
+    public Color ActiveColor = new Color(58f / 255f, 1f, 239f / 255f);
+    public Color DisabledColor = new Color(29f / 255f, 127f / 255f, 119f / 255f);
 
     public CButton CButtonScript;
     public Text Text;

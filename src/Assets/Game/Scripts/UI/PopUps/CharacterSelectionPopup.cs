@@ -142,7 +142,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       {
         Action<BasePopup> onCloseCallback = OnCloseBeforeInfinitGameAction;
         NavigationController.CloseCurrentPopUp(true, onCloseCallback, false);
-      }, 0.5f);
+      }, 0.5f, false);
     }
 
     protected virtual void OnCloseBeforeInfinitGameAction(EvdeNex.BaseUIElement popUp)

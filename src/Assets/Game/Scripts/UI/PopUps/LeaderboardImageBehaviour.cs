@@ -20,8 +20,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
         public void Awake()
         {
-            // The Android sprite is always used here whatever the platform.
-            _image.sprite = _androidImage;
+            _image.sprite = Config.BuildTarget == Config.BuildTargetType.Ios ? _iOSImage : _androidImage;
             _image.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1f);
         }
     }

@@ -225,6 +225,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 			GameSessionDataContainer.EventLivesCountUpdated -= OnLivesUpdated;
 			ServicesLocator.AdsService.OnAdOpened -= AdsServiceOnOnAdOpened;
 			ServicesLocator.AdsService.OnAdClosed -= AdsServiceOnOnAdClosed;
+			ServicesLocator.AdsService.OnError -= AdsServiceOnOnError;
 			ServicesLocator.IapStoreService.EventPurchaseComplited -= OnPurchaseComplited;
 			ServicesLocator.IapStoreService.EventPurchaseStarted -= OnPurchaseStarted;
 			_functionalButtonAnimator.SetTrigger("play");
@@ -287,8 +288,9 @@ namespace Assets.Game.Scripts.UI.PopUps
 			}
 			else
 			{
-				// These handlers are added on every open and never removed in this class, so
-				// repeated opens attach them again.
+				// Removing before adding keeps one subscription per handler across repeated opens.
+				GameCenterView.OnConnectionStartedEvent -= OnGameCenterConnectionStartedAction;
+				GameCenterView.OnConnectionCompletedEvent -= OnGameCenterConnectionEndedAction;
 				GameCenterView.OnConnectionStartedEvent += OnGameCenterConnectionStartedAction;
 				GameCenterView.OnConnectionCompletedEvent += OnGameCenterConnectionEndedAction;
 				SetMenuState(MenuStates.GameCenter, GameCenterButton);

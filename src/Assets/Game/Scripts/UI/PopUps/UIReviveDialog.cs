@@ -32,7 +32,9 @@ namespace Assets.Game.Scripts.UI.PopUps
                 else
                     DelaysManager.Instance.ScheduleAction(() =>
                     {
-                        gameObject.SetActive(false);
+                        // A Show in the meantime keeps the dialog.
+                        if (!IsOpen)
+                            gameObject.SetActive(false);
                     }, 0.5f);
             }
 

@@ -124,10 +124,9 @@ namespace Assets.Game.Scripts.UI.PopUps
 
             // The purchase starts 0.5 s later. Purchase controls are hidden first, so the
             // connecting label shows and the buy button cannot be tapped again meanwhile.
+            ChangeIapUiElementsState(false);
             SingletonGameObject<DelaysManager>.Instance.ScheduleAction(() =>
             {
-                ChangeIapUiElementsState(false);
-
                 // The index selects the pack currently shown on the multiplier button.
                 var currentLivesIapInfo = _availableLivesIaps[_livesIapIndex];
 
@@ -150,6 +149,7 @@ namespace Assets.Game.Scripts.UI.PopUps
                 _availableLivesIaps =
                     iapsSettingsContainer.LivesIAPsConfigs.FindAll(
                         iapInfo => ServicesLocator.IapStoreService.IsIAPAvaliable(iapInfo.StoreId));
+                _livesIapIndex = 0;
 
                 UpdateLivesIapButtons();
             }
@@ -373,6 +373,7 @@ namespace Assets.Game.Scripts.UI.PopUps
                 _availableLivesIaps =
                     iapsSettingsContainer.LivesIAPsConfigs.FindAll(
                         iapInfo => ServicesLocator.IapStoreService.IsIAPAvaliable(iapInfo.StoreId));
+                _livesIapIndex = 0;
 
                 ChangeIapUiElementsState(_availableLivesIaps.Count != 0);
 

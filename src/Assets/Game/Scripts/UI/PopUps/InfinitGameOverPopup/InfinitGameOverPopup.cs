@@ -59,6 +59,7 @@ namespace Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup
             
             if (score <= 0)
             {
+                _isBestScore = false;
                 _scorePanelObject.SetActive(false);
                 return;
             }
