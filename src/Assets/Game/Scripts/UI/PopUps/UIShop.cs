@@ -122,11 +122,14 @@ namespace Assets.Game.Scripts.UI.PopUps
             _showAdsButton.SetState(EvdeNex.UIStates.Disable);
             _connectingToStoreLabel.Text = LocalizedText.StoreConnectingId;
 
-            // The purchase starts 0.5 s later. Purchase controls are hidden first, so the
-            // connecting label shows and the buy button cannot be tapped again meanwhile.
+            // The purchase starts 0.5 s later. Purchase controls are hidden at once, so the
+            // connecting label shows and the buy button cannot be tapped again meanwhile, and
+            // again at the start, since a shop still opening shows them back.
             ChangeIapUiElementsState(false);
             SingletonGameObject<DelaysManager>.Instance.ScheduleAction(() =>
             {
+                ChangeIapUiElementsState(false);
+
                 // The index selects the pack currently shown on the multiplier button.
                 var currentLivesIapInfo = _availableLivesIaps[_livesIapIndex];
 
