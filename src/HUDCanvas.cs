@@ -301,7 +301,9 @@ public class HUDCanvas : CCanvas
     {
         for(int i = 0; i < _pointers.Count; i++)
         {
-            Destroy(_pointers[i].gameObject);
+            // A pointer already gone with the canvas (a scene unload) has no object left to destroy.
+            if (_pointers[i] != null)
+                Destroy(_pointers[i].gameObject);
         }
         _pointers.Clear();
 	}
