@@ -122,8 +122,10 @@ namespace Assets.Game.Scripts.UI.PopUps
             _showAdsButton.SetState(EvdeNex.UIStates.Disable);
             _connectingToStoreLabel.Text = LocalizedText.StoreConnectingId;
 
-            // The purchase starts 0.5 s later. Purchase controls are hidden first, so the
-            // connecting label shows and the buy button cannot be tapped again meanwhile.
+            // The purchase starts 0.5 s later. Purchase controls are hidden at once, so the
+            // connecting label shows and the buy button cannot be tapped again meanwhile, and
+            // again at the start, since a shop still opening shows them back.
+            ChangeIapUiElementsState(false);
             SingletonGameObject<DelaysManager>.Instance.ScheduleAction(() =>
             {
                 ChangeIapUiElementsState(false);
@@ -150,6 +152,7 @@ namespace Assets.Game.Scripts.UI.PopUps
                 _availableLivesIaps =
                     iapsSettingsContainer.LivesIAPsConfigs.FindAll(
                         iapInfo => ServicesLocator.IapStoreService.IsIAPAvaliable(iapInfo.StoreId));
+                _livesIapIndex = 0;
 
                 UpdateLivesIapButtons();
             }
@@ -373,6 +376,7 @@ namespace Assets.Game.Scripts.UI.PopUps
                 _availableLivesIaps =
                     iapsSettingsContainer.LivesIAPsConfigs.FindAll(
                         iapInfo => ServicesLocator.IapStoreService.IsIAPAvaliable(iapInfo.StoreId));
+                _livesIapIndex = 0;
 
                 ChangeIapUiElementsState(_availableLivesIaps.Count != 0);
 
