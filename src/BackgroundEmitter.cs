@@ -161,14 +161,15 @@ public class BackgroundEmitter : MonoBehaviour
     }
 
     /// <summary>
-    /// Destroys every pooled object, including ones in use, and the storage; the pieces list is
-    /// replaced because its entries are now destroyed.
+    /// Stops the emitter and deleter loops, destroys every pooled object, including ones in use,
+    /// and the storage; the pieces list is replaced because its entries are now destroyed.
     /// </summary>
     private void StopWorking()
     {
         if (_working)
         {
             _working = false;
+            StopAllCoroutines();
 
             var _del = _poolInstances;
             _poolInstances = _poolStash = null;
@@ -375,7 +376,8 @@ public class BackgroundEmitter : MonoBehaviour
     }
 
     /// <summary>
-    /// Objects outside this pool are destroyed instead of being stashed.
+    /// Objects outside this pool are destroyed instead of being stashed; stashed ones get their
+    /// sample's scale back, since Emit scales from it.
     /// </summary>
     private void Despawn(GameObject obj)
     {
@@ -389,6 +391,7 @@ public class BackgroundEmitter : MonoBehaviour
                 _poolStash[i].Add(obj);
                 obj.SetActive(false);
                 obj.transform.SetParent(_poolStorage);
+                obj.transform.localScale = _currentBackgroundConfig.Samples[i].transform.localScale;
 
                 return;
             }

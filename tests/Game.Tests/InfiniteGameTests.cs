@@ -238,6 +238,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASecondBackgroundInitLeavesOneEmitterLoop()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var emitter = Object.FindObjectOfType<BackgroundEmitter>();
+            Play.Until(() => emitter.GetComponentsInChildren<BackgroundPiece>().Length > 1, "the background filled");
+            emitter.Init(BackgroundController.CurrentBackgroundInfo.Type);
+            emitter.Init(BackgroundController.CurrentBackgroundInfo.Type);
+            float end = Time.time + 1.5f;
+            Play.Until(() => Time.time >= end, "1.5 s of game time");
+            // One loop: a piece at once and one a second later.
+            Assert.Equal(2, emitter.GetComponentsInChildren<BackgroundPiece>().Length);
+        }
+
+        [Fact]
+        public void ABackgroundPieceGoesBackToThePoolAtItsSampleScale()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var emitter = Object.FindObjectOfType<BackgroundEmitter>();
+            Play.Until(() => emitter.GetComponentsInChildren<BackgroundPiece>().Length > 1, "the background filled");
+            var emitted = emitter.GetComponentsInChildren<BackgroundPiece>();
+            Play.Until(() => emitted.Any(p => !p.gameObject.activeSelf), "a piece back in the pool", 30f);
+            Assert.All(emitted.Where(p => !p.gameObject.activeSelf), p => Assert.Equal(Vector3.one, p.transform.localScale));
+        }
+
+        [Fact]
         public void TheRecordStarStaysUntilTheRecordIsBeatenThenHidesOnce()
         {
             if (Isolated.Enter()) return;
