@@ -25,7 +25,7 @@ public class Heart
 
     public void ChangeState(HeartMonobehaviour.AnimationType state)
     {
-        // Unlike Init above, None is passed straight through here.
-        heartMonobehaviour.Init(state);
+        // As in Init above, None hides the heart.
+        Init(true, state);
     }
 }

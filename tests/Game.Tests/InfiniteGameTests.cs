@@ -238,6 +238,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheNoneHeartStateHidesTheHeart()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Play.Until(() => Round.Path.ActivePanels.Count > 0, "the panels");
+            var panel = Round.Path.ActivePanels[0];
+            panel.heart.ChangeState(HeartMonobehaviour.AnimationType.Growing);
+
+            panel.heart.ChangeState(HeartMonobehaviour.AnimationType.None);
+            Assert.False(panel.GetComponentInChildren<HeartMonobehaviour>(true).gameObject.activeSelf);
+        }
+
+        [Fact]
         public void ASecondBackgroundInitLeavesOneEmitterLoop()
         {
             if (Isolated.Enter()) return;
