@@ -512,9 +512,9 @@ public class PanelCharacterHandler : FieldObject
         if (collider.tag != InfluenceAreaTag) return;
         _influenceObjectsCollidersList.Remove(collider);
 
-        // The panel returns to Simple mode only when exactly one influence collider remains after
-        // removal and it is not in Touched. With zero colliders left, the mode stays as it is.
-        if (_influenceObjectsCollidersList.Count == 1 && State != PanelState.Touched)
+        // The panel returns to Simple mode only when no influence collider remains after removal
+        // and it is not in Touched.
+        if (_influenceObjectsCollidersList.Count == 0 && State != PanelState.Touched)
         {
             if (_activeMode == ActiveMode.Full)
             {

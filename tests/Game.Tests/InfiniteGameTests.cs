@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Assets.Game.Scripts.Services;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -235,6 +236,26 @@ namespace Game.Tests
             Round.StepOnto(PanelType.Dead);
             Play.For(1.2f);
             Assert.Equal(PlayerCharacterState.Move, Round.Character.CharacterState);
+        }
+
+        [Fact]
+        public void APanelLeftByItsLastInfluenceAreaGoesBackToItsSimpleMode()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.Start();
+            var panel = Round.Path.GetActivePanelByNumber(Round.From.PanelInfo.Number + 3);
+            var areas = new[] { Round.Character.MovingBall, Round.Character.JoggingBall }
+                .Select(b => b.GetComponentsInChildren<Collider2D>(true).First(c => c.tag == PanelCharacterHandler.InfluenceAreaTag)).ToArray();
+            System.Action<string, Collider2D> send = (message, area) => typeof(TouchArea).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(panel.Body.ActiveCharacterBody.TouchArea, new object[] { area });
+
+            send("OnTriggerEnter2D", areas[0]);
+            send("OnTriggerEnter2D", areas[1]);
+            send("OnTriggerExit2D", areas[1]);
+            Assert.False(panel.Body.rigidbody2D.isKinematic);
+            send("OnTriggerExit2D", areas[0]);
+            Assert.True(panel.Body.rigidbody2D.isKinematic);
         }
 
         [Fact]
