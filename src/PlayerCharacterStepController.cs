@@ -25,6 +25,7 @@ public class PlayerCharacterStepController : ITickable
     private PanelCharacterHandler _lastRepulsionPanel;
     private PanelCharacterHandler _lastCollidedPanel; //Last collided panel. The step ends on it skips the check so it needs
     private bool _isStarted;
+    private bool _isPushOffPending;
     private bool _isChangingDistanceActive;
     private CharacterBall _movingBall;
     private StepVariation _controlVariation = StepVariation.TapOrTwoByButtons;
@@ -76,22 +77,30 @@ public class PlayerCharacterStepController : ITickable
 
     public void Deinit()
     {
+        // A step in flight or waiting for its push-off is dropped with its ball handlers.
+        if (_movingBall != null)
+        {
+            ResetCurrentStep();
+        }
+        DelaysManager.Instance.UncheduleAction(OnStepStartAnimationCompliteCallback);
+        DelaysManager.Instance.UncheduleAction(StartBallMovement);
         _repulsionPanel = null;
-        _isChangingDistanceActive = _isStarted = false;
+        _isChangingDistanceActive = _isStarted = _isPushOffPending = false;
         _movingBall = null;
         StepMultiplier = 0;
         _characterAlignController.Reset();
     }
 
     /// <summary>
-    /// A second call while a step is in progress is ignored.
+    /// A second call while a step is in progress, its push-off delay included, is ignored.
     /// </summary>
     public void Made(Movement.DirectionType direction)
     {
-        if (_isStarted)
+        if (_isStarted || _isPushOffPending)
         {
             return;
         }
+        _isPushOffPending = true;
         // A change of direction swaps the balls' roles, so the other ball leads. The repulsion
         // panel is then left as it is.
         bool needBallRolesSwapping = StepDirection != direction;
@@ -241,6 +250,7 @@ public class PlayerCharacterStepController : ITickable
 
     private void StartBallMovement()
     {
+        _isPushOffPending = false;
         _isStarted = true;
         CalcImpulseForceVector(ref _impulseVector, _repulsionPanel, _impulseForce, StepDirection);
         _movingBall.AlignPoint = null;

@@ -239,6 +239,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStepMadeAgainDuringItsPushOffIsIgnored()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            var step = Round.Character.MovementHandler.StepController;
+            // The first two steps start at once; the third waits for its push-off.
+            Round.StepOnto(PanelType.Usual);
+            Round.StepOnto(PanelType.Usual);
+            var ball = Round.Character.MovingBall;
+            var before = ball.rigidbody2D.velocity;
+
+            step.Made(step.StepDirection);
+            Play.For(0.3f);
+            Assert.Equal(step.ImpulseForce, (ball.rigidbody2D.velocity - before).magnitude, 3);
+        }
+
+        [Fact]
+        public void DeInitDropsAStepWaitingForItsPushOff()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            Round.StepOnto(PanelType.Usual);
+            Round.StepOnto(PanelType.Usual);
+
+            var output = Play.Output(() =>
+            {
+                Round.Character.DeInit();
+                Play.For(0.3f);
+            });
+            Assert.DoesNotContain("NullReferenceException", output);
+        }
+
+        [Fact]
         public void APanelLeftByItsLastInfluenceAreaGoesBackToItsSimpleMode()
         {
             if (Isolated.Enter()) return;
