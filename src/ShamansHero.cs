@@ -58,6 +58,12 @@ public class ShamansHero : Hero
       return;
     }
     btn.StopAllCoroutines();
+    // The countdown is stopped, so it ends the immortality here (a character of a scene since
+    // left is gone with its balls).
+    if (isImmortal && player != null)
+    {
+      SetImmortal(false);
+    }
     btn.gameObject.SetActive(false);
   }
 

@@ -239,6 +239,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HidingTheShamansButtonMidCountdownEndsTheirImmortality()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("shaman_character");
+            Round.Start();
+            var character = Round.Character;
+            Object.FindObjectOfType<ShamanButton>().GetComponent<Button>().onClick.Invoke();
+            Assert.False(character.hero.NeedEffect(null, null, character));
+
+            ShamansHero.Hide();
+            Assert.True(character.hero.NeedEffect(null, null, character));
+            Assert.Equal(BallType.Usual, character.MovingBall.Body.ActiveBallType.Type);
+        }
+
+        [Fact]
         public void AStepMadeAgainDuringItsPushOffIsIgnored()
         {
             if (Isolated.Enter()) return;
