@@ -132,8 +132,8 @@ public class BackgroundMob : MonoBehaviour {
 
         var direction = (Vector2)(_target.position - transform.position);
         var distance = direction.magnitude;
-        // If the target sits at the same x and y, distance is zero and the division yields NaN.
-        direction /= distance;
+        // If the target sits at the same x and y, distance is zero and so is the direction.
+        direction.Normalize();
         // The offset grows linearly to full _eyeRadius at distance _viewCoef, then stays fixed.
         var shiftPoint = direction * _eyeRadius * Mathf.Min(distance / _viewCoef, 1);
         for (int i = 0; i < _eyes.Length; ++i)

@@ -68,7 +68,7 @@ public class GameBackgroundSettingInfo : StorageDataVariableBase
 
         if (result)
         {
-            EmmiterConfig = Resources.Load<GameObject>(_emmiterConfigPath).GetComponent<BackgroundEmitterConfig>();
+            EmmiterConfig = Resources.Load<GameObject>(_emmiterConfigPath)?.GetComponent<BackgroundEmitterConfig>();
             Assert.Test(EmmiterConfig != null, "Can't find asset by path: " + _emmiterConfigPath);
         }
 

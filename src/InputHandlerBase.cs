@@ -7,12 +7,12 @@ public abstract class InputHandlerBase : ITickable, IInputHandler
 
     public void Tick()
     {
-        // Start and end are exclusive per tick; a frame with both reports only the start.
+        // A frame with both a start and an end reports the start first, then the end.
         if (IsTouchingStartedTick())
         {
             EventTouchedStarted.SafeInvoke();
         }
-        else if (IsTouchingEndedTick())
+        if (IsTouchingEndedTick())
         {
             EventScreenTouchedEnded.SafeInvoke();
         }

@@ -70,9 +70,8 @@ namespace Assets.Game.Scripts.Characters.PlayerCharacter
             // isSucceed also covers the earlier reads, so a missing id skips loading the handler.
             if (isSucceed)
             {
-                // A bad path makes Resources.Load return null, so GetComponent throws before the
-                // assert can run.
-                _handlerObject = Resources.Load<GameObject>(_handlerObjectPath).GetComponent<PlayerCharacterHandler>();
+                // A bad path makes Resources.Load return null, which the assert reports.
+                _handlerObject = Resources.Load<GameObject>(_handlerObjectPath)?.GetComponent<PlayerCharacterHandler>();
                 Assert.Test(_handlerObject != null, "Can't find asset by path: " + _handlerObjectPath);
             }
 
@@ -80,7 +79,7 @@ namespace Assets.Game.Scripts.Characters.PlayerCharacter
             // Because of the &= above, a failed handler read also skips the preview load.
             if (isSucceed)
             {
-                _previewObject = Resources.Load<GameObject>(_previewObjectPath).GetComponent<CharacterPrewievElement>();
+                _previewObject = Resources.Load<GameObject>(_previewObjectPath)?.GetComponent<CharacterPrewievElement>();
                 Assert.Test(_previewObject != null, "Can't find asset by path: " + _previewObjectPath);
             }
 
