@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using Assets.Game.Scripts.Services;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
@@ -249,6 +250,119 @@ namespace Game.Tests
             Round.StepOnto(PanelType.Dead);
             Play.For(1.2f);
             Assert.Equal(PlayerCharacterState.Move, Round.Character.CharacterState);
+        }
+
+        [Fact]
+        public void HidingTheShamansButtonMidCountdownEndsTheirImmortality()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            UseCharacter("shaman_character");
+            Round.Start();
+            var character = Round.Character;
+            Object.FindObjectOfType<ShamanButton>().GetComponent<Button>().onClick.Invoke();
+            Assert.False(character.hero.NeedEffect(null, null, character));
+
+            ShamansHero.Hide();
+            Assert.True(character.hero.NeedEffect(null, null, character));
+            Assert.Equal(BallType.Usual, character.MovingBall.Body.ActiveBallType.Type);
+        }
+
+        [Fact]
+        public void AStepMadeAgainDuringItsPushOffIsIgnored()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            var step = Round.Character.MovementHandler.StepController;
+            // The first two steps start at once; the third waits for its push-off.
+            Round.StepOnto(PanelType.Usual);
+            Round.StepOnto(PanelType.Usual);
+            var ball = Round.Character.MovingBall;
+            var before = ball.rigidbody2D.velocity;
+
+            step.Made(step.StepDirection);
+            Play.For(0.3f);
+            Assert.Equal(step.ImpulseForce, (ball.rigidbody2D.velocity - before).magnitude, 3);
+        }
+
+        [Fact]
+        public void DeInitDropsAStepWaitingForItsPushOff()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.PastTutorial();
+            Round.Start();
+            Round.StepOnto(PanelType.Usual);
+            Round.StepOnto(PanelType.Usual);
+
+            var output = Play.Output(() =>
+            {
+                Round.Character.DeInit();
+                Play.For(0.3f);
+            });
+            Assert.DoesNotContain("NullReferenceException", output);
+        }
+
+        [Fact]
+        public void APanelLeftByItsLastInfluenceAreaGoesBackToItsSimpleMode()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Round.Start();
+            var panel = Round.Path.GetActivePanelByNumber(Round.From.PanelInfo.Number + 3);
+            var areas = new[] { Round.Character.MovingBall, Round.Character.JoggingBall }
+                .Select(b => b.GetComponentsInChildren<Collider2D>(true).First(c => c.tag == PanelCharacterHandler.InfluenceAreaTag)).ToArray();
+            System.Action<string, Collider2D> send = (message, area) => typeof(TouchArea).GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(panel.Body.ActiveCharacterBody.TouchArea, new object[] { area });
+
+            send("OnTriggerEnter2D", areas[0]);
+            send("OnTriggerEnter2D", areas[1]);
+            send("OnTriggerExit2D", areas[1]);
+            Assert.False(panel.Body.rigidbody2D.isKinematic);
+            send("OnTriggerExit2D", areas[0]);
+            Assert.True(panel.Body.rigidbody2D.isKinematic);
+        }
+
+        [Fact]
+        public void TheNoneHeartStateHidesTheHeart()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            Play.Until(() => Round.Path.ActivePanels.Count > 0, "the panels");
+            var panel = Round.Path.ActivePanels[0];
+            panel.heart.ChangeState(HeartMonobehaviour.AnimationType.Growing);
+
+            panel.heart.ChangeState(HeartMonobehaviour.AnimationType.None);
+            Assert.False(panel.GetComponentInChildren<HeartMonobehaviour>(true).gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ASecondBackgroundInitLeavesOneEmitterLoop()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var emitter = Object.FindObjectOfType<BackgroundEmitter>();
+            Play.Until(() => emitter.GetComponentsInChildren<BackgroundPiece>().Length > 1, "the background filled");
+            emitter.Init(BackgroundController.CurrentBackgroundInfo.Type);
+            emitter.Init(BackgroundController.CurrentBackgroundInfo.Type);
+            float end = Time.time + 1.5f;
+            Play.Until(() => Time.time >= end, "1.5 s of game time");
+            // One loop: a piece at once and one a second later.
+            Assert.Equal(2, emitter.GetComponentsInChildren<BackgroundPiece>().Length);
+        }
+
+        [Fact]
+        public void ABackgroundPieceGoesBackToThePoolAtItsSampleScale()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var emitter = Object.FindObjectOfType<BackgroundEmitter>();
+            Play.Until(() => emitter.GetComponentsInChildren<BackgroundPiece>().Length > 1, "the background filled");
+            var emitted = emitter.GetComponentsInChildren<BackgroundPiece>();
+            Play.Until(() => emitted.Any(p => !p.gameObject.activeSelf), "a piece back in the pool", 30f);
+            Assert.All(emitted.Where(p => !p.gameObject.activeSelf), p => Assert.Equal(Vector3.one, p.transform.localScale));
         }
 
         [Fact]
