@@ -27,6 +27,7 @@ public class LevelBlock
 		levelBlock.PanelsInfosList.ForEach(panelInfo => PanelsInfosList.Add(new PanelInfo(panelInfo)));
 		PanelDistance = levelBlock.PanelDistance;
 		PanelArmLenght = levelBlock.PanelArmLenght;
+		RespawnPointDiff = levelBlock.RespawnPointDiff;
 	}
 
 	public List<PanelCharacterHandler> InstantiateLevelBlockPanels(GameObject parentGameObject = null)

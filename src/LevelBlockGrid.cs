@@ -70,6 +70,7 @@ public class LevelBlockGrid : MonoBehaviour, ITickable
 
 	public void ConstructPanelsByInfosList()
 	{
+		_rectsList.ForEach(rect => { rect.DeInit(); DestroyImmediate(rect.gameObject); });
 		_rectsList.Clear();
 
 		var panelCharacterHandlersList = _levelBlock.InstantiateLevelBlockPanels();

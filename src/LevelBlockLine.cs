@@ -133,6 +133,8 @@ public class LevelBlockLine : MonoBehaviour
     {
         if (_linePointsRectsList.Count != 0)
         {
+            _linePointsRectsList.Last().DeInit();
+            DestroyImmediate(_linePointsRectsList.Last().gameObject);
             _linePointsRectsList.RemoveAt(_linePointsRectsList.Count - 1);
             PathLines = GenerateLevelLineBezierLines();
         }

@@ -102,6 +102,7 @@ public class LevelBlockRect : GizmosRect {
         break;
       }
       var neighborRect = side.NeighborRect;
+      neighborRect.IsActive = state;
       rectList.Add(neighborRect);
       side = neighborRect.GetSide(type);
     }
