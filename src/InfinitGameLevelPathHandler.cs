@@ -92,14 +92,12 @@ public class InfinitGameLevelPathHandler : LevelPathHandler
     /// </summary>
     protected override LevelBlock GetTestGameBlock()
     {
-        // On a test level a random tutorial block is served while _isTutorialGenerated stays
-        // false.
+        // On a test level a random tutorial block is served while _isTutorialGenerated is false.
         if (_tutorialBlocksList.Count != 0 && !_isTutorialGenerated)
         {
             var block = _tutorialBlocksList[Random.Range(0, _tutorialBlocksList.Count)];
-            // The flag only becomes true when _blocksList is empty, so with any blocks loaded
-            // every test block comes from the tutorial list.
-            _isTutorialGenerated = _blocksList.Count == 0;
+            // Once served, later test blocks come from _blocksList through the base.
+            _isTutorialGenerated = _blocksList.Count != 0;
             return block;
         }
 

@@ -395,9 +395,9 @@ public class InfinitGameSceneHandler : GameSceneHandler
             var doShow = friend.Score > CurrentScore && friend.Score - currentPanel < minDistToShow;
             if (friend.Pointer.gameObject.activeSelf != doShow)
             {
-                // Any switch from shown to hidden triggers the beaten message, including when the
-                // friend simply falls outside the 40-panel range.
-                if (!doShow) {
+                // A switch from shown to hidden triggers the beaten message only once the friend's
+                // score is reached, not when the friend simply falls outside the 40-panel range.
+                if (!doShow && friend.Score <= CurrentScore) {
                     ShowFriendBeatenMessage(friend.User);
                 }
                 friend.Pointer.gameObject.SetActive(doShow);

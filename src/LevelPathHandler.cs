@@ -65,9 +65,9 @@ public class LevelPathHandler : MonoBehaviour, ITickable
                     ServicesLocator.ObjectsPoolService.Despawn(PanelHandler.gameObject);
                 }
 
-                // On the deactivate branch this runs on the handler that was just returned to the
-                // pool.
-                PanelHandler.ActivateSimpleMode();
+                // Only a spawned handler is switched; a despawned one is left to the pool.
+                if (_isActive)
+                    PanelHandler.ActivateSimpleMode();
             }
         }
 
@@ -386,9 +386,9 @@ public class LevelPathHandler : MonoBehaviour, ITickable
         }
 
         int stepPanelNum = fromPanelNumber + step;
-        // If from and to are equal and ends are excluded, the walk starts past the target and
-        // never meets it; equal ends are only safe with isIncludeExtremePanels true.
-        while (stepPanelNum != toPanelNumber)
+        // If from and to are equal and ends are excluded, the walk starts past the target, so the
+        // range is empty.
+        while ((toPanelNumber - stepPanelNum) * step > 0)
         {
             // Numbers not present in the path add null entries to the range.
             PathPanelInfo info = GetPanelInfo(stepPanelNum);
@@ -414,7 +414,7 @@ public class LevelPathHandler : MonoBehaviour, ITickable
         }
 
         int stepPanelNum = fromPanelNumber + step;
-        while (stepPanelNum != toPanelNumber)
+        while ((toPanelNumber - stepPanelNum) * step > 0)
         {
             // Panels that are not currently spawned come back as null entries.
             PanelCharacterHandler panel = GetActivePanelByNumber(stepPanelNum);

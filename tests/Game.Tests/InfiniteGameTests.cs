@@ -286,6 +286,53 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AnOrientationChangeOverAnEmptyRangeEnds()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+
+            Round.Path.ChangePanelsOrientation(2, 2, false, false);
+            Assert.Empty(Round.Path.GetActivePanelsRange(2, 2, false));
+        }
+
+        [Fact]
+        public void ACopiedBlockKeepsItsRespawnOffset()
+        {
+            if (Isolated.Enter()) return;
+            var block = new LevelBlock { RespawnPointDiff = new Vector2(0.5f, 4f) };
+
+            Assert.Equal(block.RespawnPointDiff, new LevelBlock(block).RespawnPointDiff);
+        }
+
+        [Fact]
+        public void NeighboursStateReachesTheRectsAboveAndBelow()
+        {
+            if (Isolated.Enter()) return;
+            var rects = Enumerable.Range(0, 3).Select(i => new GameObject().AddComponent<LevelBlockRect>()).ToList();
+            rects.ForEach(rect => rect.Init(1f, 1f));
+            rects[1].SetNeighborRect(rects[0], LevelBlockRectSide.SideType.Above);
+            rects[1].SetNeighborRect(rects[2], LevelBlockRectSide.SideType.Below);
+
+            rects[1].SetNeighborsState(true);
+            Assert.True(rects[0].IsActive && rects[2].IsActive);
+        }
+
+        [Fact]
+        public void RebuiltGridPanelsReplaceTheOldRects()
+        {
+            if (Isolated.Enter()) return;
+            Play.Boot();
+            var grid = new GameObject().AddComponent<LevelBlockGrid>();
+            typeof(LevelBlockGrid).GetField("_levelBlockRectPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(grid, new GameObject().AddComponent<LevelBlockRect>());
+            grid.Init(new LevelBlock(Round.Path.CurrentLevelBlock));
+
+            grid.ConstructPanelsByInfosList();
+            grid.ConstructPanelsByInfosList();
+            Assert.Equal(grid.RectsList.Count, grid.GetComponentsInChildren<LevelBlockRect>().Length);
+        }
+
         /// <summary>Taps needed to reach a panel of the type ahead, or -1.</summary>
         private static int ReachIndex(PanelType type)
         {
