@@ -115,9 +115,9 @@ namespace Assets.DralaLor.Plugins
 		public virtual void LoadScores(string leaderboardId, Action<IScore[]> callback = null)
 		{
 			Log("LoadScores: leaderboardId: " + leaderboardId);
-			Social.LoadScores(leaderboardId, isSuccess =>
+			Social.LoadScores(leaderboardId, scores =>
 			{
-				callback.SafeInvoke(isSuccess);
+				callback.SafeInvoke(scores);
 				callback = null;
 			});
 		}
