@@ -98,10 +98,10 @@ namespace Assets.DralaLor.Plugins
 			{
 				Debug.Log("Loaded scores for users: " + String.Join(", ", scores.Select(x => x.userID + "-" + x.value.ToString()).ToArray()));
 				Debug.Log("Current user id = " + Social.localUser.id);
-				foreach (IScore score1 in scores.Where(score1 => score1.userID == Social.localUser.id))
+				foreach (IScore userScore in scores.Where(userScore => userScore.userID == Social.localUser.id))
 				{
-					score1.value = score;
-					score1.ReportScore(null);
+					userScore.value = score;
+					userScore.ReportScore(null);
 				}
 			});
 
