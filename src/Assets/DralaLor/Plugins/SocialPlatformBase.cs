@@ -88,9 +88,9 @@ namespace Assets.DralaLor.Plugins
 
 			// GkAchievementReporter.ReportScore takes an int, so the long score is cast before the
 			// call.
-			int s = (int)score;
-			Debug.Log("Native fallback report " + s);
-			GkAchievementReporter.ReportScore(s, board);
+			int intScore = (int)score;
+			Debug.Log("Native fallback report " + intScore);
+			GkAchievementReporter.ReportScore(intScore, board);
 
 			// Every entry whose userID matches the local user is set to this score and reported
 			// again. The value is overwritten whether or not it is higher than the stored one.
