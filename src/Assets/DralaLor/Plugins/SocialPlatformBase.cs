@@ -17,7 +17,7 @@ namespace Assets.DralaLor.Plugins
 			Debug.Log("SocialPlatformBase: " + message);
 		}
 
-		#region Label
+		#region Users and achievements
 
 		public virtual void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback = null)
 		{
@@ -65,7 +65,7 @@ namespace Assets.DralaLor.Plugins
 			return Social.CreateAchievement();
 		}
 
-		#region General Label
+		#region Scores, leaderboards and UI
 
 		/// <summary>
 		/// Post a new high score to the specified leaderboard.
