@@ -17,8 +17,8 @@ namespace Assets.Game.Scripts.Services
         /// These services are public fields created when the class is first used; they are replaced
         /// by assignment, not through a Register method.
         /// </summary>
-        public static Assets.Game.Scripts.Services.AchievementsService.AchivementService AchivementService = new Assets.Game.Scripts.Services.AchievementsService.AchivementService();
-        public static Assets.Game.Scripts.Services.AdsService.AdsService AdsService = new Assets.Game.Scripts.Services.AdsService.AdsService();
+        public static AchivementService AchivementService = new AchivementService();
+        public static AdsService.AdsService AdsService = new AdsService.AdsService();
         public static AnalyticService.AnalyticsService AnalyticService = new AnalyticService.AnalyticsService();
         public static CzGameStorageService GameStorageService = new CzGameStorageService();
         public static MoreGamesService.MoreGamesService MoreGamesService = new MoreGamesService.MoreGamesService();
