@@ -74,10 +74,9 @@ namespace Assets.Game.Scripts.Services.Social
                 DescriptionId = storage.GetSimpleValueException<string>(Key + "descriptionId");
                 ValueMultiplier = storage.GetSimpleValueException<float>(Key + "ValueMultiplier");
                 ValueDeleter = storage.GetSimpleValueException<float>(Key + "ValueDeleter");
-                var t = storage.GetSimpleValueException<int>(Key + "TrackableValue");
                 // Parsing the int text accepts any numeric value, even one without a named enum
                 // member.
-                TrackableValue = (TrackableValue)Enum.Parse(typeof (TrackableValue), t.ToString());
+                TrackableValue = (TrackableValue)Enum.Parse(typeof (TrackableValue), storage.GetSimpleValueException<int>(Key + "TrackableValue").ToString());
                 AnalyticsId = storage.GetSimpleValueException<string>(Key + "AnalyticsId");
             }
             catch (KeyNotFoundException)
