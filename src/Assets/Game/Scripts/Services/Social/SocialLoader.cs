@@ -56,9 +56,9 @@ namespace Assets.Game.Scripts.Services.Social
         {
             if (_actionQueue.Count <= 0)
                 return;
-            var nestedDelegate = _actionQueue[0];
+            var nextAction = _actionQueue[0];
             _actionQueue.RemoveAt(0);
-            nestedDelegate();
+            nextAction();
         }
 
         private void Authenticate()
