@@ -57,9 +57,9 @@ namespace Assets.Game.Scripts.Services.Social
 
         private void OnLoaded()
         {
-            var nestedCallback = _callback;
+            var callback = _callback;
             _callback = null;
-            nestedCallback.SafeInvoke();
+            callback.SafeInvoke();
             Loaded.SafeInvoke();
         }
 
