@@ -94,24 +94,24 @@ namespace Assets.Game.Scripts.Services.Social
                 {
                     if (!isSuccess)
                         return;
-                    var containerGameSessionDataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
+                    var gameSessionDataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
                     var userScore = tempLeaderboard.scores.ToList().Find(score => score.userID == _currentSocialPlatfrom.localUser.id);
                     if (userScore == null)
                     {
                         Debug.Log("SocialService: RestoreScore: UserScore=null");
-                        _currentSocialPlatfrom.ReportScore(containerGameSessionDataContainer.InfiniteLevelBestScore, tempLeaderboard.id, b => Debug.Log("SocialService: RestoreScore success=" + b));
+                        _currentSocialPlatfrom.ReportScore(gameSessionDataContainer.InfiniteLevelBestScore, tempLeaderboard.id, b => Debug.Log("SocialService: RestoreScore success=" + b));
 
                         return;
                     }
                     Debug.Log("SocialService: RestoreScore: UserScore=" + userScore.value);
 
-                    if (containerGameSessionDataContainer.InfiniteLevelBestScore <= userScore.value)
+                    if (gameSessionDataContainer.InfiniteLevelBestScore <= userScore.value)
                     {
-                        containerGameSessionDataContainer.InfiniteLevelBestScore = (int)userScore.value;
+                        gameSessionDataContainer.InfiniteLevelBestScore = (int)userScore.value;
                     }
                     else
                     {
-                        _currentSocialPlatfrom.ReportScore(containerGameSessionDataContainer.InfiniteLevelBestScore, tempLeaderboard.id, b => Debug.Log("SocialService: RestoreScore success=" + b));
+                        _currentSocialPlatfrom.ReportScore(gameSessionDataContainer.InfiniteLevelBestScore, tempLeaderboard.id, b => Debug.Log("SocialService: RestoreScore success=" + b));
                     }
                 });
             }
