@@ -17,7 +17,7 @@ namespace Assets.DralaLor.Plugins
 			Debug.Log("SocialPlatformBase: " + message);
 		}
 
-		#region Label
+		#region Users and achievements
 
 		public virtual void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback = null)
 		{
@@ -65,7 +65,7 @@ namespace Assets.DralaLor.Plugins
 			return Social.CreateAchievement();
 		}
 
-		#region General Label
+		#region Scores, leaderboards and UI
 
 		/// <summary>
 		/// Post a new high score to the specified leaderboard.
@@ -88,9 +88,9 @@ namespace Assets.DralaLor.Plugins
 
 			// GkAchievementReporter.ReportScore takes an int, so the long score is cast before the
 			// call.
-			int s = (int)score;
-			Debug.Log("Native fallback report " + s);
-			GkAchievementReporter.ReportScore(s, board);
+			int intScore = (int)score;
+			Debug.Log("Native fallback report " + intScore);
+			GkAchievementReporter.ReportScore(intScore, board);
 
 			// Every entry whose userID matches the local user is set to this score and reported
 			// again. The value is overwritten whether or not it is higher than the stored one.
@@ -98,10 +98,10 @@ namespace Assets.DralaLor.Plugins
 			{
 				Debug.Log("Loaded scores for users: " + String.Join(", ", scores.Select(x => x.userID + "-" + x.value.ToString()).ToArray()));
 				Debug.Log("Current user id = " + Social.localUser.id);
-				foreach (IScore score1 in scores.Where(score1 => score1.userID == Social.localUser.id))
+				foreach (IScore userScore in scores.Where(userScore => userScore.userID == Social.localUser.id))
 				{
-					score1.value = score;
-					score1.ReportScore(null);
+					userScore.value = score;
+					userScore.ReportScore(null);
 				}
 			});
 
@@ -115,9 +115,9 @@ namespace Assets.DralaLor.Plugins
 		public virtual void LoadScores(string leaderboardId, Action<IScore[]> callback = null)
 		{
 			Log("LoadScores: leaderboardId: " + leaderboardId);
-			Social.LoadScores(leaderboardId, isSuccess =>
+			Social.LoadScores(leaderboardId, scores =>
 			{
-				callback.SafeInvoke(isSuccess);
+				callback.SafeInvoke(scores);
 				callback = null;
 			});
 		}
