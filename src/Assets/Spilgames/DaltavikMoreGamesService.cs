@@ -15,7 +15,7 @@ namespace Assets.Spilgames
 
         public void Awake()
         {
-            Assets.Game.Scripts.Services.ServicesLocator.MoreGamesService.Service = this;
+            ServicesLocator.MoreGamesService.Service = this;
         }
 
         /// <summary>
