@@ -120,7 +120,7 @@ namespace Assets.Game.Scripts.Services.IAPsStore
                 });
         }
 
-        public void RestorePurchases(Action<bool> productRestoredCallback)
+        public void RestorePurchases(Action<bool> callback)
         {
             EventRestoreStarted.SafeInvoke();
 
@@ -151,7 +151,7 @@ namespace Assets.Game.Scripts.Services.IAPsStore
                         break;
                 }
                 EventRestoreComplited.SafeInvoke(storeIapInfo, result);
-            }, productRestoredCallback);
+            }, callback);
         }
 
         private void OnPurchaseRestored(StoreIapInfo restoredIapInfo, PurchaseResultType resultType)
