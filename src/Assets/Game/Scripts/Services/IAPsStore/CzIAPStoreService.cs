@@ -124,7 +124,7 @@ namespace Assets.Game.Scripts.Services.IAPsStore
         {
             EventRestoreStarted.SafeInvoke();
 
-            _currentIapStore.RestorePurchases((storeIapInfo, result, info) =>
+            _currentIapStore.RestorePurchases((storeIapInfo, result, message) =>
             {
                 // Consumables are skipped entirely: no unlock, no analytics and no
                 // EventRestoreComplited for them.
@@ -141,11 +141,11 @@ namespace Assets.Game.Scripts.Services.IAPsStore
                 {
                     case PurchaseResultType.PurchaseSuccessfull:
                     case PurchaseResultType.PurchaseRestored:
-                        ServicesLocator.AnalyticService.IapRestored(storeIapInfo.StoreId, info, DateTime.Now);
+                        ServicesLocator.AnalyticService.IapRestored(storeIapInfo.StoreId, message, DateTime.Now);
                         break;
                     case PurchaseResultType.PurchaseFailed:
                     case PurchaseResultType.ConnectingFailed:
-                        ServicesLocator.AnalyticService.IapFailed(storeIapInfo.StoreId, info);
+                        ServicesLocator.AnalyticService.IapFailed(storeIapInfo.StoreId, message);
                         break;
                     case PurchaseResultType.PurchaseCanceled:
                         break;
