@@ -22,16 +22,16 @@ namespace Assets.PrisaNor.Plugins
         /// Actions queued while init is running; the subclass must run and clear them once billing
         /// support is known.
         /// </summary>
-        protected List<System.Action> OnInit = new List<System.Action>();
+        protected List<Action> OnInit = new List<Action>();
         public bool IsStoreConnected { get; protected set; }
         public virtual bool IsCanMakePaiments { get; protected set; }
         protected bool IsConnecting { get; set; }
         protected bool IsIniting { get; set; }
         protected List<IapInfo> ConfigIapInfosList;
         protected StoreIapInfo CurrentStoreIapInfo;
-        private System.Action<bool> _onConnectingComplitedCallback;
-        private System.Action<StoreIapInfo, PurchaseResultType, string> _onPurchaseComplitedCallback;
-        protected System.Action<bool> OnRestoringCompleted;
+        private Action<bool> _onConnectingComplitedCallback;
+        private Action<StoreIapInfo, PurchaseResultType, string> _onPurchaseComplitedCallback;
+        protected Action<bool> OnRestoringCompleted;
         public abstract string ApplicationUri { get; }
 
         protected IapStoreBase()
@@ -100,7 +100,7 @@ namespace Assets.PrisaNor.Plugins
         /// Connect to store
         /// </summary>
         /// <param name="callback">Successful connection status</param>
-        public void ConnectToStore(System.Action<bool> callback)
+        public void ConnectToStore(Action<bool> callback)
         {
             Debug.Log("IapStoreBase.ConnectToStore");
 
@@ -145,7 +145,7 @@ namespace Assets.PrisaNor.Plugins
         /// </summary>
         /// <param name="iapInfo">purchased iap</param>
         /// <param name="callback"></param>
-        public void Purchase(IapInfo iapInfo, System.Action<StoreIapInfo, PurchaseResultType, string> callback)
+        public void Purchase(IapInfo iapInfo, Action<StoreIapInfo, PurchaseResultType, string> callback)
         {
             Debug.Log("IapStoreBase.Purchase id=" + iapInfo.StoreId);
             // Only one purchase callback is held, so a purchase started while another is pending
@@ -184,7 +184,7 @@ namespace Assets.PrisaNor.Plugins
         /// </summary>
         /// <param name="productRestoredCallback">Restored product callback</param>
         /// <param name="restoringComplete">Callback for restoring completed </param>
-        public virtual void RestorePurchases(System.Action<StoreIapInfo, PurchaseResultType, string> productRestoredCallback, System.Action<bool> restoringComplete)
+        public virtual void RestorePurchases(Action<StoreIapInfo, PurchaseResultType, string> productRestoredCallback, Action<bool> restoringComplete)
         {
             Debug.Log("IapStoreBase.RestorePurchases");
             if (!IsStoreConnected)
