@@ -182,7 +182,7 @@ namespace Assets.PrisaNor.Plugins
                 // parses into an undefined IapTier.
                 Tier = (IapTier) Enum.Parse(typeof (IapTier), tier.ToString());
             }
-            catch (System.Collections.Generic.KeyNotFoundException)
+            catch (KeyNotFoundException)
             {
                 // Can't find instance do nothing
                 return false;
