@@ -120,11 +120,11 @@ namespace Assets.Game.Scripts.Services.IAPsStore
                 });
         }
 
-        public void RestorePurchases(Action<bool> productRestoredCallback)
+        public void RestorePurchases(Action<bool> callback)
         {
             EventRestoreStarted.SafeInvoke();
 
-            _currentIapStore.RestorePurchases((storeIapInfo, result, info) =>
+            _currentIapStore.RestorePurchases((storeIapInfo, result, message) =>
             {
                 // Consumables are skipped entirely: no unlock, no analytics and no
                 // EventRestoreComplited for them.
@@ -141,17 +141,17 @@ namespace Assets.Game.Scripts.Services.IAPsStore
                 {
                     case PurchaseResultType.PurchaseSuccessfull:
                     case PurchaseResultType.PurchaseRestored:
-                        ServicesLocator.AnalyticService.IapRestored(storeIapInfo.StoreId, info, DateTime.Now);
+                        ServicesLocator.AnalyticService.IapRestored(storeIapInfo.StoreId, message, DateTime.Now);
                         break;
                     case PurchaseResultType.PurchaseFailed:
                     case PurchaseResultType.ConnectingFailed:
-                        ServicesLocator.AnalyticService.IapFailed(storeIapInfo.StoreId, info);
+                        ServicesLocator.AnalyticService.IapFailed(storeIapInfo.StoreId, message);
                         break;
                     case PurchaseResultType.PurchaseCanceled:
                         break;
                 }
                 EventRestoreComplited.SafeInvoke(storeIapInfo, result);
-            }, productRestoredCallback);
+            }, callback);
         }
 
         private void OnPurchaseRestored(StoreIapInfo restoredIapInfo, PurchaseResultType resultType)
