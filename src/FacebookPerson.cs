@@ -40,7 +40,7 @@ public class FacebookPerson
         Dictionary<string,object> person;
 
         if (fromScoreTable.ContainsKey("user")) {
-            person = fromScoreTable.GetDictionary("user") as Dictionary<string,object>;
+            person = fromScoreTable.GetDictionary("user");
             // The Graph API returns the score as a long; it is narrowed to int.
             this.Score = (int)fromScoreTable.GetValueOrDefault<long>("score");
         } else {
@@ -58,7 +58,7 @@ public class FacebookPerson
                     }
 
                     var user = score["user"] as Dictionary<string,object>;
-                    if( user != null && (string)user.GetValueOrDefault<string>("id") == person.GetString("id"))
+                    if( user != null && user.GetValueOrDefault<string>("id") == person.GetString("id"))
                     {
                         this.Score = (int)(score as Dictionary<string,object>).GetValueOrDefault<long>("score");
                         break;
@@ -67,7 +67,7 @@ public class FacebookPerson
             }
         }
 
-        this.ID = (string)person.GetString("id");
+        this.ID = person.GetString("id");
         this.FullName = person.GetString("name");
         // Without first_name the full name is used, so Name is never left empty if a name exists.
         this.FirstName = person.ContainsKey("first_name") ? person.GetString("first_name") : this.FullName;
@@ -76,7 +76,7 @@ public class FacebookPerson
         IDictionary pic = person.GetValueOrDefault<IDictionary>("picture");
 
         if(pic != null && pic.Contains("data")) {
-            this.PhotoUrl = (string)(pic["data"] as Dictionary<string,object>).GetString("url");
+            this.PhotoUrl = (pic["data"] as Dictionary<string,object>).GetString("url");
         }
     }
 
