@@ -361,7 +361,7 @@ public class CzFacebookService : IFacebookService
                         continue;
                     }
 
-                    FacebookPerson scorePerson = new FacebookPerson((Dictionary<string,object>)scoreFriend);
+                    FacebookPerson scorePerson = new FacebookPerson(scoreFriend);
 
                     // The local best score wins over the server copy for the player's own row.
                     if(_user != null && scorePerson.ID == _user.ID)
