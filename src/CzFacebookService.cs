@@ -351,10 +351,10 @@ public class CzFacebookService : IFacebookService
             {
                 List<FacebookPerson> scoresTable = new List<FacebookPerson>(scoresFriends.Count);
 
-                foreach (var obj in scoresFriends)
+                foreach (var entry in scoresFriends)
                 {
                     // STAGE 1: Load Info
-                    Dictionary<string,object> scoreFriend = obj as Dictionary<string,object>;
+                    Dictionary<string,object> scoreFriend = entry as Dictionary<string,object>;
                     // Entries that are not dictionaries are skipped rather than failing the whole
                     // table.
                     if(scoreFriend == null) {
