@@ -48,9 +48,9 @@ public class FacebookPerson
             if (person.ContainsKey("scores")) {
                 List<object> scoresFriends = person.GetValueOrDefault<IDictionary>("scores")["data"] as List<object>;
 
-                foreach(var s in scoresFriends)
+                foreach(var entry in scoresFriends)
                 {
-                    IDictionary score = s as IDictionary;
+                    IDictionary score = entry as IDictionary;
 
 
                     if(score == null || !score.Contains("user")) {
