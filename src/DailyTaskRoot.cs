@@ -9,9 +9,9 @@ public class DailyTaskRoot : MonoBehaviour {
 		DontDestroyOnLoad(gameObject);
 	}
 	
-	private void OnApplicationFocus(bool paused)
+	private void OnApplicationFocus(bool hasFocus)
     {
-        if (!paused)
+        if (!hasFocus)
         {
             OnApplicationQuit();
         }
