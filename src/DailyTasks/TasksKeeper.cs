@@ -132,21 +132,21 @@ namespace DailyTasks
         private void CreateNewTask(string typeTask)
         {
             // Holds the previous id, then gets reused for the new pick, which is what gets saved.
-            int prevId = -1;
+            int strategyId = -1;
             TaskStrategy prevTaskStrategy = null;
             TaskStrategy loadedStrategy = null;
             //блок ниже - поиск предыдущей задачи
             if (ObscuredPrefs.HasKey(GetNameStrategyByTypeTask(typeTask)))
             {
-                prevId = ObscuredPrefs.GetInt(GetNameStrategyByTypeTask(typeTask));
+                strategyId = ObscuredPrefs.GetInt(GetNameStrategyByTypeTask(typeTask));
                 //находим по сохраненным с обследования
-                if (taskStrategies[typeTask].Count > prevId && prevId >= 0)
+                if (taskStrategies[typeTask].Count > strategyId && strategyId >= 0)
                 {
-                    prevTaskStrategy = taskStrategies[typeTask][prevId];
+                    prevTaskStrategy = taskStrategies[typeTask][strategyId];
                 }
                 else
                 {
-                    Debug.LogWarningFormat("Strange ID for task strategy  = {0} from type {1}", prevId, typeTask);
+                    Debug.LogWarningFormat("Strange ID for task strategy  = {0} from type {1}", strategyId, typeTask);
                 }
             }
             int countStrategy = taskStrategies[typeTask].Count;
@@ -154,22 +154,22 @@ namespace DailyTasks
             //Идет рандомом порядка стратегий, пока не получим другую стратегию 
             while (prevTaskStrategy == loadedStrategy || loadedStrategy == null)
             {
-                prevId = UnityEngine.Random.Range(0, countStrategy);
+                strategyId = UnityEngine.Random.Range(0, countStrategy);
                 //угадываем новую случайную стратегию
-                if (prevId < taskStrategies[typeTask].Count && prevId >= 0)
+                if (strategyId < taskStrategies[typeTask].Count && strategyId >= 0)
                 {
-                    loadedStrategy = taskStrategies[typeTask][prevId];
+                    loadedStrategy = taskStrategies[typeTask][strategyId];
                 }
                 else
                 {
-                    Debug.LogWarningFormat(" STRANGE BUG FROM NED) - Cant find ID for task strategy, id = {0}, type {1}", prevId, typeTask);
+                    Debug.LogWarningFormat(" STRANGE BUG FROM NED) - Cant find ID for task strategy, id = {0}, type {1}", strategyId, typeTask);
                 }
                 //если совпало - продолжаем, пока не получим новую задачу отличную от предыдущей
             }
 
             //observer - наблюдатель задач описанный ниже, сообщаем что задача изменилась
             observer.ChangeChecker(typeTask, loadedStrategy);
-            ObscuredPrefs.SetInt(GetNameStrategyByTypeTask(typeTask), prevId);
+            ObscuredPrefs.SetInt(GetNameStrategyByTypeTask(typeTask), strategyId);
 
             DateTime nextDate = UnbiasedTime.Instance.Now();
             // Deadline is now plus 360 minutes, e.g. 12:00 gives 18:00.
