@@ -134,7 +134,7 @@ namespace DailyTasks
             // Holds the previous id, then gets reused for the new pick, which is what gets saved.
             int strategyId = -1;
             TaskStrategy prevTaskStrategy = null;
-            TaskStrategy loadedStrategy = null;
+            TaskStrategy newStrategy = null;
             //блок ниже - поиск предыдущей задачи
             if (ObscuredPrefs.HasKey(GetNameStrategyByTypeTask(typeTask)))
             {
@@ -152,13 +152,13 @@ namespace DailyTasks
             int countStrategy = taskStrategies[typeTask].Count;
 
             //Идет рандомом порядка стратегий, пока не получим другую стратегию 
-            while (prevTaskStrategy == loadedStrategy || loadedStrategy == null)
+            while (prevTaskStrategy == newStrategy || newStrategy == null)
             {
                 strategyId = UnityEngine.Random.Range(0, countStrategy);
                 //угадываем новую случайную стратегию
                 if (strategyId < taskStrategies[typeTask].Count && strategyId >= 0)
                 {
-                    loadedStrategy = taskStrategies[typeTask][strategyId];
+                    newStrategy = taskStrategies[typeTask][strategyId];
                 }
                 else
                 {
@@ -168,7 +168,7 @@ namespace DailyTasks
             }
 
             //observer - наблюдатель задач описанный ниже, сообщаем что задача изменилась
-            observer.ChangeChecker(typeTask, loadedStrategy);
+            observer.ChangeChecker(typeTask, newStrategy);
             ObscuredPrefs.SetInt(GetNameStrategyByTypeTask(typeTask), strategyId);
 
             DateTime nextDate = UnbiasedTime.Instance.Now();
@@ -176,8 +176,8 @@ namespace DailyTasks
             nextDate = nextDate.AddMinutes(DailyTasksManager.NextTimePeriod);
             //подсчет времени след смены задачи
             ObscuredPrefs.SetString(GetNameTimeByTypeTask(typeTask), nextDate.ToString("o"));
-            ObscuredPrefs.SetInt(GetStateStrategyByTypeTask(typeTask), loadedStrategy.StateId);
-            ObscuredPrefs.SetInt(GetCountDoneByTypeTask(typeTask), loadedStrategy.CurrentCount);
+            ObscuredPrefs.SetInt(GetStateStrategyByTypeTask(typeTask), newStrategy.StateId);
+            ObscuredPrefs.SetInt(GetCountDoneByTypeTask(typeTask), newStrategy.CurrentCount);
             // Flushes now so the new pick and deadline survive a crash before SaveTasks runs.
             ObscuredPrefs.Save();
         }
