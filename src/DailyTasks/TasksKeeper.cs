@@ -229,10 +229,10 @@ namespace DailyTasks
         //метод возвращает время самой быстрой смены задачи
         public string GetFastestLastTime()
         {
-            DateTime nextTime = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_EASY_TYPE)));
-            TimeSpan timeSpanEasy = nextTime.Subtract(UnbiasedTime.Instance.Now());
-            DateTime nextTime2 = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_HARD_TYPE)));
-            TimeSpan timeSpanHard = nextTime2.Subtract(UnbiasedTime.Instance.Now());
+            DateTime nextTimeEasy = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_EASY_TYPE)));
+            TimeSpan timeSpanEasy = nextTimeEasy.Subtract(UnbiasedTime.Instance.Now());
+            DateTime nextTimeHard = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_HARD_TYPE)));
+            TimeSpan timeSpanHard = nextTimeHard.Subtract(UnbiasedTime.Instance.Now());
 
             // Picks the smaller remaining span; the value is clamped to zero once either deadline
             // has passed.
