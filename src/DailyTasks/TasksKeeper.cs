@@ -201,8 +201,7 @@ namespace DailyTasks
         //время до смены задачи - а именно в строку возвращает число, форматирование
         public string GetLastTime(string taskType)
         {
-            DateTime nextTime = GetNextTime(taskType);
-            return GetTimeLeft(nextTime);
+            return GetTimeLeft(GetNextTime(taskType));
         }
 
         //получить дату смены задачи
