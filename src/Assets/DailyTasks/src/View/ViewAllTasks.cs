@@ -90,10 +90,10 @@ namespace Assets.DailyTasks.src.View
                 var gameSessionData = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
                 // LivesNumber is an ObscuredInt, so it is read as int, increased, and wrapped
                 // back; for example, 3 lives plus a reward of 2 gives 5.
-                gameSessionData.LivesNumber = (ObscuredInt) ((int)gameSessionData.LivesNumber + heart);
+                gameSessionData.LivesNumber = gameSessionData.LivesNumber + heart;
                 // Reports the new total together with the amount just added.
                 ServicesLocator.AnalyticService.HeartNumberChanged(
-                (int) ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber,
+                ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber,
                 heart);
                 
                 // If a new task was created, info is read again so the view shows it instead of
