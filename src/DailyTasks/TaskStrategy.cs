@@ -85,7 +85,7 @@ namespace DailyTasks
         }
 
         //Реализация атрибута
-        public int Reward { get { return (int)GetReward(); } }
+        public int Reward { get { return GetReward(); } }
 
         //метод действия при старте задачи 
         public virtual void Begin()
@@ -142,7 +142,7 @@ namespace DailyTasks
 
             // The state moves to RewardTaked before the amount is returned, so a second call
             // returns the amount again.
-            return (int)GetReward();
+            return GetReward();
         }
 
     }
