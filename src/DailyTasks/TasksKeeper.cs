@@ -132,52 +132,52 @@ namespace DailyTasks
         private void CreateNewTask(string typeTask)
         {
             // Holds the previous id, then gets reused for the new pick, which is what gets saved.
-            int prevId = -1;
+            int strategyId = -1;
             TaskStrategy prevTaskStrategy = null;
-            TaskStrategy loadedStrategy = null;
+            TaskStrategy newStrategy = null;
             //блок ниже - поиск предыдущей задачи
             if (ObscuredPrefs.HasKey(GetNameStrategyByTypeTask(typeTask)))
             {
-                prevId = ObscuredPrefs.GetInt(GetNameStrategyByTypeTask(typeTask));
+                strategyId = ObscuredPrefs.GetInt(GetNameStrategyByTypeTask(typeTask));
                 //находим по сохраненным с обследования
-                if (taskStrategies[typeTask].Count > prevId && prevId >= 0)
+                if (taskStrategies[typeTask].Count > strategyId && strategyId >= 0)
                 {
-                    prevTaskStrategy = taskStrategies[typeTask][prevId];
+                    prevTaskStrategy = taskStrategies[typeTask][strategyId];
                 }
                 else
                 {
-                    Debug.LogWarningFormat("Strange ID for task strategy  = {0} from type {1}", prevId, typeTask);
+                    Debug.LogWarningFormat("Strange ID for task strategy  = {0} from type {1}", strategyId, typeTask);
                 }
             }
             int countStrategy = taskStrategies[typeTask].Count;
 
             //Идет рандомом порядка стратегий, пока не получим другую стратегию 
-            while (prevTaskStrategy == loadedStrategy || loadedStrategy == null)
+            while (prevTaskStrategy == newStrategy || newStrategy == null)
             {
-                prevId = UnityEngine.Random.Range(0, countStrategy);
+                strategyId = UnityEngine.Random.Range(0, countStrategy);
                 //угадываем новую случайную стратегию
-                if (prevId < taskStrategies[typeTask].Count && prevId >= 0)
+                if (strategyId < taskStrategies[typeTask].Count && strategyId >= 0)
                 {
-                    loadedStrategy = taskStrategies[typeTask][prevId];
+                    newStrategy = taskStrategies[typeTask][strategyId];
                 }
                 else
                 {
-                    Debug.LogWarningFormat(" STRANGE BUG FROM NED) - Cant find ID for task strategy, id = {0}, type {1}", prevId, typeTask);
+                    Debug.LogWarningFormat(" STRANGE BUG FROM NED) - Cant find ID for task strategy, id = {0}, type {1}", strategyId, typeTask);
                 }
                 //если совпало - продолжаем, пока не получим новую задачу отличную от предыдущей
             }
 
             //observer - наблюдатель задач описанный ниже, сообщаем что задача изменилась
-            observer.ChangeChecker(typeTask, loadedStrategy);
-            ObscuredPrefs.SetInt(GetNameStrategyByTypeTask(typeTask), prevId);
+            observer.ChangeChecker(typeTask, newStrategy);
+            ObscuredPrefs.SetInt(GetNameStrategyByTypeTask(typeTask), strategyId);
 
             DateTime nextDate = UnbiasedTime.Instance.Now();
             // Deadline is now plus 360 minutes, e.g. 12:00 gives 18:00.
             nextDate = nextDate.AddMinutes(DailyTasksManager.NextTimePeriod);
             //подсчет времени след смены задачи
             ObscuredPrefs.SetString(GetNameTimeByTypeTask(typeTask), nextDate.ToString("o"));
-            ObscuredPrefs.SetInt(GetStateStrategyByTypeTask(typeTask), loadedStrategy.StateId);
-            ObscuredPrefs.SetInt(GetCountDoneByTypeTask(typeTask), loadedStrategy.CurrentCount);
+            ObscuredPrefs.SetInt(GetStateStrategyByTypeTask(typeTask), newStrategy.StateId);
+            ObscuredPrefs.SetInt(GetCountDoneByTypeTask(typeTask), newStrategy.CurrentCount);
             // Flushes now so the new pick and deadline survive a crash before SaveTasks runs.
             ObscuredPrefs.Save();
         }
@@ -201,8 +201,7 @@ namespace DailyTasks
         //время до смены задачи - а именно в строку возвращает число, форматирование
         public string GetLastTime(string taskType)
         {
-            DateTime nextTime = GetNextTime(taskType);
-            return GetTimeLeft(nextTime);
+            return GetTimeLeft(GetNextTime(taskType));
         }
 
         //получить дату смены задачи
@@ -229,10 +228,10 @@ namespace DailyTasks
         //метод возвращает время самой быстрой смены задачи
         public string GetFastestLastTime()
         {
-            DateTime nextTime = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_EASY_TYPE)));
-            TimeSpan timeSpanEasy = nextTime.Subtract(UnbiasedTime.Instance.Now());
-            DateTime nextTime2 = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_HARD_TYPE)));
-            TimeSpan timeSpanHard = nextTime2.Subtract(UnbiasedTime.Instance.Now());
+            DateTime nextTimeEasy = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_EASY_TYPE)));
+            TimeSpan timeSpanEasy = nextTimeEasy.Subtract(UnbiasedTime.Instance.Now());
+            DateTime nextTimeHard = DateTime.Parse(ObscuredPrefs.GetString(GetNameTimeByTypeTask(DailyTasksManager.TASK_HARD_TYPE)));
+            TimeSpan timeSpanHard = nextTimeHard.Subtract(UnbiasedTime.Instance.Now());
 
             // Picks the smaller remaining span; the value is clamped to zero once either deadline
             // has passed.
