@@ -47,8 +47,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
             IsSessionActive = false;
             _sharePanel.Hide();
-            Action<BasePopup> onAction = OnCloseBeforeTimeGameAction;
-            NavigationController.CloseCurrentPopUp(true, onAction, true);
+            NavigationController.CloseCurrentPopUp(true, OnCloseBeforeTimeGameAction, true);
         }
 
         #endregion
