@@ -75,7 +75,7 @@ namespace Assets.Game.Scripts.UI.PopUps
                     // Reward share is offered every Nth round, but only once a best score exists;
                     // an N of zero would throw.
                     bool isShowRewardDialog = GameSceneHandler.RoundsNumberInSession % 
-                        (int)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().RoundsNumberForActivationBonusSharingLives == 0;
+                        ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().RoundsNumberForActivationBonusSharingLives == 0;
                     GameSceneHandler.IsRewardedShare = (int)ServicesLocator.GameStorageService.
                         PlayerProfile.GetContainer<GameSessionDataContainer>().InfiniteLevelBestScore != 0 && isShowRewardDialog;
                     if (GameSceneHandler.IsRewardedShare)
