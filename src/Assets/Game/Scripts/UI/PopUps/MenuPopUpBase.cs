@@ -108,7 +108,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
 			if (!ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameDataContainer>().IsMusicMuted)
 			{
-				ServicesLocator.AudioService.SetCategoryVolume("GameMusic", (float)ServicesLocator.GameStorageService.GameSettings.
+				ServicesLocator.AudioService.SetCategoryVolume("GameMusic", ServicesLocator.GameStorageService.GameSettings.
 					GetContainer<GameDataBalanceContainer>().MenuMusicVolume);
 			}
 			if (_facebookPanel != null)
