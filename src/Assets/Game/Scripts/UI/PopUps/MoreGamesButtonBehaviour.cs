@@ -18,7 +18,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
 		private static void OnButtonClick()
 		{
-			Scripts.Services.ServicesLocator.MoreGamesService.ShowMoreApps();
+			ServicesLocator.MoreGamesService.ShowMoreApps();
 		}
 	}
 }
