@@ -16,7 +16,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       base.Awake();
       // Expects a child Canvas and renders it through the main camera.
       var canvas = GetComponentInChildren<Canvas>();
-      canvas.worldCamera = UnityEngine.Camera.main;
+      canvas.worldCamera = Camera.main;
     }
 
     public override void StartingAppearingAction(bool isAnimated = true)
@@ -41,7 +41,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       // once, and an empty list activates nothing.
       do
       {
-        animationNumber = UnityEngine.Random.Range(0, AnimationsList.Count);
+        animationNumber = Random.Range(0, AnimationsList.Count);
       } while (AnimationsList.Count > 1 && _lastAnimationNumber == animationNumber);
  
       for (int i = 0; i < AnimationsList.Count; i++)
