@@ -75,8 +75,7 @@ public class LeaderboardPopUp : BasePopup
                 UIScoresRow row = null;
                 if (i >= _scoreItems.Count)
                 {
-                    GameObject obj = Object.Instantiate<GameObject>(_scoreItemPrefab);
-                    row = obj.GetComponent<UIScoresRow>();
+                    row = Object.Instantiate<GameObject>(_scoreItemPrefab).GetComponent<UIScoresRow>();
                     row.transform.SetParent(_scoresHolder);
                     row.transform.localScale = Vector3.one;
                     _scoreItems.Add(row);
