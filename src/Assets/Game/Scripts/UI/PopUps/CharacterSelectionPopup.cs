@@ -112,10 +112,10 @@ namespace Assets.Game.Scripts.UI.PopUps
 
     private void UpdateOpenedCharactersCountLabel()
     {
-      PlayerCharactersSettingsContainer container1 = ServicesLocator.GameStorageService.GameSettings.GetContainer<PlayerCharactersSettingsContainer>();
-      GameSessionDataContainer container2 = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
+      PlayerCharactersSettingsContainer charactersSettingsContainer = ServicesLocator.GameStorageService.GameSettings.GetContainer<PlayerCharactersSettingsContainer>();
+      GameSessionDataContainer gameSessionDataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
       // Shown as opened over total, for example 3 owned of 8 configured gives "3 / 8".
-      _countLabel.Text = container2.OpenedCharactersIDsList.Count.ToString() + " / " + container1.CharatersConfigs.Count.ToString();
+      _countLabel.Text = gameSessionDataContainer.OpenedCharactersIDsList.Count.ToString() + " / " + charactersSettingsContainer.CharatersConfigs.Count.ToString();
     }
 
     public override void StartingDisappearingAction(bool isAnimated = true)
