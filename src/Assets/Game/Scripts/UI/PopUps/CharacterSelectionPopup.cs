@@ -177,7 +177,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       // listing exist; otherwise the press is logged and ignored.
       CharacterIAPInfo iap = ServicesLocator.GameStorageService.GameSettings.GetContainer<IAPsSettingsContainer>().CharactersIAPsConfigs.Find(x => x.PurchasedProductGameId == _currentCharacterItem.CharacterId);
       if (iap != null)
-        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(iapInfo1 => iapInfo1.StoreId == iap.StoreId);
+        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(purchase => purchase.StoreId == iap.StoreId);
       if (iapInfo == null)
       {
         Debug.LogError("Unavalianle character iap with id: " + _currentCharacterItem.CharacterId);
@@ -296,7 +296,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       StoreIapInfo iapInfo = null;
       CharacterIAPInfo iap = ServicesLocator.GameStorageService.GameSettings.GetContainer<IAPsSettingsContainer>().CharactersIAPsConfigs.Find(x => x.PurchasedProductGameId == characterId);
       if (iap != null)
-        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(iapInfo1 => iapInfo1.StoreId == iap.StoreId);
+        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(purchase => purchase.StoreId == iap.StoreId);
       // With no matching listing the price is hidden and the error text shown in its place.
       _buyButton.gameObject.SetActive(iapInfo != null);
       _storeInfoLabel.gameObject.SetActive(iapInfo == null);
