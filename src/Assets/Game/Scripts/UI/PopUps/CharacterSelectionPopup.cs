@@ -140,8 +140,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       // The half second delay lets the button press play before the popup closes.
       SingletonGameObject<DelaysManager>.Instance.ScheduleAction(() =>
       {
-        Action<BasePopup> onCloseCallback = OnCloseBeforeInfinitGameAction;
-        NavigationController.CloseCurrentPopUp(true, onCloseCallback, false);
+        NavigationController.CloseCurrentPopUp(true, OnCloseBeforeInfinitGameAction, false);
       }, 0.5f, false);
     }
 
