@@ -59,7 +59,7 @@ namespace Assets.Game.Scripts.UI.PopUps
     {
       base.Init();
       PlayerCharactersSettingsContainer container = ServicesLocator.GameStorageService.GameSettings.GetContainer<PlayerCharactersSettingsContainer>();
-      _scrollGrid.InitElements(container.CharatersConfigs.Select<PlayerCharacterSettingInfo, CharacterPrewievElement>(config => config.PreviewObject).ToList<CharacterPrewievElement>());
+      _scrollGrid.InitElements(container.CharatersConfigs.Select(config => config.PreviewObject).ToList());
     }
 
     public override void Deinit()
