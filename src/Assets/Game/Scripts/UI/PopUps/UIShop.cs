@@ -371,7 +371,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
                 Debug.Log("Check iap availability for: " +
                           string.Join(" ",
-                              iapsSettingsContainer.LivesIAPsConfigs.Select(x => x.StoreId).ToArray<string>()));
+                              iapsSettingsContainer.LivesIAPsConfigs.Select(x => x.StoreId).ToArray()));
 
                 _availableLivesIaps =
                     iapsSettingsContainer.LivesIAPsConfigs.FindAll(
