@@ -258,10 +258,10 @@ namespace Assets.Game.Scripts.UI.PopUps
             
             var gameSession = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
             // The total is written back, e.g. 3 lives plus a reward of 2 gives 5.
-            gameSession.LivesNumber = (int)gameSession.LivesNumber + (int)adsReward;
+            gameSession.LivesNumber = gameSession.LivesNumber + adsReward;
 
             // Analytics receives the new total, read after the write, and the amount added.
-            ServicesLocator.AnalyticService.HeartNumberChanged((int)ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber, (int)adsReward);
+            ServicesLocator.AnalyticService.HeartNumberChanged(ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>().LivesNumber, adsReward);
             
             AdVideoState = AdVideoStateType.Rewarded;
         }
