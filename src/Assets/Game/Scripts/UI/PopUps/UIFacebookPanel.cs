@@ -144,7 +144,7 @@ namespace Assets.Game.Scripts.UI.PopUps
 
             var service = ServicesLocator.FacebookService;
 
-            int bestScore = (int) ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>()
+            int bestScore = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>()
                 .InfiniteLevelBestScore;
             // Without service user data, the local best score stands in for the user's previous
             // score.
