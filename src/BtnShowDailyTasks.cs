@@ -38,7 +38,7 @@ public class BtnShowDailyTasks : MonoBehaviour {
         Close//закрыть задачи
     }
 
-    private DailyTasks.TaskInfo[] infos;//иногда используем эти инфы
+    private TaskInfo[] infos;//иногда используем эти инфы
     private BtnState _lastState;//прошлое состояние
 
     //текущие состояния на основе завершенности задач, активности задач
@@ -166,7 +166,7 @@ public class BtnShowDailyTasks : MonoBehaviour {
             btnLink.OnButtonColorChanged += OnIconColorChanged;
         }
         //массив задач 2 штуки простой
-        infos = new DailyTasks.TaskInfo[2];
+        infos = new TaskInfo[2];
 
         //при старте отображаем дефолтный цвет , т.е. ничего не оживает, готовность задания неизвестно.
         defaultColor = iconImg.color;
