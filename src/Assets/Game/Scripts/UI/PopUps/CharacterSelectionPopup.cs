@@ -59,7 +59,7 @@ namespace Assets.Game.Scripts.UI.PopUps
     {
       base.Init();
       PlayerCharactersSettingsContainer container = ServicesLocator.GameStorageService.GameSettings.GetContainer<PlayerCharactersSettingsContainer>();
-      _scrollGrid.InitElements(container.CharatersConfigs.Select<PlayerCharacterSettingInfo, CharacterPrewievElement>(config => config.PreviewObject).ToList<CharacterPrewievElement>());
+      _scrollGrid.InitElements(container.CharatersConfigs.Select(config => config.PreviewObject).ToList());
     }
 
     public override void Deinit()
@@ -112,10 +112,10 @@ namespace Assets.Game.Scripts.UI.PopUps
 
     private void UpdateOpenedCharactersCountLabel()
     {
-      PlayerCharactersSettingsContainer container1 = ServicesLocator.GameStorageService.GameSettings.GetContainer<PlayerCharactersSettingsContainer>();
-      GameSessionDataContainer container2 = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
+      PlayerCharactersSettingsContainer charactersSettingsContainer = ServicesLocator.GameStorageService.GameSettings.GetContainer<PlayerCharactersSettingsContainer>();
+      GameSessionDataContainer gameSessionDataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
       // Shown as opened over total, for example 3 owned of 8 configured gives "3 / 8".
-      _countLabel.Text = container2.OpenedCharactersIDsList.Count.ToString() + " / " + container1.CharatersConfigs.Count.ToString();
+      _countLabel.Text = gameSessionDataContainer.OpenedCharactersIDsList.Count.ToString() + " / " + charactersSettingsContainer.CharatersConfigs.Count.ToString();
     }
 
     public override void StartingDisappearingAction(bool isAnimated = true)
@@ -140,8 +140,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       // The half second delay lets the button press play before the popup closes.
       SingletonGameObject<DelaysManager>.Instance.ScheduleAction(() =>
       {
-        Action<BasePopup> onCloseCallback = OnCloseBeforeInfinitGameAction;
-        NavigationController.CloseCurrentPopUp(true, onCloseCallback, false);
+        NavigationController.CloseCurrentPopUp(true, OnCloseBeforeInfinitGameAction, false);
       }, 0.5f, false);
     }
 
@@ -177,7 +176,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       // listing exist; otherwise the press is logged and ignored.
       CharacterIAPInfo iap = ServicesLocator.GameStorageService.GameSettings.GetContainer<IAPsSettingsContainer>().CharactersIAPsConfigs.Find(x => x.PurchasedProductGameId == _currentCharacterItem.CharacterId);
       if (iap != null)
-        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(iapInfo1 => iapInfo1.StoreId == iap.StoreId);
+        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(purchase => purchase.StoreId == iap.StoreId);
       if (iapInfo == null)
       {
         Debug.LogError("Unavalianle character iap with id: " + _currentCharacterItem.CharacterId);
@@ -296,7 +295,7 @@ namespace Assets.Game.Scripts.UI.PopUps
       StoreIapInfo iapInfo = null;
       CharacterIAPInfo iap = ServicesLocator.GameStorageService.GameSettings.GetContainer<IAPsSettingsContainer>().CharactersIAPsConfigs.Find(x => x.PurchasedProductGameId == characterId);
       if (iap != null)
-        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(iapInfo1 => iapInfo1.StoreId == iap.StoreId);
+        iapInfo = ServicesLocator.IapStoreService.AvaliablePurchases.Find(purchase => purchase.StoreId == iap.StoreId);
       // With no matching listing the price is hidden and the error text shown in its place.
       _buyButton.gameObject.SetActive(iapInfo != null);
       _storeInfoLabel.gameObject.SetActive(iapInfo == null);
