@@ -85,7 +85,7 @@ namespace Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup
             // value; swapping these steps would show the new score as the previous best.
             if (_isBestScore)
             {
-                GameSessionDataContainer.InfiniteLevelBestScore = (ObscuredInt) score;
+                GameSessionDataContainer.InfiniteLevelBestScore = score;
                 // The score is reported only when signed in; it is not queued for a later sign-in.
                 if (ServicesLocator.SocialService.IsAuthenticated)
                 {
@@ -135,7 +135,7 @@ namespace Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup
                 {
                     // A reward share is offered every Nth round, e.g. with N = 3 on rounds 0, 3,
                     // 6, or after a new best; an N of zero would throw on the modulo.
-                    bool isShowRewardDialog = GameSceneHandler.RoundsNumberInSession % (int)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().RoundsNumberForActivationBonusSharingLives == 0;
+                    bool isShowRewardDialog = GameSceneHandler.RoundsNumberInSession % ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().RoundsNumberForActivationBonusSharingLives == 0;
                     GameSceneHandler.IsRewardedShare = _isBestScore || isShowRewardDialog;
                     
                     if (GameSceneHandler.IsRewardedShare)
@@ -202,7 +202,7 @@ namespace Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup
                 GameSessionDataContainer.EventLivesCountUpdated -= OnLivesUpdated;
                 GameSessionDataContainer.LivesNumber -= GameSceneHandler.RevivingNumberLives;
                 
-                ServicesLocator.AnalyticService.HeartNumberChanged((int)GameSessionDataContainer.LivesNumber, -GameSceneHandler.RevivingNumberLives);
+                ServicesLocator.AnalyticService.HeartNumberChanged(GameSessionDataContainer.LivesNumber, -GameSceneHandler.RevivingNumberLives);
                 
                 
                 GameDataContainer gameDataContainer =
