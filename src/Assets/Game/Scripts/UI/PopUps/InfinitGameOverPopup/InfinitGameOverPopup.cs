@@ -210,9 +210,8 @@ namespace Assets.Game.Scripts.UI.PopUps.InfinitGameOverPopup
                 
                 ++gameDataContainer.MadedReviveCount;
                 
-                Action<BasePopup> onAction = OnClosedBeforContinueGame;
                 // The character is revived only in the close callback, after the popup has gone.
-                NavigationController.CloseCurrentPopUp(true, onAction, true);
+                NavigationController.CloseCurrentPopUp(true, OnClosedBeforContinueGame, true);
             }
             else
             {
