@@ -281,9 +281,8 @@ public class HUDCanvas : CCanvas
         // Rounds half to even, so 2.5 shows "2" and 3.5 shows "4"; values below 0.5 round to 0 and
         // show the "go" text instead of a digit.
         int convertedTimerTime = (int)Math.Round((decimal)timerTime, MidpointRounding.ToEven);
-        var stringTime = convertedTimerTime.ToString();
 
-        _timerLabel.Text = convertedTimerTime == 0 ? LocalizedText.GoTimerLabelId : stringTime;
+        _timerLabel.Text = convertedTimerTime == 0 ? LocalizedText.GoTimerLabelId : convertedTimerTime.ToString();
     }
 
     public PanelPointer AddPanelPointer()
