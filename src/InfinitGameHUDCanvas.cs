@@ -53,7 +53,7 @@ public class InfinitGameHUDCanvas : HUDCanvas
         }
         else
         {
-            SetLivesCounter((int)_gameSceneHandler.PlayerCharacterHandler.HeartsStorage.GatheredOnLevel);
+            SetLivesCounter(_gameSceneHandler.PlayerCharacterHandler.HeartsStorage.GatheredOnLevel);
         }
 
         _gameSceneHandler.CharacterHandlerChanged += OnCharacterHandlerChanged;
@@ -61,7 +61,7 @@ public class InfinitGameHUDCanvas : HUDCanvas
 
     void OnCharacterHandlerChanged()
     {
-        SetLivesCounter((int)_gameSceneHandler.PlayerCharacterHandler.HeartsStorage.GatheredOnLevel);
+        SetLivesCounter(_gameSceneHandler.PlayerCharacterHandler.HeartsStorage.GatheredOnLevel);
         // Each change adds a subscription on the new hearts storage; an earlier storage's
         // subscription is never removed here.
         _gameSceneHandler.PlayerCharacterHandler.HeartsStorage.UpdateGatheredOnLevelEvent += SetLivesCounter;
