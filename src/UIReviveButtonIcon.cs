@@ -10,13 +10,13 @@ public class UIReviveButtonIcon : MonoBehaviour
   /// <summary>
   /// Public as well as serialized, so code can set it too. Type only reads it.
   /// </summary>
-  [UnityEngine.SerializeField]
+  [SerializeField]
   public IconType _type;
 
-  [UnityEngine.SerializeField]
+  [SerializeField]
   private CLabel _label;
 
-  [UnityEngine.SerializeField]
+  [SerializeField]
   private Image _image;
 
   #endregion
