@@ -42,7 +42,7 @@ public class UIReviveButtonIcon : MonoBehaviour
   #endregion
 
 
-  #region methods
+  #region types
 
   /// <summary>
   /// Layout kinds a revive icon can take, exposed through Type.
