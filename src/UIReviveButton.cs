@@ -27,8 +27,8 @@ using UnityEngine;
     {
         UIReviveButtonIcon.IconType type;
         // Costs of 10 or more use the two-digit icon, e.g. 9 gives one digit and 12 two.
-        int divider = reviveLivesCount / 10;
-        type = divider < 1
+        int tens = reviveLivesCount / 10;
+        type = tens < 1
             ? UIReviveButtonIcon.IconType.OneDigit
             : UIReviveButtonIcon.IconType.TwoDigit;
 
