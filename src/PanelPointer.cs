@@ -57,10 +57,10 @@ public class PanelPointer : MonoBehaviour
         // the arrow clamps to the viewport edge and faces the target.
         if (viewportRect.Contains(cursorScreenPosition))
         {
-            Vector3 pensilPosition = new Vector3(Mathf.Cos(_tagretAngle * Mathf.Deg2Rad),
+            Vector3 offsetDirection = new Vector3(Mathf.Cos(_tagretAngle * Mathf.Deg2Rad),
                                                     Mathf.Sin(_tagretAngle * Mathf.Deg2Rad),
                                                     0);
-            cursorScreenPosition += pensilPosition * _distanceToTarget;
+            cursorScreenPosition += offsetDirection * _distanceToTarget;
         }
         else
         {
