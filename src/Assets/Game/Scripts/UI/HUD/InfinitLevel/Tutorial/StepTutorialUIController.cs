@@ -19,10 +19,7 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
         /// </summary>
         protected override void ActivateTutotialControls(PlayerCharacterStepController.StepVariation controlType)
         {
-            var currentControlType = controlType;
-			
-			var result = currentControlType == PlayerCharacterStepController.StepVariation.TapOrTwo;
-            if (result)
+            if (controlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
             {
                 InputHandler.EventScreenTouchedEnded += OnScreenTouched;
             }

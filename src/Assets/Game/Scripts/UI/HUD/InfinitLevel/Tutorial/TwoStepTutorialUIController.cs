@@ -18,11 +18,7 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
 
         protected override void ActivateTutotialControls(PlayerCharacterStepController.StepVariation controlType)
         {
-            var currentControlType = controlType;
-			
-			var result = currentControlType == PlayerCharacterStepController.StepVariation.TapOrTwo;
-
-			if (result)
+            if (controlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
             {
                 // Reset only for swipe controls; with buttons, a single click completes through
                 // the button listener instead.
