@@ -17,14 +17,14 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
         /// </summary>
         protected override void ShowTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.GatherHeart, true);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.GatherHeart, true);
 
             ViewInscription(MessageText);
         }
 
         protected override void HideTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.GatherHeart, false);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.GatherHeart, false);
         }
     }
 }

@@ -16,12 +16,12 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
         /// </summary>
         protected override void ShowTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.OnceStep, true);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.OnceStep, true);
         }
 
         protected override void HideTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.OnceStep, false);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.OnceStep, false);
         }
     }
 }

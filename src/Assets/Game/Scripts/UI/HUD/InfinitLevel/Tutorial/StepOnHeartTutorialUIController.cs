@@ -18,13 +18,13 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
         /// </summary>
         protected override void ShowTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.StepOnHeart, true);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.StepOnHeart, true);
             ViewInscription(MessageText);
         }
 
         protected override void HideTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.StepOnHeart, false);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.StepOnHeart, false);
         }
     }
 }

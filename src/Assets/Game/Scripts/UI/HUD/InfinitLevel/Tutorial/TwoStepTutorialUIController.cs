@@ -42,12 +42,12 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
 
         protected override void ShowTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.DoubleStep, true);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.DoubleStep, true);
         }
 
         protected override void HideTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.DoubleStep, false);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.DoubleStep, false);
         }
     }
 }
