@@ -2,13 +2,13 @@ using System;
 using EvdeNex.CUIElements;
 using UnityEngine;
 
-[System.Serializable]
-public class UIShadowLabel : EvdeNex.CUIElements.CLabel
+[Serializable]
+public class UIShadowLabel : CLabel
 {
   #region member variables
 
-  [UnityEngine.SerializeField]
-  private EvdeNex.CUIElements.CLabel _forwardLabel;
+  [SerializeField]
+  private CLabel _forwardLabel;
 
   #endregion
 
