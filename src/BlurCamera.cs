@@ -14,7 +14,7 @@ public class BlurCamera : MonoBehaviour
 	
 	int _downSampleMax = 2;
 
-	private Action<RenderTexture> _action;
+	private Action<RenderTexture> _screenShotCallback;
 	private bool _isShot;
 
     Shader _blurShader;
@@ -83,7 +83,7 @@ public class BlurCamera : MonoBehaviour
 		// The screenshot callback gets the blurred buffer, which is released right after it
 		// returns, so the callback must copy it before returning.
 		if (_isShot) {
-			_action.SafeInvoke(renderBuffer);
+			_screenShotCallback.SafeInvoke(renderBuffer);
 			_isShot = false;
 		}
 		
@@ -97,7 +97,7 @@ public class BlurCamera : MonoBehaviour
     }
 	public void GetScreenShot(Action<RenderTexture> action)
     {
-		_action = action;
+		_screenShotCallback = action;
 		_isShot = true;
     }
 	public void SetBlur (float size)
