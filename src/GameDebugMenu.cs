@@ -10,7 +10,7 @@ public class GameDebugMenu : DebugMenu<GameDebugMenu>
     protected override void Init()
     {
         base.Init();
-        this._rootMenu.Add("Start time game", new System.Action(this.StartTimeGame));
+        this._rootMenu.Add("Start time game", this.StartTimeGame);
         this._rootMenu.Add("Clear user profile", delegate
         {
             PlayerPrefs.DeleteAll();
