@@ -18,11 +18,7 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
 
         protected override void ActivateTutotialControls(PlayerCharacterStepController.StepVariation controlType)
         {
-            var currentControlType = controlType;
-			
-			var result = currentControlType == PlayerCharacterStepController.StepVariation.TapOrTwo;
-
-			if (result)
+            if (controlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
             {
                 // Reset only for swipe controls; with buttons, a single click completes through
                 // the button listener instead.
@@ -46,12 +42,12 @@ namespace Assets.Game.Scripts.UI.HUD.InfinitLevel.Tutorial
 
         protected override void ShowTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.DoubleStep, true);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.DoubleStep, true);
         }
 
         protected override void HideTutorial()
         {
-            ControlTutorial.ShowTutorial(global::ControlTutorial.TutorialState.DoubleStep, false);
+            ControlTutorial.ShowTutorial(ControlTutorial.TutorialState.DoubleStep, false);
         }
     }
 }
