@@ -492,9 +492,9 @@ namespace Assets.Game.Scripts.Scenes
 
 		protected virtual void StartCharacterMovement()
 		{
-			if (!(bool) GameDataContainer.IsMusicMuted)
+			if (!GameDataContainer.IsMusicMuted)
 			{
-				ServicesLocator.AudioService.SetCategoryVolume("GameMusic", (float)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().LevelMusicVolume);
+				ServicesLocator.AudioService.SetCategoryVolume("GameMusic", ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().LevelMusicVolume);
 			}
 			
 			OnDirrectionChanged(PlayerCharacterHandler.MovementHandler.Direction);
@@ -515,7 +515,7 @@ namespace Assets.Game.Scripts.Scenes
 				// moving. When it elapses, each ball not kept immortal by an active Immortality
 				// effect goes back to Usual.
 				_reviveEffectTimer.EventTimerElapsed += OnReviveEffectTimerElapsed;
-				_reviveEffectTimer.Start((float)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().ReviveEffectTimer);
+				_reviveEffectTimer.Start(ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().ReviveEffectTimer);
 			}
 
 			PlayerCharacterHandler.ChangeCharacterState(PlayerCharacterState.Move);
