@@ -169,14 +169,14 @@ namespace Assets.Game.Scripts.Scenes
 			base.OnAppearedAction();
 
 			//NOTE: check for tap tutorial flag - this flag is controll type
-		    bool IsTutorialDone = (GameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
+		    bool isTutorialDone = (GameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
 		                              ? GameDataContainer.IsTapOrTwoTutorialComplited
 		                              : GameDataContainer.IsButtonsTutorialComplited;
            
 
             // The block-deactivated listener is attached only while the tutorial for the current
             // control type is not yet done.
-            if (!IsTutorialDone)
+            if (!isTutorialDone)
             {
                 _gameFieldHandler.LevelPathHandler.EventBlockDeactivated += OnBlockDeactivated;
             }
