@@ -543,8 +543,8 @@ namespace Assets.Game.Scripts.Scenes
 			_gameFieldHandler.LevelPathHandler.EventBlockWillInstanted -= OnBlockWillInstanted;
 			IsLevelLoaded = true;
 
-			var trace = _gameFieldHandler.LevelPathHandler.CurrentLevelBlock;
-			RespawnCharacter(instantiatePosition + trace.RespawnPointDiff, trace.PanelDistance);
+			var currentBlock = _gameFieldHandler.LevelPathHandler.CurrentLevelBlock;
+			RespawnCharacter(instantiatePosition + currentBlock.RespawnPointDiff, currentBlock.PanelDistance);
 
 			PlayerCharacterHandler.MovingBall.EventMovingCollision += OnCharacterLanded;
 
