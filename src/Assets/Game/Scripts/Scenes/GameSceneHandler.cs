@@ -429,8 +429,8 @@ namespace Assets.Game.Scripts.Scenes
 					{
 						PlayerCharacterHandler.MovementHandler.ChangeDirection();
 						OnDirrectionChanged(PlayerCharacterHandler.MovementHandler.Direction);
-						bool dir = PlayerCharacterHandler.MovementHandler.Direction == Movement.DirectionType.Direct;
-						GameFieldHandler.LevelPathHandler.ChangePanelsOrientaion(dir);
+						bool isDirect = PlayerCharacterHandler.MovementHandler.Direction == Movement.DirectionType.Direct;
+						GameFieldHandler.LevelPathHandler.ChangePanelsOrientaion(isDirect);
 
 					    var repPanel = PlayerCharacterHandler.MovementHandler.StepController.LastRepulsionPanel;
 
