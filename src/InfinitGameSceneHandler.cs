@@ -92,7 +92,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
 
         // Difficulty 3 marks the block of positive starting panels; friend indicators are added
         // only on ordinary blocks here, and for the positive block when it is deactivated.
-        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult != 3)
+        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult != (int)LevelDificultType.Tutorial)
             AddFbFriendIndicators();
     }
 
@@ -119,7 +119,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
 
         // While the player is on the positive starting block, the offset follows the player, so
         // those steps are not scored and counting starts where that block ends.
-        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == 3)
+        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == (int)LevelDificultType.Tutorial)
         {
             _startPanelsOffset = collidedPanel.PanelInfo.Number;
         }
@@ -168,7 +168,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
         base.OnBlockWillInstanted(instantiatePosition, levelBlock);
 
         //если заспавнился уровень алгоритмически положительных панелей
-        _isNeedShowStartInscription = (levelBlock.LevelDifficult == 3);
+        _isNeedShowStartInscription = (levelBlock.LevelDifficult == (int)LevelDificultType.Tutorial);
 
         // The second argument is false only for the positive block, whose start inscription is
         // shown instead.
@@ -178,7 +178,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
     protected override void OnTouchedForStart()
     {
         //если заспавнился уровень алгоритмически положительных панелей
-        _isNeedShowStartInscription = (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == 3);
+        _isNeedShowStartInscription = (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == (int)LevelDificultType.Tutorial);
         _infinitGameHUDCanvas.ChangeScoresInfoState(!_isNeedShowStartInscription);
 
         base.OnTouchedForStart();
@@ -188,7 +188,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
     {
         base.OnBlockDeactivated(levelBlock);
 
-        var isGoodBlock = levelBlock.LevelDifficult == 3;
+        var isGoodBlock = levelBlock.LevelDifficult == (int)LevelDificultType.Tutorial;
 
         _infinitGameHUDCanvas.ChangeScoresInfoState(!isGoodBlock);
 
