@@ -428,7 +428,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
             var panelScore = _gameFieldHandler.LevelPathHandler.GetPanelInfo(friendsToBeat[i].Score + _startPanelsOffset);
             if (panelScore != null)
             {
-                friendsToBeat[i].Pointer.TargetPosition = (Vector3)panelScore.PanelInfo.GlobalPosition;
+                friendsToBeat[i].Pointer.TargetPosition = panelScore.PanelInfo.GlobalPosition;
                 // The pointer angle is set 90 degrees less than the panel angle.
                 friendsToBeat[i].Pointer.TagretAngle = panelScore.PanelInfo.PanelAngle - 90;
                 friendsToBeat[i].isApproximatePos = false;
