@@ -425,12 +425,12 @@ public class InfinitGameSceneHandler : GameSceneHandler
             // panel is found, the position is fixed.
             if (!friendsToBeat[i].isApproximatePos || friendsToBeat[i].Score < CurrentScore)
                 continue;
-            var panelScore = _gameFieldHandler.LevelPathHandler.GetPanelInfo(friendsToBeat[i].Score + _startPanelsOffset);
-            if (panelScore != null)
+            var friendPanel = _gameFieldHandler.LevelPathHandler.GetPanelInfo(friendsToBeat[i].Score + _startPanelsOffset);
+            if (friendPanel != null)
             {
-                friendsToBeat[i].Pointer.TargetPosition = panelScore.PanelInfo.GlobalPosition;
+                friendsToBeat[i].Pointer.TargetPosition = friendPanel.PanelInfo.GlobalPosition;
                 // The pointer angle is set 90 degrees less than the panel angle.
-                friendsToBeat[i].Pointer.TagretAngle = panelScore.PanelInfo.PanelAngle - 90;
+                friendsToBeat[i].Pointer.TagretAngle = friendPanel.PanelInfo.PanelAngle - 90;
                 friendsToBeat[i].isApproximatePos = false;
             }
             else
