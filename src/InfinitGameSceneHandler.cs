@@ -101,12 +101,12 @@ public class InfinitGameSceneHandler : GameSceneHandler
 
         base.OnPanelActivated(panel);
 
-        var data = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
+        var gameSessionDataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
 
         var realStepsCount = panel.PanelInfo.Number - _startPanelsOffset; //сколько сделано шагов в общем с учетом стартовой сложности
 
         //если на этой панели лучший результат рекорда
-        if (realStepsCount == data.InfiniteLevelBestScore && realStepsCount != 0)
+        if (realStepsCount == gameSessionDataContainer.InfiniteLevelBestScore && realStepsCount != 0)
         {
             _recordPanel = panel;
             panel.Body.RecordStar.Activate();
