@@ -92,7 +92,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
 
         // Difficulty 3 marks the block of positive starting panels; friend indicators are added
         // only on ordinary blocks here, and for the positive block when it is deactivated.
-        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult != 3)
+        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult != (int)LevelDificultType.Tutorial)
             AddFbFriendIndicators();
     }
 
@@ -101,12 +101,12 @@ public class InfinitGameSceneHandler : GameSceneHandler
 
         base.OnPanelActivated(panel);
 
-        var data = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
+        var gameSessionDataContainer = ServicesLocator.GameStorageService.PlayerProfile.GetContainer<GameSessionDataContainer>();
 
         var realStepsCount = panel.PanelInfo.Number - _startPanelsOffset; //сколько сделано шагов в общем с учетом стартовой сложности
 
         //если на этой панели лучший результат рекорда
-        if (realStepsCount == data.InfiniteLevelBestScore && realStepsCount != 0)
+        if (realStepsCount == gameSessionDataContainer.InfiniteLevelBestScore && realStepsCount != 0)
         {
             _recordPanel = panel;
             panel.Body.RecordStar.Activate();
@@ -119,7 +119,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
 
         // While the player is on the positive starting block, the offset follows the player, so
         // those steps are not scored and counting starts where that block ends.
-        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == 3)
+        if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == (int)LevelDificultType.Tutorial)
         {
             _startPanelsOffset = collidedPanel.PanelInfo.Number;
         }
@@ -168,7 +168,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
         base.OnBlockWillInstanted(instantiatePosition, levelBlock);
 
         //если заспавнился уровень алгоритмически положительных панелей
-        _isNeedShowStartInscription = (levelBlock.LevelDifficult == 3);
+        _isNeedShowStartInscription = (levelBlock.LevelDifficult == (int)LevelDificultType.Tutorial);
 
         // The second argument is false only for the positive block, whose start inscription is
         // shown instead.
@@ -178,7 +178,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
     protected override void OnTouchedForStart()
     {
         //если заспавнился уровень алгоритмически положительных панелей
-        _isNeedShowStartInscription = (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == 3);
+        _isNeedShowStartInscription = (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult == (int)LevelDificultType.Tutorial);
         _infinitGameHUDCanvas.ChangeScoresInfoState(!_isNeedShowStartInscription);
 
         base.OnTouchedForStart();
@@ -188,7 +188,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
     {
         base.OnBlockDeactivated(levelBlock);
 
-        var isGoodBlock = levelBlock.LevelDifficult == 3;
+        var isGoodBlock = levelBlock.LevelDifficult == (int)LevelDificultType.Tutorial;
 
         _infinitGameHUDCanvas.ChangeScoresInfoState(!isGoodBlock);
 
@@ -425,12 +425,12 @@ public class InfinitGameSceneHandler : GameSceneHandler
             // panel is found, the position is fixed.
             if (!friendsToBeat[i].isApproximatePos || friendsToBeat[i].Score < CurrentScore)
                 continue;
-            var panelScore = _gameFieldHandler.LevelPathHandler.GetPanelInfo(friendsToBeat[i].Score + _startPanelsOffset);
-            if (panelScore != null)
+            var friendPanel = _gameFieldHandler.LevelPathHandler.GetPanelInfo(friendsToBeat[i].Score + _startPanelsOffset);
+            if (friendPanel != null)
             {
-                friendsToBeat[i].Pointer.TargetPosition = (Vector3)panelScore.PanelInfo.GlobalPosition;
+                friendsToBeat[i].Pointer.TargetPosition = friendPanel.PanelInfo.GlobalPosition;
                 // The pointer angle is set 90 degrees less than the panel angle.
-                friendsToBeat[i].Pointer.TagretAngle = panelScore.PanelInfo.PanelAngle - 90;
+                friendsToBeat[i].Pointer.TagretAngle = friendPanel.PanelInfo.PanelAngle - 90;
                 friendsToBeat[i].isApproximatePos = false;
             }
             else

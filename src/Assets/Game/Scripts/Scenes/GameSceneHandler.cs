@@ -169,14 +169,14 @@ namespace Assets.Game.Scripts.Scenes
 			base.OnAppearedAction();
 
 			//NOTE: check for tap tutorial flag - this flag is controll type
-		    bool IsTutorialDone = (GameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
+		    bool isTutorialDone = (GameDataContainer.ControlType == PlayerCharacterStepController.StepVariation.TapOrTwo)
 		                              ? GameDataContainer.IsTapOrTwoTutorialComplited
 		                              : GameDataContainer.IsButtonsTutorialComplited;
            
 
             // The block-deactivated listener is attached only while the tutorial for the current
             // control type is not yet done.
-            if (!IsTutorialDone)
+            if (!isTutorialDone)
             {
                 _gameFieldHandler.LevelPathHandler.EventBlockDeactivated += OnBlockDeactivated;
             }
@@ -429,8 +429,8 @@ namespace Assets.Game.Scripts.Scenes
 					{
 						PlayerCharacterHandler.MovementHandler.ChangeDirection();
 						OnDirrectionChanged(PlayerCharacterHandler.MovementHandler.Direction);
-						bool dir = PlayerCharacterHandler.MovementHandler.Direction == Movement.DirectionType.Direct;
-						GameFieldHandler.LevelPathHandler.ChangePanelsOrientaion(dir);
+						bool isDirect = PlayerCharacterHandler.MovementHandler.Direction == Movement.DirectionType.Direct;
+						GameFieldHandler.LevelPathHandler.ChangePanelsOrientaion(isDirect);
 
 					    var repPanel = PlayerCharacterHandler.MovementHandler.StepController.LastRepulsionPanel;
 
@@ -492,9 +492,9 @@ namespace Assets.Game.Scripts.Scenes
 
 		protected virtual void StartCharacterMovement()
 		{
-			if (!(bool) GameDataContainer.IsMusicMuted)
+			if (!GameDataContainer.IsMusicMuted)
 			{
-				ServicesLocator.AudioService.SetCategoryVolume("GameMusic", (float)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().LevelMusicVolume);
+				ServicesLocator.AudioService.SetCategoryVolume("GameMusic", ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().LevelMusicVolume);
 			}
 			
 			OnDirrectionChanged(PlayerCharacterHandler.MovementHandler.Direction);
@@ -515,7 +515,7 @@ namespace Assets.Game.Scripts.Scenes
 				// moving. When it elapses, each ball not kept immortal by an active Immortality
 				// effect goes back to Usual.
 				_reviveEffectTimer.EventTimerElapsed += OnReviveEffectTimerElapsed;
-				_reviveEffectTimer.Start((float)ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().ReviveEffectTimer);
+				_reviveEffectTimer.Start(ServicesLocator.GameStorageService.GameSettings.GetContainer<GameDataBalanceContainer>().ReviveEffectTimer);
 			}
 
 			PlayerCharacterHandler.ChangeCharacterState(PlayerCharacterState.Move);
@@ -543,8 +543,8 @@ namespace Assets.Game.Scripts.Scenes
 			_gameFieldHandler.LevelPathHandler.EventBlockWillInstanted -= OnBlockWillInstanted;
 			IsLevelLoaded = true;
 
-			var trace = _gameFieldHandler.LevelPathHandler.CurrentLevelBlock;
-			RespawnCharacter(instantiatePosition + trace.RespawnPointDiff, trace.PanelDistance);
+			var currentBlock = _gameFieldHandler.LevelPathHandler.CurrentLevelBlock;
+			RespawnCharacter(instantiatePosition + currentBlock.RespawnPointDiff, currentBlock.PanelDistance);
 
 			PlayerCharacterHandler.MovingBall.EventMovingCollision += OnCharacterLanded;
 
