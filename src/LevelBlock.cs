@@ -53,7 +53,7 @@ public class LevelBlock
 				// Measured on the first panel only. Two facing arms plus their shoulder offsets
 				// then span PanelDistance. With distance 3.8 and a shoulder 0.4 from the body
 				// centre, the arm is 1.5. This overwrites the stored PanelArmLenght on every call.
-				calculatedArmLenght = PanelDistance / 2 - CzMathUtils.LineLenght(panelCharacter.RightArm.ShoulderObject.transform.position, (Vector2)panelCharacter.Body.CenterPointPosition);
+				calculatedArmLenght = PanelDistance / 2 - CzMathUtils.LineLenght(panelCharacter.RightArm.ShoulderObject.transform.position, panelCharacter.Body.CenterPointPosition);
 				PanelArmLenght = calculatedArmLenght.Value;
 			}
 
