@@ -351,9 +351,9 @@ public class LevelPathHandler : MonoBehaviour, ITickable
     public void ChangePanelsOrientation(List<PathPanelInfo> panels, bool isLeftOrientation)
     {
         PanelCharacterHandler.EmotionsOrientation orientation =
-            (PanelCharacterHandler.EmotionsOrientation)(isLeftOrientation ?
-            (int)(PanelCharacterHandler.EmotionsOrientation.Left) :
-            (int)(PanelCharacterHandler.EmotionsOrientation.Right));
+            isLeftOrientation ?
+            PanelCharacterHandler.EmotionsOrientation.Left :
+            PanelCharacterHandler.EmotionsOrientation.Right;
         panels.ForEach((pathPanelInfo) => pathPanelInfo.CurrentEmotionOrientation = orientation);
     }
 
