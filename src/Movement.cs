@@ -71,8 +71,7 @@ public class Movement : MonoBehaviour, ITickable
     
     // Only these two control variants chain steps automatically; other variants make one step per
     // input.
-    bool isInfinite = _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwo || _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
-    _isInfinite = isInfinite;
+    _isInfinite = _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwo || _stepController.ControlVariation == PlayerCharacterStepController.StepVariation.TapOrTwoByButtons;
     IsStarted = true;
     // Subscribed on every start and removed in StopMovement, so starting twice without stopping
     // would handle each step twice.
