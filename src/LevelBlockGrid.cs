@@ -88,7 +88,7 @@ public class LevelBlockGrid : MonoBehaviour, ITickable
 	private List<PanelInfo> GeneratePanelsInfoListByLevelLines(IEnumerable<GizmosLine> linesList)
 	{
 		// Find point where distance have not passed yet
-		float circleLenght = 0f;
+		float passedDistance = 0f;
 
 		var panelInfosList = new List<PanelInfo>();
 
@@ -96,8 +96,8 @@ public class LevelBlockGrid : MonoBehaviour, ITickable
 
 		foreach (var line in linesList)
 		{
-			circleLenght += line.Lenght;
-			if (circleLenght >= _levelBlock.PanelDistance)
+			passedDistance += line.Lenght;
+			if (passedDistance >= _levelBlock.PanelDistance)
 			{
 				// Create new panelInfo
 				var panelInfo = new PanelInfo()
@@ -124,7 +124,7 @@ public class LevelBlockGrid : MonoBehaviour, ITickable
 
 				panelInfosList.Add(panelInfo);
 
-				circleLenght = 0f;
+				passedDistance = 0f;
 
 				++index;
 			}
