@@ -89,8 +89,8 @@ public class LevelBlockLine : MonoBehaviour
     {
         // A press on empty space adds a point there. The loop below then selects whichever point
         // contains the cursor, and if several do, the last one in the list wins.
-        var lpr = _linePointsRectsList.Find(checkedPointRect => checkedPointRect.Rect.Contains(mousePosition));
-        if (lpr == null)
+        var containingPointRect = _linePointsRectsList.Find(checkedPointRect => checkedPointRect.Rect.Contains(mousePosition));
+        if (containingPointRect == null)
         {
             AddNewLinePointRect(mousePosition);
             PathLines = GenerateLevelLineBezierLines();
