@@ -157,8 +157,7 @@ public class LevelBlockLine : MonoBehaviour
         PathLines.Clear();
         for (var i = 0; i + 1 < checkpoints.Count; i++)
         {
-            var gLine = new GizmosLine(checkpoints[i], checkpoints[i + 1]);
-            PathLines.Add(gLine);
+            PathLines.Add(new GizmosLine(checkpoints[i], checkpoints[i + 1]));
         }
         return PathLines;
     }
