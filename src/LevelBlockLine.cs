@@ -186,9 +186,9 @@ public class LevelBlockLine : MonoBehaviour
             i++;
             var color = i % 2 == 0 ? Color.red : Color.green; 
             var lineSegmentPartPoint = CzMathUtils.GetSegmentPartPointByLenght(lineTemp.FromPoint, lineTemp.ToPoint, SplitCoeficient, lineTemp.Lenght);
-            var splittedLine1 = new GizmosLine(lineTemp.FromPoint, lineSegmentPartPoint);
-            splittedLine1.Color = color;
-            splittedLine.Add(splittedLine1);
+            var segment = new GizmosLine(lineTemp.FromPoint, lineSegmentPartPoint);
+            segment.Color = color;
+            splittedLine.Add(segment);
             lineTemp = new GizmosLine(lineSegmentPartPoint, lineTemp.ToPoint);
         }
         splittedLine.Add(lineTemp);
