@@ -89,8 +89,8 @@ public class LevelBlockLine : MonoBehaviour
     {
         // A press on empty space adds a point there. The loop below then selects whichever point
         // contains the cursor, and if several do, the last one in the list wins.
-        var lpr = _linePointsRectsList.Find(checkedPointRect => checkedPointRect.Rect.Contains(mousePosition));
-        if (lpr == null)
+        var containingPointRect = _linePointsRectsList.Find(checkedPointRect => checkedPointRect.Rect.Contains(mousePosition));
+        if (containingPointRect == null)
         {
             AddNewLinePointRect(mousePosition);
             PathLines = GenerateLevelLineBezierLines();
@@ -157,8 +157,7 @@ public class LevelBlockLine : MonoBehaviour
         PathLines.Clear();
         for (var i = 0; i + 1 < checkpoints.Count; i++)
         {
-            var gLine = new GizmosLine(checkpoints[i], checkpoints[i + 1]);
-            PathLines.Add(gLine);
+            PathLines.Add(new GizmosLine(checkpoints[i], checkpoints[i + 1]));
         }
         return PathLines;
     }
@@ -187,9 +186,9 @@ public class LevelBlockLine : MonoBehaviour
             i++;
             var color = i % 2 == 0 ? Color.red : Color.green; 
             var lineSegmentPartPoint = CzMathUtils.GetSegmentPartPointByLenght(lineTemp.FromPoint, lineTemp.ToPoint, SplitCoeficient, lineTemp.Lenght);
-            var splittedLine1 = new GizmosLine(lineTemp.FromPoint, lineSegmentPartPoint);
-            splittedLine1.Color = color;
-            splittedLine.Add(splittedLine1);
+            var segment = new GizmosLine(lineTemp.FromPoint, lineSegmentPartPoint);
+            segment.Color = color;
+            splittedLine.Add(segment);
             lineTemp = new GizmosLine(lineSegmentPartPoint, lineTemp.ToPoint);
         }
         splittedLine.Add(lineTemp);
