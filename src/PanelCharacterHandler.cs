@@ -250,9 +250,7 @@ public class PanelCharacterHandler : FieldObject
     private static bool _isNeedPlayDeadSadnessSound = false;
     private void Sadness_Enter()
     {
-        PanelCharacterBase animator = _body.ActiveCharacterBody;
-        Action<AnimationState, int, int> isAnimationEnded = OnAnimationComplited;
-        animator.PlayAnimationByPanelState(State, false, 1f, 0, isAnimationEnded);
+        _body.ActiveCharacterBody.PlayAnimationByPanelState(State, false, 1f, 0, OnAnimationComplited);
         // Only Usual panels play the dead-sadness sound, and only once its timer has elapsed.
         if (this.PanelType == PanelType.Usual && _isNeedPlayDeadSadnessSound)
         {
@@ -270,10 +268,8 @@ public class PanelCharacterHandler : FieldObject
 
     private void TouchedStart_Enter()
     {
-        PanelCharacterBase animator = _body.ActiveCharacterBody;
-        Action<AnimationState, int, int> isAnimationEnded = OnAnimationComplited;
-        animator.PlayAnimationByPanelState(State, false,
-            1f, 0, isAnimationEnded);
+        _body.ActiveCharacterBody.PlayAnimationByPanelState(State, false,
+            1f, 0, OnAnimationComplited);
     }
 
     private void TouchedStart_Update()
@@ -286,9 +282,7 @@ public class PanelCharacterHandler : FieldObject
 
     private void Touched_Enter()
     {
-        PanelCharacterBase animator = _body.ActiveCharacterBody;
-        Action<AnimationState, int, int> isAnimationEnded = OnAnimationComplited;
-        animator.PlayAnimationByPanelState(State, false, 1f, 0, isAnimationEnded);
+        _body.ActiveCharacterBody.PlayAnimationByPanelState(State, false, 1f, 0, OnAnimationComplited);
     }
 
     private void Touched_Update()
@@ -301,9 +295,7 @@ public class PanelCharacterHandler : FieldObject
 
     private void TouchedEnd_Enter()
     {
-        PanelCharacterBase animator = _body.ActiveCharacterBody;
-        Action<AnimationState, int, int> isAnimationEnded = OnAnimationComplited;
-        animator.PlayAnimationByPanelState(State, false, 1f, 0, isAnimationEnded);
+        _body.ActiveCharacterBody.PlayAnimationByPanelState(State, false, 1f, 0, OnAnimationComplited);
     }
 
     private void TouchedEnd_Update()
