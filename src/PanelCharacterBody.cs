@@ -26,8 +26,8 @@ public class PanelCharacterBody : MonoBehaviour
         public GivenSubjectType Type{get { return _type; }}
     }
     
-    public System.Action<PanelCharacterBase, Collider2D> EventTouchAreaTrigger;
-    public System.Action<PanelCharacterBase, Collider2D> EventTouchAreaTriggerExit;
+    public Action<PanelCharacterBase, Collider2D> EventTouchAreaTrigger;
+    public Action<PanelCharacterBase, Collider2D> EventTouchAreaTriggerExit;
 
     [SerializeField]
     private RecordStar _recordStar;
