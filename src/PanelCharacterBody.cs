@@ -124,20 +124,20 @@ public class PanelCharacterBody : MonoBehaviour
     public void ActivategivenObject(GivenSubjectType givenObjectType)
     {
         // Only the first entry of each type is used; an unknown type is ignored.
-        var panelObj = _givenObjectsList.Find((obj) => { return obj.Type == givenObjectType; });
-        if (panelObj != null)
+        var givenObject = _givenObjectsList.Find((entry) => { return entry.Type == givenObjectType; });
+        if (givenObject != null)
         {
-            panelObj.Activate();
+            givenObject.Activate();
         }
         
     }
 
     public void DeactivateGivenObject(GivenSubjectType givenObjectType)
     {
-        var panelObj = _givenObjectsList.Find((obj) => { return obj.Type == givenObjectType; });
-        if (panelObj != null)
+        var givenObject = _givenObjectsList.Find((entry) => { return entry.Type == givenObjectType; });
+        if (givenObject != null)
         {
-            panelObj.DeActivate();
+            givenObject.DeActivate();
         }
     }
 
