@@ -258,18 +258,18 @@ public class BackgroundEmitter : MonoBehaviour
             float dist = insideArea ? Random.Range(0, VisibleRadius) : VisibleRadius;
 
             pos = _cameraTarget.transform.position + new Vector3(Mathf.Sin(rnd), Mathf.Cos(rnd)) * dist;
-            bool passed = false;
+            bool tooClose = false;
 
             foreach (var item in _pieces)
             {
                 if (((Vector2)(item.transform.position - pos)).sqrMagnitude < _currentBackgroundConfig.MinDistanceOnEmit * _currentBackgroundConfig.MinDistanceOnEmit)
                 {
-                    passed = true;
+                    tooClose = true;
                     break;
                 }
             }
 
-            if (!passed)
+            if (!tooClose)
                 break;
         }
 
