@@ -174,9 +174,9 @@ public class BackgroundEmitter : MonoBehaviour
             var _del = _poolInstances;
             _poolInstances = _poolStash = null;
 
-            foreach (var th in _del)
+            foreach (var sampleInstances in _del)
             {
-                foreach (var go in th)
+                foreach (var go in sampleInstances)
                 {
                     Destroy(go);
                 }
