@@ -36,7 +36,7 @@ namespace Assets.Game.Scripts.Characters.PlayerCharacter
 
       if (UpdateGatheredOnLevelEvent != null)
       {
-        UpdateGatheredOnLevelEvent((int)GatheredOnLevel);
+        UpdateGatheredOnLevelEvent(GatheredOnLevel);
       }
     }
 
@@ -46,7 +46,7 @@ namespace Assets.Game.Scripts.Characters.PlayerCharacter
     /// </summary>
     public int Free()
     {
-      int gatheredOnLevel = (int)GatheredOnLevel;
+      int gatheredOnLevel = GatheredOnLevel;
       // Clamp so the stored lives count never goes below zero.
       if (GatheredOnLevel > _dataContainer.LivesNumber)
       {
@@ -62,7 +62,7 @@ namespace Assets.Game.Scripts.Characters.PlayerCharacter
    
       if (UpdateGatheredOnLevelEvent != null)
       {
-        UpdateGatheredOnLevelEvent((int)GatheredOnLevel);
+        UpdateGatheredOnLevelEvent(GatheredOnLevel);
       }
 
       return gatheredOnLevel;
