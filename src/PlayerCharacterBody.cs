@@ -28,7 +28,7 @@ public class PlayerCharacterBody : MonoBehaviour {
         }
         // The first entry with a matching Type wins. A type missing from the list leaves this
         // null, and the next line throws.
-        ActiveBallType = BallsTypesList.Find(panel => panel.Type == type);
+        ActiveBallType = BallsTypesList.Find(ballType => ballType.Type == type);
         ActiveBallType.gameObject.SetActive(true);
     }
 }
