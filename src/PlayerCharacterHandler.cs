@@ -151,11 +151,11 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
                                     ? currentBallPrefab
                                     : _characterBallPrefabs[1].gameObject;
 
-        var ball1 = CharacterBall.InstantiateByPrefab(currentBallPrefab, CharacterBall.BallMovingType.Jogging, gameObject);
-        var ball2 = CharacterBall.InstantiateByPrefab(secondballPrefab, CharacterBall.BallMovingType.Moving, gameObject);
+        var joggingBall = CharacterBall.InstantiateByPrefab(currentBallPrefab, CharacterBall.BallMovingType.Jogging, gameObject);
+        var movingBall = CharacterBall.InstantiateByPrefab(secondballPrefab, CharacterBall.BallMovingType.Moving, gameObject);
 
-        ball1.DistanceJoint.connectedBody = ball2.rigidbody2D;
-        ball2.DistanceJoint.connectedBody = ball1.rigidbody2D;
+        joggingBall.DistanceJoint.connectedBody = movingBall.rigidbody2D;
+        movingBall.DistanceJoint.connectedBody = joggingBall.rigidbody2D;
     }
     #endregion Public methods
 
