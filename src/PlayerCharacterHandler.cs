@@ -145,13 +145,13 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
 
 	public virtual void InstantiateBalls() {
         Assert.Test(!(_characterBallPrefabs.Count == 0), "Havn't been setting balls for character with id: " + CharacterId);
-        var currentBallPrefab = _characterBallPrefabs.First().gameObject;
+        var firstBallPrefab = _characterBallPrefabs.First().gameObject;
         // A single prefab is used for both balls.
         var secondballPrefab = (_characterBallPrefabs.Count == 1)
-                                    ? currentBallPrefab
+                                    ? firstBallPrefab
                                     : _characterBallPrefabs[1].gameObject;
 
-        var joggingBall = CharacterBall.InstantiateByPrefab(currentBallPrefab, CharacterBall.BallMovingType.Jogging, gameObject);
+        var joggingBall = CharacterBall.InstantiateByPrefab(firstBallPrefab, CharacterBall.BallMovingType.Jogging, gameObject);
         var movingBall = CharacterBall.InstantiateByPrefab(secondballPrefab, CharacterBall.BallMovingType.Moving, gameObject);
 
         joggingBall.DistanceJoint.connectedBody = movingBall.rigidbody2D;
