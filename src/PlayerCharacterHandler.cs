@@ -160,14 +160,14 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
     #endregion Public methods
 
     public void Tick() {
-		Vector3 pos1 = JoggingBall.transform.position;
-		Vector3 pos2 = MovingBall.transform.position;
-		float distance = (pos2 - pos1).magnitude;
+		Vector3 joggingPosition = JoggingBall.transform.position;
+		Vector3 movingPosition = MovingBall.transform.position;
+		float distance = (movingPosition - joggingPosition).magnitude;
 		
 		// Each link end is pulled 0.85 units inward along the ball axis.
-		Vector3 correction = ((pos2 - pos1) / distance) * 0.85f;
-		_linkBetweenBalls.SetPosition(0, pos1 + correction + _linkOffset);
-		_linkBetweenBalls.SetPosition(1, pos2 - correction + _linkOffset);
+		Vector3 correction = ((movingPosition - joggingPosition) / distance) * 0.85f;
+		_linkBetweenBalls.SetPosition(0, joggingPosition + correction + _linkOffset);
+		_linkBetweenBalls.SetPosition(1, movingPosition - correction + _linkOffset);
 		
 		// Colour index 1 marks an immortal ball, and index 0 marks a normal one.
 		_linkBetweenBalls.SetColors(_linkColors[JoggingBall.IsImmortal ? 1 : 0], _linkColors[MovingBall.IsImmortal ? 1 : 0]);
