@@ -203,9 +203,9 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
 
     public void SwapBallsRoles()
     {
-        var backPack = JoggingBall;
+        var formerJoggingBall = JoggingBall;
         JoggingBall = MovingBall;
-        MovingBall = backPack;
+        MovingBall = formerJoggingBall;
 
         JoggingBall.Type = CharacterBall.BallMovingType.Jogging;
         MovingBall.Type = CharacterBall.BallMovingType.Moving;
