@@ -145,29 +145,29 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
 
 	public virtual void InstantiateBalls() {
         Assert.Test(!(_characterBallPrefabs.Count == 0), "Havn't been setting balls for character with id: " + CharacterId);
-        var currentBallPrefab = _characterBallPrefabs.First().gameObject;
+        var firstBallPrefab = _characterBallPrefabs.First().gameObject;
         // A single prefab is used for both balls.
         var secondballPrefab = (_characterBallPrefabs.Count == 1)
-                                    ? currentBallPrefab
+                                    ? firstBallPrefab
                                     : _characterBallPrefabs[1].gameObject;
 
-        var ball1 = CharacterBall.InstantiateByPrefab(currentBallPrefab, CharacterBall.BallMovingType.Jogging, gameObject);
-        var ball2 = CharacterBall.InstantiateByPrefab(secondballPrefab, CharacterBall.BallMovingType.Moving, gameObject);
+        var joggingBall = CharacterBall.InstantiateByPrefab(firstBallPrefab, CharacterBall.BallMovingType.Jogging, gameObject);
+        var movingBall = CharacterBall.InstantiateByPrefab(secondballPrefab, CharacterBall.BallMovingType.Moving, gameObject);
 
-        ball1.DistanceJoint.connectedBody = ball2.rigidbody2D;
-        ball2.DistanceJoint.connectedBody = ball1.rigidbody2D;
+        joggingBall.DistanceJoint.connectedBody = movingBall.rigidbody2D;
+        movingBall.DistanceJoint.connectedBody = joggingBall.rigidbody2D;
     }
     #endregion Public methods
 
     public void Tick() {
-		Vector3 pos1 = JoggingBall.transform.position;
-		Vector3 pos2 = MovingBall.transform.position;
-		float distance = (pos2 - pos1).magnitude;
+		Vector3 joggingPosition = JoggingBall.transform.position;
+		Vector3 movingPosition = MovingBall.transform.position;
+		float distance = (movingPosition - joggingPosition).magnitude;
 		
 		// Each link end is pulled 0.85 units inward along the ball axis.
-		Vector3 correction = ((pos2 - pos1) / distance) * 0.85f;
-		_linkBetweenBalls.SetPosition(0, pos1 + correction + _linkOffset);
-		_linkBetweenBalls.SetPosition(1, pos2 - correction + _linkOffset);
+		Vector3 correction = ((movingPosition - joggingPosition) / distance) * 0.85f;
+		_linkBetweenBalls.SetPosition(0, joggingPosition + correction + _linkOffset);
+		_linkBetweenBalls.SetPosition(1, movingPosition - correction + _linkOffset);
 		
 		// Colour index 1 marks an immortal ball, and index 0 marks a normal one.
 		_linkBetweenBalls.SetColors(_linkColors[JoggingBall.IsImmortal ? 1 : 0], _linkColors[MovingBall.IsImmortal ? 1 : 0]);
@@ -203,9 +203,9 @@ public class PlayerCharacterHandler : MonsterLove.StateMachine.StateMachineBehav
 
     public void SwapBallsRoles()
     {
-        var backPack = JoggingBall;
+        var formerJoggingBall = JoggingBall;
         JoggingBall = MovingBall;
-        MovingBall = backPack;
+        MovingBall = formerJoggingBall;
 
         JoggingBall.Type = CharacterBall.BallMovingType.Jogging;
         MovingBall.Type = CharacterBall.BallMovingType.Moving;
