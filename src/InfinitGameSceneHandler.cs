@@ -90,7 +90,7 @@ public class InfinitGameSceneHandler : GameSceneHandler
         //запоминаем сколько панелей до начало этого локального уровня (от нуля)
         _startPanelsOffset = panelBody.GetComponentInParent<PanelCharacterHandler>().PanelInfo.Number + 1;
 
-        // Difficulty 3 marks the block of positive starting panels; friend indicators are added
+        // The Tutorial difficulty marks the block of positive starting panels; friend indicators are added
         // only on ordinary blocks here, and for the positive block when it is deactivated.
         if (GameFieldHandler.LevelPathHandler.CurrentLevelBlock.LevelDifficult != (int)LevelDificultType.Tutorial)
             AddFbFriendIndicators();
