@@ -311,7 +311,6 @@ namespace EvdeNex.CUIElements
             var currentOffset = _scrollRect.horizontalNormalizedPosition;
             // The selection and highlight happen here, before the animation, not when it finishes.
             var nextOffset = RoundWithStep(currentOffset, percentPerElement, 0);
-            var nextTime = time;
             var elapsedTime = 0f;
             while (elapsedTime < time)
             {
@@ -322,7 +321,7 @@ namespace EvdeNex.CUIElements
                 }
                 // Lerps from the current position with a growing factor, which eases quickly
                 // toward the target.
-                _scrollRect.horizontalNormalizedPosition = Mathf.Lerp(_scrollRect.horizontalNormalizedPosition, nextOffset, elapsedTime / nextTime);
+                _scrollRect.horizontalNormalizedPosition = Mathf.Lerp(_scrollRect.horizontalNormalizedPosition, nextOffset, elapsedTime / time);
                 elapsedTime += Time.deltaTime;
                 yield return new WaitForEndOfFrame();
             }
