@@ -24,10 +24,9 @@ namespace EvdeNex.NavigationController
                 return;
             }
 
-            T appearingView = CurrentView;
             // Activated before the animation starts, since IsElementActive also switches the
             // GameObject on.
-            appearingView.IsElementActive = true;
+            CurrentView.IsElementActive = true;
             CurrentView.EventAppeared += OnViewAppeared;
             CurrentView.StartingAppearingAction(isAnimated);
         }
@@ -55,8 +54,7 @@ namespace EvdeNex.NavigationController
         {
             CurrentView.EventDisappeared -= OnViewDisappeared;
 
-            T disAppearingView = CurrentView;
-            disAppearingView.IsElementActive = false;
+            CurrentView.IsElementActive = false;
             EventUIElementDisappeared.SafeInvoke(CurrentView);
             // CurrentView is cleared last, so handlers of the disappeared event still see it.
             CurrentView = null;
