@@ -19,7 +19,7 @@ namespace EvdeNex.NavigationController.Scene
 
         public SceneController() {}
 
-        public IEnumerator LoadSceneAsync(SceneType scene, List<UnityEngine.Object> paramsObjects = null, bool isAnimated = true, 
+        public IEnumerator LoadSceneAsync(SceneType scene, List<Object> paramsObjects = null, bool isAnimated = true, 
                                           Action<BaseScene> callback = null, List<IWaitingItem> thirtPartyWaitingsItems = null)
         {
             UnloadCurrentScene(isAnimated);
