@@ -349,8 +349,9 @@ namespace Game.Tests
             emitter.Init(BackgroundController.CurrentBackgroundInfo.Type);
             float end = Time.time + 1.5f;
             Play.Until(() => Time.time >= end, "1.5 s of game time");
-            // One loop: a piece at once and one a second later.
-            Assert.Equal(2, emitter.GetComponentsInChildren<BackgroundPiece>().Length);
+            // One loop: a piece at once and one a second later. The deleter runs in that same frame and may put the
+            // new piece straight back (its Start has not yet run), so a piece that has left the pool's origin counts.
+            Assert.Equal(2, emitter.GetComponentsInChildren<BackgroundPiece>(true).Count(piece => piece.transform.position != Vector3.zero));
         }
 
         [Fact]
