@@ -115,19 +115,19 @@ public class GameDataContainer : StorageDataContainerBase
         // Default 0 maps to whichever StepVariation member has value 0.
         get { return (PlayerCharacterStepController.StepVariation)(int)_controlTypeNumber.Value; }
 
-        set { _controlTypeNumber.Value = (ObscuredInt)((int)value); }
+        set { _controlTypeNumber.Value = (int)value; }
     }
 
     public bool IsButtonsTutorialComplited
     {
-        get { return (bool)_isButtonsTutorialComplited.Value; }
-        set { _isButtonsTutorialComplited.Value = (ObscuredBool)value; }
+        get { return _isButtonsTutorialComplited.Value; }
+        set { _isButtonsTutorialComplited.Value = value; }
     }
 
     public bool IsTapOrTwoTutorialComplited
     {
-        get { return (bool)_isTapOrTwoTutorialComplited.Value; }
-        set { _isTapOrTwoTutorialComplited.Value = (ObscuredBool)value; }
+        get { return _isTapOrTwoTutorialComplited.Value; }
+        set { _isTapOrTwoTutorialComplited.Value = value; }
     }
 
     public ObscuredBool IsShareComplited {
