@@ -9,7 +9,7 @@ using System.Collections.Generic;
 public class GameSessionDataContainer : StorageDataContainerBase
 {
     /// <summary>
-    /// Not referenced here; the stored lives default below is a separate literal 3.
+    /// The lives a new profile starts with; used as the stored lives default below.
     /// </summary>
     private const int FreeLivesNumber = 3;
     private const string defaultCharacterId = "default_boys_character";
@@ -26,7 +26,7 @@ public class GameSessionDataContainer : StorageDataContainerBase
         AddVariable(_infiniteLevelBestScore);
 
         // Default of 3 lives for a new profile.
-        _livesNumber = new StorageDataSimpleVariable<ObscuredInt>(CzUtils.GetMemberName(() => _livesNumber), 3);
+        _livesNumber = new StorageDataSimpleVariable<ObscuredInt>(CzUtils.GetMemberName(() => _livesNumber), FreeLivesNumber);
         AddVariable(_livesNumber);
 
         _currentCharacterId = new StorageDataSimpleVariable<ObscuredString>(CzUtils.GetMemberName(() => _currentCharacterId), defaultCharacterId);
