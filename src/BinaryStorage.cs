@@ -82,9 +82,7 @@ public class BinaryStorage : BinaryStorageBase
             return false;
         }
 
-        bool isSuccess = SaveBytesToFile(bytes);
-
-        return isSuccess;
+        return SaveBytesToFile(bytes);
     }
 
     private bool SaveBytesToFile(byte[] data)
@@ -143,8 +141,7 @@ public class BinaryStorage : BinaryStorageBase
     {
         get
         {
-            var isAvaliable =  File.Exists(FilePath);
-            return isAvaliable;
+            return File.Exists(FilePath);
         }
     }
 
