@@ -191,8 +191,7 @@ public abstract class StorageBase
     public T GetSimpleValueException<T>(string key)
     {
         T v;
-        var vSuccess = GetSimpleValue(key,out v);
-        if (vSuccess)
+        if (GetSimpleValue(key,out v))
         {
             return v;
         }
