@@ -5,7 +5,7 @@ public static class CzMathUtils
 {
     public static double ConvertRadiansToDegrees(double radians)
     {
-        return (double) (radians * 180) / Mathf.PI;
+        return (radians * 180) / Mathf.PI;
     }
 
     public static double ConvertDegreesToRadians(double degrees)
