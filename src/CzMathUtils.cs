@@ -28,7 +28,7 @@ public static class CzMathUtils
         float dx = vect1.x - vect2.x;
         float dy = vect1.y - vect2.y;
 
-        return System.Math.Atan(dy / dx);
+        return Math.Atan(dy / dx);
     }
 
     public static void MultVectorCoords(Vector2 vect1, Vector2 vect2, ref Vector2 resultVector)
