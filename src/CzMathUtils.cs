@@ -15,8 +15,7 @@ public static class CzMathUtils
 
     public static double CalcAbsAngle(Vector2 vect1, Vector2 vect2)
     {
-        var angle = CalcAngle(vect1, vect2);
-        return Math.Abs(angle);
+        return Math.Abs(CalcAngle(vect1, vect2));
     }
 
     /// <summary>
