@@ -47,7 +47,7 @@ public static class CzNetworkUtils
     }
 
     Ping ping = new Ping(pingAddress);
-    var pingStartTime = System.DateTime.Now;
+    var pingStartTime = DateTime.Now;
     float currentPingTime = 0.0f;
 
     // Skips a frame before polling so the ping has a chance to start.
@@ -57,7 +57,7 @@ public static class CzNetworkUtils
     // connection.
     while( !ping.isDone && currentPingTime < waitingTime )
     {
-      currentPingTime = (float)(System.DateTime.Now - pingStartTime).TotalSeconds;
+      currentPingTime = (float)(DateTime.Now - pingStartTime).TotalSeconds;
       yield return null;
     }
 
