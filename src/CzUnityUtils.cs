@@ -67,7 +67,7 @@ public static class CzUnityUtils
         string xml;
 
         // A missing file throws here; unlike the resources loader there is no null return.
-        using (StreamReader outfile = new System.IO.StreamReader(filePath + "/" + fileName + ".xml"))
+        using (StreamReader outfile = new StreamReader(filePath + "/" + fileName + ".xml"))
         {
             xml = outfile.ReadToEnd();
         }
