@@ -67,9 +67,9 @@ public static class CzUnityUtils
         string xml;
 
         // A missing file throws here; unlike the resources loader there is no null return.
-        using (StreamReader outfile = new StreamReader(filePath + "/" + fileName + ".xml"))
+        using (StreamReader infile = new StreamReader(filePath + "/" + fileName + ".xml"))
         {
-            xml = outfile.ReadToEnd();
+            xml = infile.ReadToEnd();
         }
 
         T data = CzUtils.DeserializeFromXML<T>(xml);
