@@ -40,9 +40,7 @@ public static class CzUnityUtils
             return null;
         }
 
-        T data = CzUtils.DeserializeFromXML<T>(binData.text);
-
-        return data;
+        return CzUtils.DeserializeFromXML<T>(binData.text);
     }
 
     public static void SaveDataToResoursXMLFile<T> (T data, string resourceFileName)
@@ -72,9 +70,7 @@ public static class CzUnityUtils
             xml = infile.ReadToEnd();
         }
 
-        T data = CzUtils.DeserializeFromXML<T>(xml);
-
-        return data;
+        return CzUtils.DeserializeFromXML<T>(xml);
     }
 
     /// <summary>
