@@ -126,9 +126,8 @@ public static class CzUnityUtils
     public static T InstantiateObjectByPrefabPath<T>(string prefabPath, bool isDontDestroyOnLoad = false)
         where T : Component
     {
-        GameObject instNod = InstantiateObjectByPrefabPath(prefabPath, isDontDestroyOnLoad);
         // Returns null when the component is missing on the root object.
-        return instNod.GetComponent<T>();
+        return InstantiateObjectByPrefabPath(prefabPath, isDontDestroyOnLoad).GetComponent<T>();
     }
 
     public static GameObject InstantiateObjectByPrefabPath(string prefabPath, bool isDontDestroyOnLoad = false)
@@ -143,8 +142,7 @@ public static class CzUnityUtils
     public static T InstantiateObjectByPrefab<T>(GameObject gameObjectPrefab, bool isDontDestroyOnLoad = false)
         where T : Component
     {
-        GameObject instNod = InstantiateObjectByPrefab(gameObjectPrefab, isDontDestroyOnLoad);
-        return instNod.GetComponent<T>();
+        return InstantiateObjectByPrefab(gameObjectPrefab, isDontDestroyOnLoad).GetComponent<T>();
     }
 
     public static GameObject InstantiateObjectByPrefab(GameObject gameObjectPrefab, bool isDontDestroyOnLoad = false)
