@@ -33,7 +33,7 @@ public static class CzUtils
     {
         if (IsEnum<T>())
         {
-            return System.Enum.GetNames(typeof(T)).Length;
+            return Enum.GetNames(typeof(T)).Length;
         }
 
         // -1 marks a non-enum type, which is also reported through Assert.
