@@ -85,8 +85,7 @@ public class CzTimer
         // A pause keeps the loop running on the last time left; it ends once the time has run out.
         while (IsStarted || _currentTimerTime > 0f)
         {
-            var currentTime = RealTimeTick();
-            tickAction.SafeInvoke(currentTime);
+            tickAction.SafeInvoke(RealTimeTick());
 
             yield return 0;
         }
