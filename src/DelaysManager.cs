@@ -121,8 +121,7 @@ public class DelaysManager : SingletonGameObject<DelaysManager>
     {
         if (isRepeated)
         {
-            PlanAction planAction = new PlanAction(action, time, isUseUnityTime);
-            _tasksList.Add(planAction);
+            _tasksList.Add(new PlanAction(action, time, isUseUnityTime));
         }
         else
         {
