@@ -6,15 +6,15 @@ public static class CzStreamExtensions
   {
     // The stream must support Length, and the rest of it is read from the current position, as many
     // Read calls as it takes.
-    byte[] members = new byte[_this.Length - _this.Position];
+    byte[] bytes = new byte[_this.Length - _this.Position];
     int offset = 0;
     int read;
-    while (offset < members.Length && (read = _this.Read(members, offset, members.Length - offset)) > 0)
+    while (offset < bytes.Length && (read = _this.Read(bytes, offset, bytes.Length - offset)) > 0)
     {
       offset += read;
     }
     // The stream is closed here, so callers must not use it afterwards.
     _this.Close();
-    return members;
+    return bytes;
   }
 }
