@@ -5,7 +5,7 @@ public static class CzMathUtils
 {
     public static double ConvertRadiansToDegrees(double radians)
     {
-        return (double) (radians * 180) / Mathf.PI;
+        return (radians * 180) / Mathf.PI;
     }
 
     public static double ConvertDegreesToRadians(double degrees)
@@ -15,8 +15,7 @@ public static class CzMathUtils
 
     public static double CalcAbsAngle(Vector2 vect1, Vector2 vect2)
     {
-        var angle = CalcAngle(vect1, vect2);
-        return Math.Abs(angle);
+        return Math.Abs(CalcAngle(vect1, vect2));
     }
 
     /// <summary>
@@ -28,7 +27,7 @@ public static class CzMathUtils
         float dx = vect1.x - vect2.x;
         float dy = vect1.y - vect2.y;
 
-        return System.Math.Atan(dy / dx);
+        return Math.Atan(dy / dx);
     }
 
     public static void MultVectorCoords(Vector2 vect1, Vector2 vect2, ref Vector2 resultVector)

@@ -40,9 +40,7 @@ public static class CzUnityUtils
             return null;
         }
 
-        T data = CzUtils.DeserializeFromXML<T>(binData.text);
-
-        return data;
+        return CzUtils.DeserializeFromXML<T>(binData.text);
     }
 
     public static void SaveDataToResoursXMLFile<T> (T data, string resourceFileName)
@@ -67,14 +65,12 @@ public static class CzUnityUtils
         string xml;
 
         // A missing file throws here; unlike the resources loader there is no null return.
-        using (StreamReader outfile = new System.IO.StreamReader(filePath + "/" + fileName + ".xml"))
+        using (StreamReader infile = new StreamReader(filePath + "/" + fileName + ".xml"))
         {
-            xml = outfile.ReadToEnd();
+            xml = infile.ReadToEnd();
         }
 
-        T data = CzUtils.DeserializeFromXML<T>(xml);
-
-        return data;
+        return CzUtils.DeserializeFromXML<T>(xml);
     }
 
     /// <summary>
@@ -130,9 +126,8 @@ public static class CzUnityUtils
     public static T InstantiateObjectByPrefabPath<T>(string prefabPath, bool isDontDestroyOnLoad = false)
         where T : Component
     {
-        GameObject instNod = InstantiateObjectByPrefabPath(prefabPath, isDontDestroyOnLoad);
         // Returns null when the component is missing on the root object.
-        return instNod.GetComponent<T>();
+        return InstantiateObjectByPrefabPath(prefabPath, isDontDestroyOnLoad).GetComponent<T>();
     }
 
     public static GameObject InstantiateObjectByPrefabPath(string prefabPath, bool isDontDestroyOnLoad = false)
@@ -147,8 +142,7 @@ public static class CzUnityUtils
     public static T InstantiateObjectByPrefab<T>(GameObject gameObjectPrefab, bool isDontDestroyOnLoad = false)
         where T : Component
     {
-        GameObject instNod = InstantiateObjectByPrefab(gameObjectPrefab, isDontDestroyOnLoad);
-        return instNod.GetComponent<T>();
+        return InstantiateObjectByPrefab(gameObjectPrefab, isDontDestroyOnLoad).GetComponent<T>();
     }
 
     public static GameObject InstantiateObjectByPrefab(GameObject gameObjectPrefab, bool isDontDestroyOnLoad = false)
