@@ -1,6 +1,6 @@
 // Stands in for Unity's Animator: it records the parameters it is told and reports them back. There is no animation
 // graph; the current state is the state that a description's bool rule names for the last SetBool
-// (e.g. {"parameter": "IsActive", "value": false, "state": "PanelPopupClose"}), starting at "state".
+// (e.g. {"parameter": "IsActive", "value": false, "state": "PanelPopupClose"}), starting at "_state".
 // Leaves out layers, blending, clips, animation events and root motion.
 using System;
 using System.Collections.Generic;
