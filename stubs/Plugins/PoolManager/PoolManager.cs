@@ -96,7 +96,7 @@ public class PoolManager : MonoBehaviour
         }
         else
         {
-            spawned = (GameObject)Instantiate(pool.Prefab);
+            spawned = Instantiate(pool.Prefab);
             spawned.transform.parent = transform;
         }
         pool.Spawned.Add(spawned);
