@@ -83,8 +83,7 @@ namespace Game.Tests
         /// </summary>
         public static PanelCharacterHandler Step(int taps)
         {
-            var character = Character;
-            var step = character.MovementHandler.StepController;
+            var step = Character.MovementHandler.StepController;
             for (int i = 0; i < taps; i++)
             {
                 Touch();
