@@ -469,7 +469,7 @@ namespace Game.Tests
             if (Isolated.Enter()) return;
             Play.Boot();
             var grid = new GameObject().AddComponent<LevelBlockGrid>();
-            typeof(LevelBlockGrid).GetField("_levelBlockRectPrefab", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            typeof(LevelBlockGrid).GetField("_levelBlockRectPrefab", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(grid, new GameObject().AddComponent<LevelBlockRect>());
             grid.Init(new LevelBlock(Round.Path.CurrentLevelBlock));
 
