@@ -21,7 +21,7 @@ namespace Game.Tests
             var hud = (InfinitGameHUDCanvas)Round.Scene.HudCanvas;
             var prestart = hud.GetComponentsInChildren<ControlTutorial>(true).First(t => t.ControlType == Play.Data.ControlType)
                 .GetComponentsInChildren<Transform>(true).First(t => t.name == "Prestart");
-            Assert.NotEqual(3, Round.Path.CurrentLevelBlock.LevelDifficult);
+            Assert.NotEqual((int)LevelDificultType.Tutorial, Round.Path.CurrentLevelBlock.LevelDifficult);
             Play.Frame();
             Assert.True(prestart.gameObject.activeInHierarchy);
 
@@ -100,7 +100,7 @@ namespace Game.Tests
         {
             if (Isolated.Enter()) return;
             Play.Boot();
-            Assert.Equal(3, Round.Path.CurrentLevelBlock.LevelDifficult);
+            Assert.Equal((int)LevelDificultType.Tutorial, Round.Path.CurrentLevelBlock.LevelDifficult);
 
             Round.Start();
             Assert.False(Play.Data.IsTapOrTwoTutorialComplited);
@@ -119,7 +119,7 @@ namespace Game.Tests
             Round.Step(0);
             Round.Step(0);
             Round.CloseStepTutorial("GatherHeart", 1);
-            while (Round.Path.CurrentLevelBlock.LevelDifficult == 3)
+            while (Round.Path.CurrentLevelBlock.LevelDifficult == (int)LevelDificultType.Tutorial)
             {
                 Round.Step(0);
             }
