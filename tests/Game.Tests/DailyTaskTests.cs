@@ -62,7 +62,7 @@ namespace Game.Tests
             Isolated.Enter(nameof(NextStart));
         }
 
-        // The slip: the deadline was saved as text in the device's culture, so a change of region between two
+        // Regression: the deadline was saved as text in the device's culture, so a change of region between two
         // starts could not read it, or swapped its day and month.
         [Fact]
         public void TasksAreRestoredAfterTheRegionChangesBetweenStarts()
@@ -109,7 +109,7 @@ namespace Game.Tests
             }
         }
 
-        // The slip: the new task's state and count were not saved, so it came back with the old task's.
+        // Regression: the new task's state and count were not saved, so it came back with the old task's.
         [Fact]
         public void AnUnfinishedOrClaimedTaskRenewsAfterItsSixHoursAsANewTaskWithItsOwnSavedState()
         {
@@ -161,7 +161,7 @@ namespace Game.Tests
             Assert.False(TaskButton("TaskEasy").interactable);
         }
 
-        // The slip: the tasks were saved when focus came back, not when it was lost. A round's start restarts
+        // Regression: the tasks were saved when focus came back, not when it was lost. A round's start restarts
         // the per-round tasks; steps advance the others.
         [Fact]
         public void StepsAndRoundsAdvanceTheTasksWhichAreSavedWhenFocusIsLost()
@@ -184,7 +184,7 @@ namespace Game.Tests
             Assert.Equal(0, ObscuredPrefs.GetInt(Hard + "_STRATEGY_COUNT"));
         }
 
-        // The slip: nothing raised TakeHeartEvent, so "take a heart" could never be finished.
+        // Regression: nothing raised TakeHeartEvent, so "take a heart" could never be finished.
         [Fact]
         public void AHeartTakenAndAReviveAdvanceTheirTasks()
         {

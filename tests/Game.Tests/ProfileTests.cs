@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Null(NavigationController.CurrentPopup);
         }
 
-        // Also the slip: a list default handed out as the list itself took the unlocked character in.
+        // Also a regression: a list default handed out as the list itself took the unlocked character in.
         [Fact]
         public void DebugMenuClearsTheSavedProfileToItsDefaults()
         {

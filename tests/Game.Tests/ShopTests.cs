@@ -245,7 +245,7 @@ namespace Game.Tests
             Assert.Equal(1, calls);
         }
 
-        // The slip: a connect asked for while another was under way was dropped, never called back.
+        // Regression: a connect asked for while another was under way was dropped, never called back.
         [Fact]
         public void ConnectingTwiceCallsBothBack()
         {

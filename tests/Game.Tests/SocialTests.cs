@@ -198,7 +198,7 @@ namespace Game.Tests
             Assert.Equal("Ann", NavigationController.CurrentPopup.GetComponentInChildren<UIScoresRow>().Name);
         }
 
-        // The slip: the user's score was set to the local best before RefreshScore compared the two.
+        // Regression: the user's score was set to the local best before RefreshScore compared the two.
         [Fact]
         public void BetterLocalBestIsPostedToFacebookAtLogin()
         {
@@ -317,7 +317,7 @@ namespace Game.Tests
             Assert.False(ServicesLocator.MoreGamesService.IsShoving);
         }
 
-        // The slip: the opened and closed events were never raised.
+        // Regression: the opened and closed events were never raised.
         [Fact]
         public void GameKnowsWhileTheMoreGamesOverlayIsUp()
         {
